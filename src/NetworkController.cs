@@ -1,0 +1,497 @@
+using UnityEngine;
+
+using UnityEngine.Networking;
+
+using UnityEngine.Networking.Match;
+
+using UnityEngine.Networking.Types;
+
+using UnityEngine.SceneManagement;
+
+using System;
+
+public class NetworkController : MonoBehaviour 
+{
+	public int serverPort = 9000;
+
+	public NetworkMatch networkMatch;
+
+	public bool matchCreated;
+
+	public MatchInfo myMatch;
+
+	public bool singlePlayer;
+
+	public NetworkClient myClient;
+
+	public bool iAmServer;
+
+	public string[] players;
+
+	public NetworkConnection[] playerClients;
+	public int[] nodeId;
+	public bool[] readyStates;
+
+	public GameObject waitForOthersMenu;
+
+	public InLevelNetworkHandler inLevelNetworkHandler;
+
+	public ReadyToPlayEvent[] battlePlans;
+
+	public float defenderDelay = 3f;
+	public bool finalRound = false;
+	public bool levelMode = false;
+
+	private Action<MatchInfo> gameCreatedSuccessfuly;
+	private Action<string> gameCreationError;
+
+	void Start () 
+	{
+	}
+
+	/// <summary>
+	/// Awake rather than Start so duplicates are removed before any other script's Start can find
+	/// them.
+	/// </summary>
+	void Awake()
+	{
+		// singleton
+		if(GameObject.FindGameObjectsWithTag("NetworkController").Length > 1) 
+		{
+			Destroy(gameObject);
+			return;
+		}
+		
+		// Added at runtime, so the prefab needs no NetworkMatch component.
+		networkMatch = gameObject.AddComponent<NetworkMatch>();
+
+		// Always two slots; slot indexes are shared by players, playerClients, nodeId and
+		// readyStates.
+		players = new string[2];
+
+		inLevelNetworkHandler = new InLevelNetworkHandler (this);
+
+		DontDestroyOnLoad(gameObject);
+		singlePlayer = false;
+	}
+
+
+
+	public void CreateMatch(string name, string password, bool isPublic)
+	{
+		CreateMatch (name, password, isPublic, null, null);
+	}
+
+	public bool BothPlayersReady()
+	{
+		// Throws if readyStates has not been allocated yet by StartAsServer or CancelActiveMatch.
+		return readyStates [0] && readyStates [1];
+	}
+
+	public void CreateMatch(string name, string password, bool isPublic, Action<MatchInfo> gameCreated, Action<string> gameCreationError)
+	{
+		gameCreatedSuccessfuly = gameCreated;
+		this.gameCreationError = gameCreationError;
+
+		string _name;
+		if (isPublic) {
+			// Milliseconds since the Unix epoch, e.g. 1.5 seconds after it gives 1500; appended so
+			// public names stay distinct.
+			long epochTime = (long)(DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+			// The first 15 characters of a GUID string include a hyphen, e.g. "xxxxxxxx-xxxx-x".
+			_name = "public-" + Guid.NewGuid().ToString().Substring(0, 15) + "#" + epochTime;
+		} else
+			_name = name;
+		
+		uint _size = (uint) 2;
+		bool _advertise = true;
+		string _password = password;
+
+		// Match size 2 with advertising on; the result arrives asynchronously in OnMatchCreate.
+		networkMatch.CreateMatch (_name, _size, _advertise, _password, String.Empty, String.Empty, 0, 0, OnMatchCreate);
+
+
+	}
+
+	public void OnMatchCreate(bool success, string extendedInfo, MatchInfo matchInfo)
+	{
+		if (success) {
+			// When a success callback was supplied it takes over entirely; listening and the
+			// access token are then left to the caller, usually via StartAsServer.
+			if (gameCreatedSuccessfuly != null) {
+				myMatch = matchInfo;
+				gameCreatedSuccessfuly (matchInfo);
+				return;
+			}
+			Debug.Log ("Create match succeeded");
+			matchCreated = true;
+
+			NetworkServer.Listen (matchInfo, serverPort);
+
+			Utility.SetAccessTokenForNetwork (matchInfo.networkId, matchInfo.accessToken);
+
+		} else if (gameCreationError != null)
+		{
+			gameCreationError (extendedInfo);
+			return;
+		}
+		else
+			Debug.LogError ("Create match failed: " + extendedInfo);
+	}
+
+	public void CancelActiveMatch()
+	{
+		Debug.Log ("Destroying match...");
+		// Uses myMatch from the last creation; the arrays are reset before the async destroy
+		// callback returns.
+		networkMatch.DestroyMatch (myMatch.networkId, 0, MatchDestroyed);
+
+		playerClients = new NetworkConnection[2];
+		nodeId = new int[2];
+		readyStates = new bool[2];
+
+		NetworkServer.Shutdown ();
+	}
+
+	private void MatchDestroyed(bool success, string extendedInfo)
+	{
+		Debug.Log ("Match destoyed :" + success + " because " + extendedInfo);
+	}
+
+	public void ChangeToLevelMode()
+	{
+		finalRound = false;
+		// Clients only clear finalRound; ready flags live on the server.
+		if (!iAmServer) {
+			return;
+		}
+
+		levelMode = true;
+
+		for (int i = 0; i < readyStates.Length; i++) {
+			readyStates [i] = false;
+		}
+	}
+
+	public void StartAsServer(MatchInfo matchInfo, NetworkMessageDelegate onConnected) 
+	{
+		playerClients = new NetworkConnection[2];
+		nodeId = new int[2];
+		readyStates = new bool[2];
+
+		for (int i = 0; i < readyStates.Length; i++) {
+			readyStates [i] = false;
+		}
+
+		// Listens on the match's own port, unlike the serverPort used by OnMatchCreate.
+		NetworkServer.Listen(matchInfo, matchInfo.port);
+		Utility.SetAccessTokenForNetwork(matchInfo.networkId, matchInfo.accessToken);
+
+		RegisterServerSpecificListeners ();
+
+		// The host also plays as a client through a local connection, so it receives the same
+		// messages as the remote player.
+		myClient = ClientScene.ConnectLocalServer ();
+
+		myClient.RegisterHandler (MsgType.Connect, onConnected);
+
+		iAmServer = true;
+	}
+
+
+	public void RegisterClientSpecificListeners()
+	{
+		if (waitForOthersMenu == null) {
+			waitForOthersMenu = GameObject.Find ("WaitForPlayersController");
+		}
+		WaitForPlayersController wpc = waitForOthersMenu.GetComponent<WaitForPlayersController> ();
+		// Server-to-client message IDs (248 and up) must match the IDs the server sends, e.g. 248
+		// for the other name and 249 for the scene change.
+		myClient.RegisterHandler (248, wpc.OtherPlayerNameReceived);
+		myClient.RegisterHandler (249, wpc.ChangeSceneHandler);
+		myClient.RegisterHandler (251, wpc.GameCanceled);
+
+		myClient.RegisterHandler (250, inLevelNetworkHandler.StartGameHandler);
+		myClient.RegisterHandler (252, inLevelNetworkHandler.ShipMovedEventHandler);
+		myClient.RegisterHandler (253, inLevelNetworkHandler.ShotsFiredEventHandler);
+		myClient.RegisterHandler (254, inLevelNetworkHandler.DeployDefenderUnitEventHandler);
+		// game state
+		myClient.RegisterHandler (256, inLevelNetworkHandler.ShipHitServerEventHandler);
+		// Registration order does not matter; only the ID-to-handler pairing does.
+		myClient.RegisterHandler (255, inLevelNetworkHandler.ObjectHitServerEventHandler);
+		myClient.RegisterHandler (257, inLevelNetworkHandler.SpawnBossEventHandler);
+		myClient.RegisterHandler (259, inLevelNetworkHandler.PowerupCollectedEventHandler);
+		myClient.RegisterHandler (260, inLevelNetworkHandler.PowerupSpawnedEventHandler);
+		myClient.RegisterHandler (258, inLevelNetworkHandler.DefenderShotFiredEventHandler);
+		myClient.RegisterHandler (261, inLevelNetworkHandler.SpecialAbilityEventHandler);
+		myClient.RegisterHandler (262, inLevelNetworkHandler.BossAbilityEventHandler);
+		myClient.RegisterHandler (263, inLevelNetworkHandler.DetonateStrongbombEventHandler);
+		myClient.RegisterHandler (264, inLevelNetworkHandler.FighterLaunchedEventHandler);
+		myClient.RegisterHandler (265, inLevelNetworkHandler.FighterTurnEventHandler);
+		myClient.RegisterHandler (266, inLevelNetworkHandler.SidelinerFighterSpawnEventHandler);
+		myClient.RegisterHandler (267, inLevelNetworkHandler.MiniShootersFireEventHandler);
+		myClient.RegisterHandler (268, inLevelNetworkHandler.LaserDamageAppliedEventHandler);
+		myClient.RegisterHandler (269, inLevelNetworkHandler.LaserGunActivationEventHandler);
+		myClient.RegisterHandler (270, inLevelNetworkHandler.NewTargetLockedEventHandler);
+		myClient.RegisterHandler (271, inLevelNetworkHandler.UnitDestroyedEventHandler);
+		myClient.RegisterHandler (272, inLevelNetworkHandler.WeaponSwitchEventHandler);
+		myClient.RegisterHandler (273, inLevelNetworkHandler.ResignEventHandler);
+		myClient.RegisterHandler (274, inLevelNetworkHandler.BossesListEventHandler);
+		myClient.RegisterHandler (275, inLevelNetworkHandler.UnitsAvailableEventHandler);
+		myClient.RegisterHandler (276, inLevelNetworkHandler.BuldogFireEventHandler);
+
+
+		myClient.RegisterHandler (MsgType.Error, ErrorHandler);
+		myClient.RegisterHandler (MsgType.Disconnect, ClientDisconnectHandler);
+
+	}
+
+	public void RegisterServerSpecificListeners()
+	{
+
+		// server connections
+		NetworkServer.RegisterHandler (50, ReadyToPlayHandler);
+		// Client-to-server IDs sit in the 48 to 77 range, separate from the 248+ server-to-client
+		// range.
+		NetworkServer.RegisterHandler (49, RequestOtherPlayerNameHandler);
+		NetworkServer.RegisterHandler (52, ClientLeavingHandler);
+		NetworkServer.RegisterHandler (48, JoinedMatchHandler);
+
+
+		NetworkServer.RegisterHandler (51, inLevelNetworkHandler.ClientReadyHandler);
+		NetworkServer.RegisterHandler (53, inLevelNetworkHandler.CommandToMoveShipHandler);
+		NetworkServer.RegisterHandler (54, inLevelNetworkHandler.CommandShotsFiredHandler);
+		NetworkServer.RegisterHandler (55, inLevelNetworkHandler.CommandDeployDefenderUnitHandler);
+		// game state
+		NetworkServer.RegisterHandler (57, inLevelNetworkHandler.ShipHitClientEventHandler);
+		NetworkServer.RegisterHandler (56, inLevelNetworkHandler.ObjectHitClientEventHandler);
+		NetworkServer.RegisterHandler (58, inLevelNetworkHandler.SpawnBossCommandHandler);
+		NetworkServer.RegisterHandler (60, inLevelNetworkHandler.PowerupCollectedCommandHandler);
+		NetworkServer.RegisterHandler (61, inLevelNetworkHandler.PowerupSpawnedCommandHandler);
+		NetworkServer.RegisterHandler (59, inLevelNetworkHandler.DefenderShotFiredCommandHandler);
+		NetworkServer.RegisterHandler (62, inLevelNetworkHandler.SpecialAbilityCommandHandler);
+		NetworkServer.RegisterHandler (63, inLevelNetworkHandler.BossAbilityCommandHandler);
+		NetworkServer.RegisterHandler (64, inLevelNetworkHandler.DetonateStrongbombCommandHandler);
+		NetworkServer.RegisterHandler (65, inLevelNetworkHandler.FighterLaunchedCommandHandler);
+		NetworkServer.RegisterHandler (66, inLevelNetworkHandler.FighterTurnCommandHandler);
+		NetworkServer.RegisterHandler (67, inLevelNetworkHandler.SidelinerFighterSpawnCommandHandler);
+		NetworkServer.RegisterHandler (68, inLevelNetworkHandler.MiniShootersFireCommandHandler);
+		NetworkServer.RegisterHandler (69, inLevelNetworkHandler.LaserDamageAppliedCommandHandler);
+		NetworkServer.RegisterHandler (70, inLevelNetworkHandler.LaserGunActivationCommandHandler);
+		NetworkServer.RegisterHandler (71, inLevelNetworkHandler.NewTargetLockedCommandHandler);
+		NetworkServer.RegisterHandler (72, inLevelNetworkHandler.UnitDestroyedCommandHandler);
+		NetworkServer.RegisterHandler (73, inLevelNetworkHandler.WeaponSwitchCommandHandler);
+		NetworkServer.RegisterHandler (74, inLevelNetworkHandler.ResignCommandHandler);
+		// ID 75 has no handler here, so such a message reaches no handler.
+		NetworkServer.RegisterHandler (76, inLevelNetworkHandler.UnitListCommandHandler);
+		NetworkServer.RegisterHandler (77, inLevelNetworkHandler.BuldogFireCommandHandler);
+
+		NetworkServer.RegisterHandler (MsgType.Error, ErrorHandler);
+		NetworkServer.RegisterHandler (MsgType.Disconnect, DisconnectHandler);
+		NetworkServer.RegisterHandler (MsgType.Connect, ConnectHandler);
+	}
+
+	public void ClientDisconnectHandler(NetworkMessage netMsg)
+	{
+		Debug.Log ("Netmsg:" + netMsg);
+		Debug.Log ("Netmsg class:" + netMsg.GetType ());
+		// Server would have gotten a DisconnectHandler, it's okay if we handle it here 
+		if (iAmServer)
+			return;
+		DisconnectHandler (netMsg);
+	}
+
+	private void SuccessfulClientDrop(bool success, string extendedInfo)
+	{
+		Debug.Log ("client dropped successfuly:" + success);
+	}
+
+	public void DisconnectHandler(NetworkMessage netMsg)
+	{
+		// -1 when the connection holds no slot, which on a pure client is the normal case.
+		var pointer = GetPointerForConnection(netMsg.conn);
+
+		int scene = SceneManager.GetActiveScene ().buildIndex;
+		// Build index 0 is the lobby scene; any other scene means a battle is running.
+		if(scene == 0)
+		{
+			if (pointer >= 0) {
+				Debug.Log ("Disconnected player NodeId:" + nodeId [pointer]);
+
+				// NodeID is a ushort-backed type, so the stored int is narrowed first.
+				networkMatch.DropConnection (myMatch.networkId, (NodeID)((ushort)nodeId [pointer]), 0, SuccessfulClientDrop);
+
+
+				playerClients [pointer] = null;
+				players [pointer] = null;
+
+				WaitForPlayersController wpc = waitForOthersMenu.GetComponent<WaitForPlayersController> ();
+				wpc.SetOtherName ("");
+				playerClients [pointer] = null;
+				players [pointer] = null;
+			} else {
+				// the client disconnected, and found itself...
+				WaitForPlayersController wpc = waitForOthersMenu.GetComponent<WaitForPlayersController> ();
+				wpc.GameCanceled (netMsg);
+			}
+		}
+		else
+		{
+			EventCore ec = GameObject.FindGameObjectWithTag ("EventCore").GetComponent<EventCore> ();
+			ec.OtherPlayerDisconnected ();
+		}
+	}
+
+	public void ConnectHandler(NetworkMessage netMsg)
+	{
+		int scene = SceneManager.GetActiveScene ().buildIndex;
+		if(scene == 0)
+		{
+			// Game hasn't started yet, should wait for match to create.
+		}
+		else
+		{
+			Debug.Log ("Scene !0");
+			// Puts the reconnecting connection in the first free slot; nothing happens when both
+			// are taken.
+			for (int i = 0; i < playerClients.Length; i++) {
+				if (playerClients[i] == null) {
+					Debug.Log("In if");
+					playerClients[i] = netMsg.conn;
+					break;
+				}
+
+			}
+
+			int index = GetPointerForConnection (netMsg.conn);
+
+			EventCore ec = GameObject.FindGameObjectWithTag ("EventCore").GetComponent<EventCore> ();
+			ec.PlayerReconnected ();
+		}
+	}
+
+	public void ErrorHandler(NetworkMessage netMsg)
+	{
+		NetworkSystem.ErrorMessage ourError = netMsg.ReadMessage<NetworkSystem.ErrorMessage> ();
+
+		Debug.Log("Error(" + ourError.errorCode + "):" + ourError);
+	}
+
+	public void ClientLeavingHandler(NetworkMessage netMsg)
+	{
+		WaitForPlayersController wpc = waitForOthersMenu.GetComponent<WaitForPlayersController> ();
+		wpc.SetOtherName ("");
+
+		// The name is cleared even when the connection is unknown.
+		int pointer = GetPointerForConnection (netMsg.conn);
+		if (pointer < 0)
+			return;
+		playerClients[pointer] = null;
+		players [pointer] = null;
+	}
+
+	public int GetPointerForConnection(NetworkConnection connection)
+	{
+		if (playerClients == null) {
+			return -1;
+		}
+
+		for (int i = 0; i < playerClients.Length; i++) {
+			if (playerClients [i] == null)
+				continue;
+
+			// Compared by connectionId rather than reference, so a different object for the same
+			// connection still matches.
+			if(playerClients[i].connectionId == connection.connectionId)
+			{
+				return i;
+			}
+		}
+
+		return -1;
+	}
+
+	public void ReadyToPlayHandler(NetworkMessage netMsg)
+	{
+		ReadyToPlay cmd = netMsg.ReadMessage<ReadyToPlay>();
+
+		int pointer = GetPointerForConnection (netMsg.conn);
+		// Ready messages from unseated connections are dropped rather than indexing out of range.
+		if (pointer < 0 || readyStates == null || pointer >= readyStates.Length) {
+			Debug.Log ("Ready state from unknown connection: " + netMsg.conn.connectionId);
+			return;
+		}
+		readyStates [pointer] = cmd.state;
+
+		bool bothPlayersReady = true;
+		for (int i = 0; i < playerClients.Length; i++) {
+			// An empty slot counts as not ready, so one player alone can never start the match.
+			if (playerClients [i] == null || !readyStates [i]) {
+				bothPlayersReady = false;
+				break;
+			}
+		}
+		if (bothPlayersReady) {
+			ChangeScene newCmd = new ChangeScene ();
+			newCmd.comments = "start now";
+			// 249 is handled on clients by ChangeSceneHandler.
+			NetworkServer.SendToAll (249, newCmd);
+		}
+	}
+
+	public void RequestOtherPlayerNameHandler(NetworkMessage netMsg)
+	{
+		for (int i = 0; i < playerClients.Length; i++) {
+			// Replies with the first seated player other than the sender; with two slots that is
+			// the opponent.
+			if (playerClients [i] != null && playerClients[i] != netMsg.conn) {
+				ProvideOtherPlayerName cmd = new ProvideOtherPlayerName ();
+				cmd.otherPlayerName = players [i];
+
+				netMsg.conn.Send (248, cmd);
+  
+				break;
+			}
+		}
+	}
+
+	public void JoinedMatchHandler(NetworkMessage netMsg)
+	{
+		bool handled = false;
+		ClientJoinedMatch mdg = netMsg.ReadMessage<ClientJoinedMatch> ();
+		// The loop continues after seating so every already-seated player, but not the newcomer,
+		// learns the new name.
+		for (int i = 0; i < playerClients.Length; i++) {
+
+			//player slot is empty
+			if (playerClients [i] == null && !handled) {
+				playerClients [i] = netMsg.conn;
+				nodeId [i] = mdg.nodeId;
+				players [i] = mdg.playerName;
+				handled = true;
+			}
+			//if there's someone in the slot, you should send him the new guy's name
+			else if (playerClients [i] != null) {
+				ProvideOtherPlayerName cmd = new ProvideOtherPlayerName ();
+				cmd.otherPlayerName = mdg.playerName;
+				playerClients [i].Send (248, cmd);
+			}
+		}
+		if (!handled) {
+			Debug.Log ("No player slots available???");
+		}
+
+	}
+
+	public void Quit()
+	{
+		Debug.Log ("Quit");
+		Application.Quit ();
+	}
+
+	public void PlayerReady(int playerPointer)
+	{
+		// No bounds or null check; the index must be 0 or 1 once the arrays exist.
+		readyStates [playerPointer] = true;
+	}
+}

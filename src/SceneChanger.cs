@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Menu button handlers for loading scenes and telling the network the local player is ready.
+/// </summary>
+public class SceneChanger : MonoBehaviour {
+    public enum SceneChosen { MainMenu, Level};
+
+    public void ChangeScene(int scene)
+    {
+        // Resets time scale so a scene loaded from a paused state does not start frozen.
+        Time.timeScale = 1;
+        SceneManager.LoadScene(scene);
+    }
+
+    public void ReadyForNextRound()
+    {
+        GameController gameController = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
+        ReadyToPlayEvent readyEvent = new ReadyToPlayEvent();
+        if (gameController.windowConfigurationType == GameController.WindowConfigurationType.Defender)
+            readyEvent.roleType = ReadyToPlayEvent.Role.Defender;
+        else
+            readyEvent.roleType = ReadyToPlayEvent.Role.Attacker;
+        // With no client connection the ready message is silently skipped.
+        if (gameController.networkController.myClient != null)
+            gameController.networkController.myClient.Send(51, readyEvent);
+    }
+}

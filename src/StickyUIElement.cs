@@ -1,0 +1,90 @@
+using UnityEngine;
+
+/// <summary>
+/// Runs in the editor too, so placement can be previewed there.
+/// </summary>
+[ExecuteInEditMode]
+public class StickyUIElement : MonoBehaviour {
+	
+	public RectTransform anchor;
+	
+	public float posx, posy;
+
+	public float prefferedX, prefferedY;
+
+	public bool controlx = false;
+	
+	public bool controly = false;
+
+	public FloatMode horizontalFloat;
+	public FloatMode verticalFloat;
+
+	public enum FloatMode {
+		None,
+		LessThan,
+		MoreThan
+	}
+
+	private RectTransform rt;
+
+	void Start () {
+		rt = (RectTransform)transform;
+	}
+	
+	void Update () {
+		if(anchor == null) return;
+		
+		Vector3[] fourCornersArray = new Vector3[4];
+		anchor.GetWorldCorners(fourCornersArray);
+		
+		Vector3 pos = rt.position;
+		if(controlx) {
+			if(horizontalFloat == FloatMode.None) {
+				// Corner 0 from GetWorldCorners is the bottom-left.
+				pos.x = posx + fourCornersArray[0].x;
+				rt.position = pos;
+			} else if(horizontalFloat == FloatMode.LessThan) {
+				float k = fourCornersArray[0].x + posx;
+				pos.x = k;
+				// Resets to the preferred local position first, then moves to the anchored spot
+				// only if that is further left.
+				rt.localPosition = new Vector3(prefferedX, rt.localPosition.y, rt.localPosition.z);
+				if(k < rt.position.x) {
+					rt.position = pos;
+				}
+			} else if(horizontalFloat == FloatMode.MoreThan) {
+				float k = fourCornersArray[0].x + posx;
+				pos.x = k;
+				rt.localPosition = new Vector3(prefferedX, rt.localPosition.y, rt.localPosition.z);
+				// Compares the world-space target with prefferedX, which is a local value, unlike
+				// the LessThan branch.
+				if((k > prefferedX)) {
+					rt.position = pos;
+				}
+			}
+
+		}
+		// Re-read so the vertical pass works from the position after the horizontal change.
+		pos = rt.position;
+		if(controly) {
+			if(verticalFloat == FloatMode.None) {
+				pos.y = posy + fourCornersArray[0].y;
+				rt.position = pos;
+			} else if(verticalFloat == FloatMode.LessThan) {
+				float k = fourCornersArray[0].y + posy;
+				pos.y = k;
+				rt.localPosition = new Vector3(rt.localPosition.x, prefferedY, rt.localPosition.z);
+				if(k < rt.position.y) {
+					rt.position = pos;
+				}
+			} else if(verticalFloat == FloatMode.MoreThan) {
+				float k = fourCornersArray[0].y + posy;
+				pos.y = k;
+				rt.localPosition = new Vector3(rt.localPosition.x, prefferedY, rt.localPosition.z);
+				if((k > prefferedY)) {
+					rt.position = pos;
+				}
+			}
+		}
+	}
+}

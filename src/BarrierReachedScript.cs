@@ -23,8 +23,8 @@ public class BarrierReachedScript : MonoBehaviour {
             VulnerableObject script = other.GetComponentInParent<VulnerableObject>();
 
             if (script != null) {
-                // Units of type None are destroyed without being counted.
-                if (script.objectProps.unitType != GameController.DeployableUnitType.None) {
+                // Units of type Unknown are destroyed without being counted.
+                if (script.objectProps.unitType != GameController.DeployableUnitType.Unknown) {
                     gameController.defenderScore.scoreSurvived += script.objectProps.score;
                     // The first survivor of each type creates the dictionary entry with a count of
                     // 1.

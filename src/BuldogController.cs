@@ -67,7 +67,7 @@ public class BuldogController : MonoBehaviour
 
         // The AI runs before the state switch, so a shield it raises this frame already counts
         // down this frame.
-        if (gameController.singlePlayer && gameController.windowConfigurationType == GameController.SingleplayerrConfiguration.AIDefender && state != State.Retreating)
+        if (gameController.singlePlayer && gameController.windowConfigurationType == GameController.WindowConfigurationType.Attacker && state != State.Retreating)
         {
             PerformAI();
         }

@@ -196,8 +196,8 @@ public class CollisionHandler : MonoBehaviour {
 		if (configureReport) {			
 			GameController gameController = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
 			EndGameReportController endGameReportController = gameController.endGameReportController;
-			// The final round uses its own ending type.
-			endGameReportController.ConfigureReport(gameController.networkController.finalRound ? EndGameReportController.EndingType.FinalRoundAttackerLost : EndGameReportController.EndingType.AttackerLost, string.Empty);
+			// The final round reports as round two.
+			endGameReportController.ConfigureReport(gameController.networkController.finalRound ? EndGameReportController.EndingType.RoundTwoNormal : EndGameReportController.EndingType.RoundOneNormal, string.Empty);
 		}
 	}
 

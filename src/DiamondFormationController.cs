@@ -93,7 +93,7 @@ public class DiamondFormationController : MonoBehaviour
             if (retreating) {
                 UpdateRetreat();
             } else {
-                if (gameController.singlePlayer && gameController.windowConfigurationType == GameController.SingleplayerrConfiguration.AIDefender) 
+                if (gameController.singlePlayer && gameController.windowConfigurationType == GameController.WindowConfigurationType.Attacker) 
                 {
                     PerformAI();
                 }

@@ -25,8 +25,8 @@ public class EventCore : MonoBehaviour {
 
 	/// <summary>
 	/// Local codes for events that are queued under a code other than the one they are sent with.
-	/// They start at 255 so they can be kept apart from the EventType values used for the rest; a
-	/// new code must not clash with any EventType or GameMessages value.
+	/// They start at 255 so they can be kept apart from the client-side MyMessageType ids (48 to 77)
+	/// used for the rest; a new code must not clash with any of those.
 	/// </summary>
 	private const short LOCAL_OBJECT_HIT = 255;
 	private const short LOCAL_SHIP_HIT = 256;
@@ -112,7 +112,7 @@ public class EventCore : MonoBehaviour {
 		startEvent.roleType = ReadyToPlayEvent.Role.Whatever;
 		startEvent.guid = guid;
 		PopulateBattlePlan(startEvent);
-		dispatcher.DispatchEvent((short)EventType.READY_TO_PLAY, startEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.ClientReady, startEvent);
 	}
 
 	/// <summary>
@@ -201,12 +201,12 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Fail to get object that hit the ship - " + shipHitEvent.objectName);
 			}
 			break;
-		case (short)EventType.DEPLOY_DEFENDER_UNIT:
+		case (short)MyMessageType.DeployDefenderUnitClientEvent:
 			DeployDefenderUnit defenderEvent = (DeployDefenderUnit)postponedEvent.actualEvent;
 			Debug.Log("Deploy " + defenderEvent.unitType + " unit with seed:" + defenderEvent.groupSeed);
 			gameController.DeployDefenderUnit(defenderEvent.unitType, defenderEvent.unitPosition, defenderEvent.groupSeed, true, delta, defenderEvent.extraParams);
 			break;
-		case (short)EventType.SHOTS_FIRED:
+		case (short)MyMessageType.ShotsFiredClientEvent:
 			ShotsFiredEvent shotsFiredEvent = (ShotsFiredEvent)postponedEvent.actualEvent;
 			shipControls.FireMainGunOnce(shotsFiredEvent.shipPosition, shotsFiredEvent.shotSeed, delta);
 			break;
@@ -256,22 +256,22 @@ public class EventCore : MonoBehaviour {
 			GameObject go = GameObject.Find(fireDefenderWeapon.unitName);
 			go.SendMessage("Shoot", new BulletSpawnData(fireDefenderWeapon.bulletSeed, gameController.clock.GetNow().Distance(postponedEvent.triggerAt)), SendMessageOptions.DontRequireReceiver) ;
 			break;
-		case (short)EventType.SPECIAL_ABILITY:
+		case (short)MyMessageType.SpecialAbilityCommand:
 			SpecialAbilityCommand specialAbilityCommand = (SpecialAbilityCommand)postponedEvent.actualEvent;
 			saController.UseSA (specialAbilityCommand, gameController.clock.GetNow().Distance(postponedEvent.triggerAt));
 			break;
-		case (short)EventType.BOSS_ABILITY:
+		case (short)MyMessageType.BossAbilityCommand:
 			BossAbilityCommand bossAbilityCommand = (BossAbilityCommand)postponedEvent.actualEvent;
 			saController.UseBossAbility (bossAbilityCommand, gameController.clock.GetNow().Distance(postponedEvent.triggerAt));
 			break;
-		case (short)EventType.BOMB_DETONATED:
+		case (short)MyMessageType.DetonateStrongbombCommand:
 			DetonateStrongBomb detonateBombEvent = (DetonateStrongBomb)postponedEvent.actualEvent;
 			GameObject sb = GameObject.Find(detonateBombEvent.sbName);
 			if (sb != null) {
 				sb.GetComponent<StrongbombController>().Detonate(detonateBombEvent.position, detonateBombEvent.sbName);
 			}
 			break;
-		case (short)EventType.FIGHTER_LAUNCHED:
+		case (short)MyMessageType.FighterLaunchCommand:
 			FighterLaunched fighterLaunchedEvent = (FighterLaunched)postponedEvent.actualEvent;
 			// The launcher object is cached by name, so repeated launches from the same launcher
 			// do not call GameObject.Find each time. A null result is cached as well.
@@ -289,7 +289,7 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Could not find fighter launcher with name:" + fighterLaunchedEvent.launcherName);
 			}
 			break;
-		case (short)EventType.FIGHTER_TURN:
+		case (short)MyMessageType.FighterTurnCommand:
 			FighterTurn fighterTurn = (FighterTurn)postponedEvent.actualEvent;
 			GameObject fighterObject = GameObject.Find(fighterTurn.unitName);
 			if(fighterObject != null)
@@ -301,7 +301,7 @@ public class EventCore : MonoBehaviour {
 				fighterObject.transform.position = fighterTurn.position;
 			}
 			break;
-		case (short)EventType.SIDELINER_SPAWN_FIGHTER:
+		case (short)MyMessageType.SidelinerFighterSpawnCommand:
 			SpawnSidelinerFighter sidelinerFighter = (SpawnSidelinerFighter)postponedEvent.actualEvent;
 			if(sidelinerFighterGroupName != sidelinerFighter.launcherName)
 			{
@@ -317,7 +317,7 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Could not find sideliner fighter launcher with name:" + sidelinerFighter.launcherName);
 			}
 			break;
-		case (short)EventType.MINISHOOTER_FIRE:
+		case (short)MyMessageType.MiniShootersFireCommand:
 			MiniShootersFireCommand miniShootersFireCommand = (MiniShootersFireCommand)postponedEvent.actualEvent;
 			GameObject miniShooter = GameObject.Find(miniShootersFireCommand.launcherName);
 			if (miniShooter != null)
@@ -329,7 +329,7 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Could not find mini shooter fighter with name:" + miniShootersFireCommand.launcherName);
 			}
 			break;
-		case (short)EventType.BULLDOG_FIRE:
+		case (short)MyMessageType.BuldogFireCommand:
 			BuldogFireCommand buldogFireCommand = (BuldogFireCommand)postponedEvent.actualEvent;
 			GameObject buldog = GameObject.FindGameObjectWithTag("Buldog");
 			if (buldog != null)
@@ -341,7 +341,7 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Could not find buldog:" + buldogFireCommand.launcherName);
 			}
 			break;
-		case (short)EventType.LASER_DAMAGE_APPLIED:
+		case (short)MyMessageType.LaserDamageAppliedCommand:
 			LaserDamageApplied laserDamageApplied = (LaserDamageApplied)postponedEvent.actualEvent;
 			GameObject target = GameObject.Find(laserDamageApplied.objectName);
 			if (target != null)
@@ -353,14 +353,14 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Could not find " + laserDamageApplied.objectName + " to apply laser damage");
 			}
 			break;
-		case (short)EventType.LASER_GUN_ACTIVATION:
+		case (short)MyMessageType.LaserGunActivationCommand:
 			LaserGunActivation laserGunActivation = (LaserGunActivation)postponedEvent.actualEvent;
 			if (laserGunActivation.activeValue)
 				shipControls.currentWeaponry.ShootMain(Vector3.zero, string.Empty, true, gameController.clock.GetNow().Distance(postponedEvent.triggerAt));
 			else
 				shipControls.currentWeaponry.StopShootMain(Vector3.zero, true, gameController.clock.GetNow().Distance(postponedEvent.triggerAt));
 			break;
-		case (short)EventType.NEW_TARGET_LOCKED:
+		case (short)MyMessageType.NewTargetLockedCommand:
 			NewTargetLocked newTargetLocked = (NewTargetLocked)postponedEvent.actualEvent;
 			GameObject locked;
 			// An empty target name means the lock is cleared: null is passed on and no search is
@@ -375,7 +375,7 @@ public class EventCore : MonoBehaviour {
 			}
 			beamController.LockTargetOnObject (locked, gameController.clock.GetNow().Distance(postponedEvent.triggerAt));
 			break;
-		case (short)EventType.UNIT_DESTROYED:
+		case (short)MyMessageType.UnitDestroyedCommand:
 			UnitDestroyed unitDestroyed = (UnitDestroyed)postponedEvent.actualEvent;
 			GameObject destroyedUnit = GameObject.Find(unitDestroyed.objectName);
 			if (destroyedUnit != null)
@@ -387,7 +387,7 @@ public class EventCore : MonoBehaviour {
 				Debug.Log ("Destroyed unit not found!");
 			}
 			break;
-		case (short)EventType.SWITCH_WEAPON:
+		case (short)MyMessageType.WeaponSwitchCommand:
 			SwitchWeapon switchWeapon = (SwitchWeapon)postponedEvent.actualEvent;
 			// Each branch turns the current weapon off before it is replaced, so only one weapon
 			// is ever switched on. An unknown value leaves the weapon as it was.
@@ -406,12 +406,12 @@ public class EventCore : MonoBehaviour {
 				shipControls.currentWeaponry.SwitchWeaponOn ();
 			}
 			break;
-		case (short)GameMessages.BossesList:
+		case (short)MyMessageType.BossesListCommand:
 			Debug.Log("And applying info");
 			BossesList bossesList = (BossesList)postponedEvent.actualEvent;
 			gameController.worldMover.SelectBosses(bossesList);
 			break;
-		case (short)GameMessages.UnitsAvailable:
+		case (short)MyMessageType.UnitListCommand:
 			UnitsAvailable unitsAvailable = (UnitsAvailable)postponedEvent.actualEvent;
 			gameController.UpdateDeployables(unitsAvailable);
 			break;
@@ -500,7 +500,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.SPECIAL_ABILITY;
+		postponedEvent.eventType = (short)MyMessageType.SpecialAbilityCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -509,7 +509,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.BOSS_ABILITY;
+		postponedEvent.eventType = (short)MyMessageType.BossAbilityCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -526,7 +526,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.BOMB_DETONATED;
+		postponedEvent.eventType = (short)MyMessageType.DetonateStrongbombCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -535,7 +535,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.FIGHTER_LAUNCHED;
+		postponedEvent.eventType = (short)MyMessageType.FighterLaunchCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -544,7 +544,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.FIGHTER_TURN;
+		postponedEvent.eventType = (short)MyMessageType.FighterTurnCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -553,7 +553,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.SIDELINER_SPAWN_FIGHTER;
+		postponedEvent.eventType = (short)MyMessageType.SidelinerFighterSpawnCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -562,7 +562,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.MINISHOOTER_FIRE;
+		postponedEvent.eventType = (short)MyMessageType.MiniShootersFireCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -571,7 +571,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.BULLDOG_FIRE;
+		postponedEvent.eventType = (short)MyMessageType.BuldogFireCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -580,7 +580,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.LASER_DAMAGE_APPLIED;
+		postponedEvent.eventType = (short)MyMessageType.LaserDamageAppliedCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -589,7 +589,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.LASER_GUN_ACTIVATION;
+		postponedEvent.eventType = (short)MyMessageType.LaserGunActivationCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -598,7 +598,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.NEW_TARGET_LOCKED;
+		postponedEvent.eventType = (short)MyMessageType.NewTargetLockedCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -607,7 +607,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.UNIT_DESTROYED;
+		postponedEvent.eventType = (short)MyMessageType.UnitDestroyedCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -619,7 +619,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.SHOTS_FIRED;
+		postponedEvent.eventType = (short)MyMessageType.ShotsFiredClientEvent;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -628,7 +628,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.DEPLOY_DEFENDER_UNIT;
+		postponedEvent.eventType = (short)MyMessageType.DeployDefenderUnitClientEvent;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -637,7 +637,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)EventType.SWITCH_WEAPON;
+		postponedEvent.eventType = (short)MyMessageType.WeaponSwitchCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -649,7 +649,7 @@ public class EventCore : MonoBehaviour {
 		// This event carries no time of its own and is stamped with "now", so AddOrExecuteEvent
 		// always runs it right away.
 		postponedEvent.triggerAt = clock.GetNow();
-		postponedEvent.eventType = (short)GameMessages.BossesList;
+		postponedEvent.eventType = (short)MyMessageType.BossesListCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -658,7 +658,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = clock.GetNow();
-		postponedEvent.eventType = (short)GameMessages.UnitsAvailable;
+		postponedEvent.eventType = (short)MyMessageType.UnitListCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -706,47 +706,47 @@ public class EventCore : MonoBehaviour {
 	 */
 	public void SendEventToOthers(ShipMovedEvent eventToSend)
 	{
-		dispatcher.DispatchEvent((short)EventType.SHIP_MOVED, eventToSend);
+		dispatcher.DispatchEvent((short)MyMessageType.ShipMovedClientEvent, eventToSend);
 	}
 
 	public void SendEventToOthers(ShotsFiredEvent eventToSend)
 	{
-		dispatcher.DispatchEvent((short)EventType.SHOTS_FIRED, eventToSend);
+		dispatcher.DispatchEvent((short)MyMessageType.ShotsFiredClientEvent, eventToSend);
 	}
 	
 	public void SendEventToOthers(DeployDefenderUnit eventToSend)
 	{
-		dispatcher.DispatchEvent((short)EventType.DEPLOY_DEFENDER_UNIT, eventToSend);
+		dispatcher.DispatchEvent((short)MyMessageType.DeployDefenderUnitClientEvent, eventToSend);
 	}
 
 	public void SendEventToOthers(ObjectHitEvent objectHitEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.OBJECT_HIT, objectHitEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.ObjectHitClientEvent, objectHitEvent);
 	}
 
 	public void SendEventToOthers(ShipHitEvent shipHitEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.SHIP_HIT, shipHitEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.ShipHitClientEvent, shipHitEvent);
 	}
 
 	public void SendEventToOthers(SpawnBoss spawnBossEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.SPAWN_BOSS, spawnBossEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.SpawnBossCommand, spawnBossEvent);
 	}
 
 	public void SendEventToOthers(PowerUpCollected gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.POWER_UP_COLLECTED, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.PowerUpCollectedCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(PowerupSpawned gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.POWERUP_SPAWNED, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.PowerUpSpawnedCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(FireDefenderWeapon gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.FIRE_DEFENDER_WEAPON, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.DefenderShotFiredCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(SpecialAbilityCommand gameEvent)
@@ -755,84 +755,84 @@ public class EventCore : MonoBehaviour {
 		// both sides use the same effectiveTime. For the other send-only events, the local effect
 		// happens somewhere else.
 		EnqueueEventForLater (gameEvent);
-		dispatcher.DispatchEvent((short)EventType.SPECIAL_ABILITY, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.SpecialAbilityCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(BossAbilityCommand gameEvent)
 	{
 		EnqueueEventForLater (gameEvent);
-		dispatcher.DispatchEvent((short)EventType.BOSS_ABILITY, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.BossAbilityCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(DetonateStrongBomb gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.BOMB_DETONATED, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.DetonateStrongbombCommand, gameEvent);
 		EnqueueEventForLater(gameEvent);
 	}
 
 	public void SendEventToOthers(FighterLaunched gameEvent)
 	{
 		EnqueueEventForLater(gameEvent);
-		dispatcher.DispatchEvent((short)EventType.FIGHTER_LAUNCHED, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.FighterLaunchCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(FighterTurn gameEvent)
 	{
 		EnqueueEventForLater(gameEvent);
-		dispatcher.DispatchEvent((short)EventType.FIGHTER_TURN, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.FighterTurnCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(SpawnSidelinerFighter gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.SIDELINER_SPAWN_FIGHTER, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.SidelinerFighterSpawnCommand, gameEvent);
 		EnqueueEventForLater(gameEvent);
 	}
 
 	public void SendEventToOthers(MiniShootersFireCommand gameEvent)
 	{
 		EnqueueEventForLater(gameEvent);
-		dispatcher.DispatchEvent((short)EventType.MINISHOOTER_FIRE, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.MiniShootersFireCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(BuldogFireCommand gameEvent)
 	{
 		EnqueueEventForLater(gameEvent);
-		dispatcher.DispatchEvent((short)EventType.BULLDOG_FIRE, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.BuldogFireCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(LaserDamageApplied gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.LASER_DAMAGE_APPLIED, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.LaserDamageAppliedCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(LaserGunActivation gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.LASER_GUN_ACTIVATION, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.LaserGunActivationCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(NewTargetLocked gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.NEW_TARGET_LOCKED, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.NewTargetLockedCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(UnitDestroyed gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.UNIT_DESTROYED, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.UnitDestroyedCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(SwitchWeapon gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.SWITCH_WEAPON, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.WeaponSwitchCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(Resign gameEvent)
 	{
-		dispatcher.DispatchEvent((short)EventType.RESIGN, gameEvent);
+		dispatcher.DispatchEvent((short)MyMessageType.ResignCommand, gameEvent);
 	}
 	    
 	public void SendEventToOthers(UnitsAvailable gameEvent)
 	{
-	    dispatcher.DispatchEvent((short)GameMessages.UnitsAvailable, gameEvent);
+	    dispatcher.DispatchEvent((short)MyMessageType.UnitListCommand, gameEvent);
 	}
 
 	public void OtherPlayerDisconnected()

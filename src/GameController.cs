@@ -489,9 +489,9 @@ public class GameController : MonoBehaviour
         }
 
         GameController gameController = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
-        // finalRound decides whether the ending reads as a win or a loss; a forfeit overrides
+        // finalRound decides whether the ending reads as round two or round one; a forfeit overrides
         // both.
-        EndGameReportController.EndingType winType = gameController.networkController.finalRound ? EndGameReportController.EndingType.Win : EndGameReportController.EndingType.Lose;
+        EndGameReportController.EndingType winType = gameController.networkController.finalRound ? EndGameReportController.EndingType.RoundTwoNormal : EndGameReportController.EndingType.RoundOneNormal;
 
         if (forfeit)
         {
@@ -755,7 +755,7 @@ public class GameController : MonoBehaviour
             // Game ended, attacker won
             GetComponent<EndGameSequence>().state = EndGameSequence.State.AttackerWon;
             audioController.SwitchMusic(AudioController.MusicType.None, false);
-            endGameReportController.ConfigureReport(networkController.finalRound ? EndGameReportController.EndingType.Win : EndGameReportController.EndingType.Lose, string.Empty);
+            endGameReportController.ConfigureReport(networkController.finalRound ? EndGameReportController.EndingType.RoundTwoNormal : EndGameReportController.EndingType.RoundOneNormal, string.Empty);
 
         }
         else

@@ -34,10 +34,11 @@ public class GameSpecificData
 
         try
         {
-            FileStream file = File.Open(Application.persistentDataPath + "/gameSettings.gs", FileMode.OpenOrCreate);
-            GameSpecificData data = (GameSpecificData)bf.Deserialize(file);
-            file.Close();
-            return data;
+            // Closed on every path: a handle left open by the failed read would block the next Save.
+            using (FileStream file = File.Open(Application.persistentDataPath + "/gameSettings.gs", FileMode.OpenOrCreate))
+            {
+                return (GameSpecificData)bf.Deserialize(file);
+            }
         }
         catch (Exception)
         {

@@ -68,8 +68,8 @@ public class HeavyCruiserFormationController : MonoBehaviour {
 			if (retreating) {
 				UpdateRetreat();
 			} else {
-				// Local AI only drives the formation in single player on a single window.
-				if (gameController.singlePlayer && gameController.windowConfigurationType == GameController.WindowConfigurationType.Single) {
+				// Local AI only drives the formation in single player when the player is the attacker.
+				if (gameController.singlePlayer && gameController.windowConfigurationType == GameController.WindowConfigurationType.Attacker) {
 					PerformAI();
 				}
 				UpdateShooting();

@@ -270,11 +270,11 @@ public class LaserBossController : BossController
         {
             return;
         }
-        // The AI only runs in single player with no window configuration, and not while the boss
+        // The AI only runs in single player when the player is the attacker, and not while the boss
         // is temporarily invulnerable.
         if (!vulnerableElement.temporaryInvulnerability)
         {
-            if (gameController.singlePlayer && gameController.windowConfigurationType == GameController.WindowConfigurationType.none)
+            if (gameController.singlePlayer && gameController.windowConfigurationType == GameController.WindowConfigurationType.Attacker)
             {
                 PerformAI();
             }

@@ -206,8 +206,8 @@ public class LaserBossSAController : MonoBehaviour{
         BossAbilityCommand com = new BossAbilityCommand();
         com.effectiveTime = gameController.clock.GetNow().AddSeconds(gameController.networkController.defenderDelay * 2.0f);
         com.bossType = GameController.BossType.LaserBoss;
-        // Any gun state other than Off sends a stop order.
-        if (bossController.gunState == LaserBossController.FrontGunState.Off)
+        // Any gun state other than Idle sends a stop order.
+        if (bossController.gunState == LaserBossController.FrontGunState.Idle)
             com.saCode = saCode_ShootMainGun;
         else
             com.saCode = saCode_StopShootMainGun;

@@ -121,9 +121,9 @@ public class LaserDroneController : MonoBehaviour
         if (vulnerableObject.destroyed)
             return;
 
-        // The drone steers itself only in single player with the Arcade visual style, and stops
+        // The drone steers itself only in single player when the player is the attacker, and stops
         // doing so once it retreats.
-        if (gameController.singlePlayer && gameController.windowConfigurationType == GameController.VisualStyles.Arcade && state != State.Retreating)
+        if (gameController.singlePlayer && gameController.windowConfigurationType == GameController.WindowConfigurationType.Attacker && state != State.Retreating)
             PerformAI();
 
         switch (state)

@@ -170,51 +170,6 @@ public class ShipMovedClientEvent : MessageBase
     }
 }
 
-public class ShipMovedEvent : MessageBase
-{
-    public int minutesEffective;
-    public float secondsEffective;
-    public Vector2 targetInPlane; 
-
-    public ShipMovedEvent()
-    {
-    }
-
-    public Timestamp effectiveTime
-    {
-        get { return new Timestamp { minutes = minutesEffective, seconds = secondsEffective } ; }
-        set
-        {
-            if (value == null)
-            {
-                minutesEffective = 0;
-                secondsEffective = 0;
-            }
-            else
-            {
-                minutesEffective = value.minutes;
-                secondsEffective = value.seconds;
-            }
-        }
-    }
-
-    public override void Serialize(NetworkWriter writer)
-    {
-        writer.WritePackedUInt32((uint)minutesEffective);
-        writer.Write(secondsEffective);
-        // Unlike ShipMovedClientEvent, this server event sends the target as a full Vector2 of two
-        // floats, so client and server payloads for a move differ in size and layout.
-        writer.Write(targetInPlane);
-    }
-
-    public override void Deserialize(NetworkReader reader)
-    {
-        minutesEffective = (int) reader.ReadPackedUInt32();
-        secondsEffective = reader.ReadSingle();
-        targetInPlane = reader.ReadVector2();
-    }
-}
-
 public class ShotsFiredClientEvent : MessageBase
 {
     public int minutesEffective;
@@ -478,61 +433,6 @@ public class ObjectHitClientEvent : MessageBase
 }
 
 
-public class ObjectHitEvent : MessageBase
-{
-    public int minutesEffective;
-    public float secondsEffective;
-    public string objectName;
-    public Vector3 hitPosition; // position where it has been hit
-    public Vector3 hitVelocity;
-
-    // Specific to arrows and laser
-    public string shotSeed; 
-
-    public ObjectHitEvent()
-    {
-    }
-
-    public Timestamp effectiveTime
-    {
-        get { return new Timestamp { minutes = minutesEffective, seconds = secondsEffective }; }
-        set
-        {
-            if (value == null)
-            {
-                minutesEffective = 0;
-                secondsEffective = 0;
-            }
-            else
-            {
-                minutesEffective = value.minutes;
-                secondsEffective = value.seconds;
-            }         
-        }
-    }
-
-    public override void Serialize(NetworkWriter writer)
-    {
-        writer.WritePackedUInt32((uint)minutesEffective);
-        writer.Write(secondsEffective);
-        writer.Write(objectName);
-        writer.Write(hitPosition);
-        writer.Write(hitVelocity);
-        writer.Write(shotSeed);
-    }
-
-    public override void Deserialize(NetworkReader reader)
-    {
-        minutesEffective = (int)reader.ReadPackedUInt32();
-        secondsEffective = reader.ReadSingle();
-        objectName = reader.ReadString();
-        hitPosition = reader.ReadVector3();
-        hitVelocity = reader.ReadVector3();
-        shotSeed = reader.ReadString();
-    }
-}
-
-
 public class ShipHitClientEvent : MessageBase
 {
     public int minutesEffective;
@@ -546,56 +446,6 @@ public class ShipHitClientEvent : MessageBase
     public float damages; // amount of damage caused in 20mn timescale
 
     public ShipHitClientEvent()
-    {
-    }
-
-    public Timestamp effectiveTime
-    {
-        get { return new Timestamp { minutes = minutesEffective, seconds = secondsEffective }; }
-        set
-        {
-            if (value == null)
-            {
-                minutesEffective = 0;
-                secondsEffective = 0;
-            }
-            else
-            {
-                minutesEffective = value.minutes;
-                secondsEffective = value.seconds;
-            }
-        }
-    }
-
-    public override void Serialize(NetworkWriter writer)
-    {
-        writer.WritePackedUInt32((uint)minutesEffective);
-        writer.Write(secondsEffective);
-        writer.Write(shipName);
-        writer.Write(position);
-        writer.Write(damages);
-    }
-
-    public override void Deserialize(NetworkReader reader)
-    {
-        minutesEffective = (int)reader.ReadPackedUInt32();
-        secondsEffective = reader.ReadSingle();
-        shipName = reader.ReadString();
-        position = reader.ReadVector3();
-        damages = reader.ReadSingle();
-    }
-}
-
-public class ShipHitEvent : MessageBase
-{
-    public int minutesEffective;
-    public float secondsEffective;
-    public string shipName; // Which ship was hit
-
-    public Vector3 position; // defended ship position
-    public float damages; // amount of damage caused in 20 mn timescale
-
-    public ShipHitEvent()
     {
     }
 
@@ -1455,42 +1305,6 @@ public class PowerUpSpawnedCommand : MessageBase
     }
 }
 
-/// <summary>
-/// Bosses must be sent their target when computing autotargeting.
-/// This historical structure has been dropped since it was using a gameobject reference
-/// to play on the AI unit behaviour and hence was emiting game objects instances which
-/// when serialized are not anymore synchronized between all instances.
-/// this requires computing the target any time the load brings back the missile
-/// and hence is generating errors.
-/// since the concept of missile needs changing here anyway, I am keeping it but under the
-/// concept of special ability code.
-/// </summary>
-public class BossAbilityCommand : MessageBase
-{
-    public int bossAbilityCode;
-    public string targetName;
-
-    public BossAbilityCommand()
-    {
-    }
-
-    /// <summary>
-    /// The ability code is packed and the target is sent by name, so the receiver looks up the
-    /// target by name in its own scene.
-    /// </summary>
-    public override void Serialize(NetworkWriter writer)
-    {
-        writer.WritePackedUInt32((uint) bossAbilityCode);
-        writer.Write(targetName);
-    }
-
-    public override void Deserialize(NetworkReader reader)
-    {
-        bossAbilityCode = (int) reader.ReadPackedUInt32();
-        targetName = reader.ReadString();
-    }
-}
-
 public class BossAbilityEvent : MessageBase
 {
     public int bossAbilityCode;
@@ -1964,57 +1778,6 @@ public class UnitListCommand : MessageBase
 
     public override void Deserialize(NetworkReader reader)
     {
-    }
-}
-
-/// <summary>
-/// Command sent by a client when a buldog has fired on a battleship.
-/// </summary>
-public class BuldogFireCommand : MessageBase
-{
-    /// <summary>
-    /// Effective time appears useless here since a client processes a command
-    /// only after receiving the server event anyway.
-    /// </summary>
-public int minutesEffective;
-    public float secondsEffective;
-
-    public Vector3 position; // Contains the remote ship position for the appraisal of the shooting
-
-public BuldogFireCommand()
-    { 
-    }
-
-    public Timestamp effectiveTime
-    {
-        get { return new Timestamp { minutes = minutesEffective, seconds = secondsEffective }; }
-        set
-        {
-            if (value == null)
-            {
-                minutesEffective = 0;
-                secondsEffective = 0;
-            }
-            else
-            {
-                minutesEffective = value.minutes;
-                secondsEffective = value.seconds;
-            }
-        }
-    }
-
-    public override void Serialize(NetworkWriter writer)
-    {
-        writer.WritePackedUInt32((uint)minutesEffective);
-        writer.Write(secondsEffective);
-        writer.Write(position);
-    }
-
-    public override void Deserialize(NetworkReader reader)
-    {
-        minutesEffective = (int)reader.ReadPackedUInt32();
-        secondsEffective = reader.ReadSingle();
-        position = reader.ReadVector3();
     }
 }
 

@@ -117,7 +117,7 @@ public class SimpleBossController : BossController
         }
         if (!vulnerableElement.temporaryInvulnerability)
         {
-            if(gameController.singlePlayer && gameController.windowConfigurationType == GameController.WindowConfigurationType.none)
+            if(gameController.singlePlayer && gameController.windowConfigurationType == GameController.WindowConfigurationType.Attacker)
             {
                 PerformAI();
             }

@@ -69,7 +69,8 @@ public class StartMenuController : MonoBehaviour {
 	}
 	
 	public void GameDataUpdated() {
-		pilotName.text = psd.playerName;
+		// Reads the field: with no pilot yet, reading psd would set it again and recurse.
+		if(_psd != null) pilotName.text = _psd.playerName;
 	}
 
 	public void GoToMultiplayer() {

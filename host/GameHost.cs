@@ -213,7 +213,7 @@ public class GameHost
 			else if (c is Slider slider) parts.Add("value=" + slider.value.ToString(CultureInfo.InvariantCulture));
 			else if (c is Toggle toggle) parts.Add(toggle.isOn ? "on" : "off");
 			else if (c is Dropdown dropdown) parts.Add("selected=" + dropdown.value + (dropdown.options.Count > dropdown.value ? " \"" + dropdown.options[dropdown.value].text + "\"" : ""));
-			else if (c is Button button) parts.Add((button.interactable ? "button" : "button(disabled)") + " \"" + button.GetComponentInChildren<Text>()?.text + "\"");
+			else if (c is Button button) parts.Add((button.interactable ? "button" : "button(disabled)") + " \"" + button.GetComponentInChildren<Text>(true)?.text + "\"");
 			else if (c is AudioSource audio) parts.Add("audio clip=" + (audio.clip == null ? "none" : audio.clip.name) + " volume=" + audio.volume.ToString("0.00", CultureInfo.InvariantCulture) + (audio.isPlaying ? " playing" : ""));
 		}
 		return string.Join(" ", parts);
@@ -248,7 +248,12 @@ public class GameHost
 		while (!Quit)
 		{
 			string line;
-			while (!Waiting && lines.TryTake(out line)) Execute(line);
+			if (!Waiting && lines.TryTake(out line))
+			{
+				// A command, then a moment for the game to answer before the next, as a person types.
+				waitUntil = frame + 2;
+				Execute(line);
+			}
 			if (lines.IsCompleted && !Waiting && timers.Count == 0) break;
 			Step();
 			int sleep = (int)(frame * FrameTime * 1000 - clock.ElapsedMilliseconds);

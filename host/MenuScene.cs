@@ -6,7 +6,7 @@ using static Parts;
 /// The menu scene (build index 0): the objects its scripts look up by tag, name or path, or reference
 /// from their fields, with those fields set as the editor would.
 /// </summary>
-public static class MenuScene
+public static partial class MenuScene
 {
 	public static void Build()
 	{
@@ -52,8 +52,8 @@ public static class MenuScene
 		Button("BattlePlanner", main.transform, Swap(planner, main));
 		Button("Audio", main.transform, Swap(audioMenu, main));
 		Button("Quit", main.transform, start.Quit);
-		Button("Back", planner.transform, Swap(main, planner));
-		Button("Back", multiplayer.transform, Swap(main, multiplayer));
+		Planner(planner, main);
+		Lobby(multiplayer, main, networkController);
 
 		// New pilot: a name field, OK, and the known pilots as a list of buttons.
 		var pilotWindow = newPilot.GetComponent<NewPilotWindowController>();

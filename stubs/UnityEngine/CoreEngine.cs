@@ -183,6 +183,7 @@ namespace UnityEngine
 		internal readonly MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal float resumeAt = float.MinValue;
+		internal int yieldFrame = -1;
 		internal bool endOfFrame, done;
 		internal Coroutine waitFor;
 
@@ -227,7 +228,7 @@ namespace UnityEngine
 				if (co.done || co.endOfFrame != endOfFrame) continue;
 				if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
 				if (co.waitFor != null && !co.waitFor.done) continue;
-				if (Time.time < co.resumeAt) continue;
+				if (Time.time < co.resumeAt || !endOfFrame && co.yieldFrame == Time.frameCount) continue;
 				Advance(co);
 			}
 			all.RemoveAll(c => c.done);
@@ -248,6 +249,8 @@ namespace UnityEngine
 				if (!more) { co.stack.Pop(); continue; }
 				object y = top.Current;
 				if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
+				// What yields in a frame resumes in a later one.
+				co.yieldFrame = Time.frameCount;
 				if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
 				else if (y is WaitForEndOfFrame) co.endOfFrame = true;
 				else if (y is Coroutine other) co.waitFor = other;

@@ -34,6 +34,7 @@ public class GameHost
 	public void Start()
 	{
 		Engine.Reset();
+		Assets.Create();
 		Debug.sink = output.WriteLine;
 		SceneManager.Register("menuScene", MenuScene.Build);
 		SceneManager.Register("levelScene", LevelScene.Build);
@@ -159,12 +160,8 @@ public class GameHost
 	{
 		if (!target.activeInHierarchy) { output.WriteLine(Path(target) + " is not shown"); return; }
 		Button button = target.GetComponent<Button>();
-		if (button != null)
-		{
-			if (!button.interactable) output.WriteLine(Path(target) + " is not interactable");
-			button.Press();
-			return;
-		}
+		if (button != null && !button.interactable) output.WriteLine(Path(target) + " is not interactable");
+		// As Unity does, every click handler on the object gets the click (a button presses itself).
 		var data = new PointerEventData { position = Input.mousePosition };
 		foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
 	}
@@ -180,14 +177,21 @@ public class GameHost
 		}));
 	}
 
-	/// <summary>drag FROM TO: begin, drag and end on the source, drop on the target, with the pointer over the target.</summary>
+	/// <summary>
+	/// drag FROM TO: begin, drag and end on the source, drop on the target. Onto a drop target the pointer is at the
+	/// mouse position; onto anything else (a place in a row) it is carried from FROM to just past TO's middle.
+	/// </summary>
 	void Drag(string[] args)
 	{
 		string[] paths = string.Join(" ", args.Skip(1)).Split(' ');
 		GameObject from = Resolve(paths[0]), to = Resolve(paths[1]);
 		var data = new PointerEventData { position = Input.mousePosition, pointerDrag = from };
+		bool carried = to.GetComponents<IDropHandler>().Length == 0;
+		Vector3 start = from.transform.position, end = to.transform.position;
+		if (carried) data.position = start;
 		foreach (IPointerDownHandler h in from.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
 		foreach (IBeginDragHandler h in from.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
+		if (carried) data.position = end + (end - start).normalized;
 		foreach (IDragHandler h in from.GetComponents<IDragHandler>()) h.OnDrag(data);
 		foreach (IDropHandler h in to.GetComponents<IDropHandler>()) h.OnDrop(data);
 		foreach (IEndDragHandler h in from.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);

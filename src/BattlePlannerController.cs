@@ -73,7 +73,7 @@ public class BattlePlannerController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Set by any edit and cleared by save, delete or a completed load; while set, switching
+	/// Set by any edit and cleared by save, delete, leaving or a completed load; while set, switching
 	/// presets or leaving opens the save dialogue.
 	/// </summary>
 	private bool changes = false;
@@ -176,8 +176,8 @@ public class BattlePlannerController : MonoBehaviour {
 		newUnitChoiceController.unitData = deployableUnit;
 		newUnitChoiceController.Init();
 				
-		// Both aircraft launchers and turrets go to the land list; a group not listed here leaves
-		// the control without a parent.
+		// Both aircraft launchers and turrets go to the land list; a group not listed here is not
+		// offered.
 		switch(deployableUnit.group) {
 			case DeployableElement.UnitGroup.AircraftLaunchers:
 				newUnitChoice.transform.SetParent(landUnitList.transform);
@@ -190,6 +190,9 @@ public class BattlePlannerController : MonoBehaviour {
 				break;
 			case DeployableElement.UnitGroup.Turrets:
 				newUnitChoice.transform.SetParent(landUnitList.transform);
+				break;
+			default:
+				Destroy(newUnitChoice);
 				break;
 		}
 	}
@@ -583,7 +586,7 @@ public class BattlePlannerController : MonoBehaviour {
 		foreach (Transform child in bossesChosenList.transform) {
 			var bossTabHead = child.GetComponent<BossChosenTabHead>();
 			activePlan.bosses.Add(bossTabHead.bossData.bossType);
-			activePlan.defenders.Add(bossTabHead.unitTypesChosen);
+			activePlan.defenders.Add(new List<GameController.DeployableUnitType>(bossTabHead.unitTypesChosen));
 		}
 
 		dataBank.playerData.SaveBattlePlan(activePlan, oldName);
@@ -597,6 +600,7 @@ public class BattlePlannerController : MonoBehaviour {
 			return;
 		}
 
+		changes = false;
 		gameObject.SetActive(false);
 
 		mainMenu.SetActive(true);

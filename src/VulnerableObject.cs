@@ -14,7 +14,8 @@ public class VulnerableObject : MonoBehaviour {
 	public bool temporaryInvulnerability;
 	public float baseLaserDamage = 1.0f;
 
-	// Set by the deploy scripts and controllers; both run after the unit's own cleanup.
+	// Set by the deploy scripts and controllers. actionOnDestroyed runs after the unit's own
+	// cleanup, actionOnReachedBarrier before BarrierReachedScript destroys the object.
 	public System.Action actionOnDestroyed;
 	public System.Action actionOnReachedBarrier;
 

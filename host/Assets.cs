@@ -247,7 +247,7 @@ public static class Assets
 		data.speed = speed;
 		data.shootClip = Clip(name);
 		data.prefab = Prefab(name, Defenders, typeof(DamageDealer));
-		Ball(data.prefab, 0.3f, false);
+		Box(data.prefab, 0.6f, 0.6f, true, false);
 		data.prefab.GetComponent<DamageDealer>().objectProps = data;
 		return data;
 	}
@@ -260,7 +260,9 @@ public static class Assets
 		data.deployedPosition = new Vector3(0, 0, 14);
 		data.retreatPosition = new Vector3(0, 0, 90);
 		data.airplaneData = Unit<SimpleAirplaneData>(name + "Plane", kind, 12, 25);
-		data.airplaneData.prefab = UnitPrefab(name + "Plane", 1);
+		// No body of its own: the formation's body carries the planes' colliders, so it hears the barriers.
+		data.airplaneData.prefab = Prefab(name + "Plane", Defenders, typeof(VulnerableObject), typeof(DamageDealer));
+		Box(data.airplaneData.prefab, 1, 1, true, null);
 		data.airplaneData.bulletData = Bullet(name + "Bullet", 8, 8);
 		data.formationPrefab = Formation(prefabName, typeof(DiamondFormationController));
 		var controller = data.formationPrefab.GetComponent<DiamondFormationController>();
@@ -341,7 +343,7 @@ public static class Assets
 		boss.bossType = type;
 		boss.collistionDamage = 1000;
 		boss.size = 4;
-		boss.distance = 60;
+		boss.distance = 45;
 		boss.moveSpeed = 3;
 		boss.industryValue = 1200;
 		boss.prefab = prefab;

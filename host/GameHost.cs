@@ -185,6 +185,8 @@ public class GameHost
 	{
 		string[] paths = string.Join(" ", args.Skip(1)).Split(' ');
 		GameObject from = Resolve(paths[0]), to = Resolve(paths[1]);
+		// As in Unity, only a shown object with a drag handler can be dragged.
+		if (!from.activeInHierarchy || from.GetComponents<IDragHandler>().Length == 0) { output.WriteLine(Path(from) + " cannot be dragged"); return; }
 		var data = new PointerEventData { position = Input.mousePosition, pointerDrag = from };
 		bool carried = to.GetComponents<IDropHandler>().Length == 0;
 		Vector3 start = from.transform.position, end = to.transform.position;
@@ -210,6 +212,8 @@ public class GameHost
 	public static string Describe(GameObject g)
 	{
 		var parts = new List<string> { Path(g), g.activeInHierarchy ? "shown" : "hidden" };
+		// Where a thing in the world is (the ship, the units); UI parts have no place in it.
+		if (!(g.transform is RectTransform)) parts.Add("at=" + g.transform.position);
 		foreach (Component c in g.GetComponents<Component>())
 		{
 			if (c is Text text) parts.Add("text=\"" + text.text + "\"");

@@ -98,6 +98,7 @@ public static partial class LevelScene
 			typeof(EndGameSequence), typeof(SpecialAbilitySAController), typeof(PowerupSpawner));
 		controller.tag = "GameController";
 		game = controller.GetComponent<GameController>();
+		game.clock = controller.GetComponent<GameClock>();
 		game.playgroundSizer = sizer;
 		game.attackerCamera = attackerCamera.GetComponent<Camera>();
 		game.defenderCameraMonitor = defenderCamera.GetComponent<Camera>();

@@ -238,6 +238,9 @@ public class EventCore : MonoBehaviour {
 		case LOCAL_POWER_UP_COLLECTED:
 			PowerUpCollected powerUpCollectedEvent = (PowerUpCollected)postponedEvent.actualEvent;
 			GameObject powerupGameObject = GameObject.Find(powerUpCollectedEvent.powerupGameobjectName);
+			// The powerup may already be gone on this side.
+			if (powerupGameObject == null)
+				break;
 			PowerupActivationController pac = powerupGameObject.GetComponent<PowerupActivationController>();
 			pac.PowerupCollected();
 			break;
@@ -254,7 +257,9 @@ public class EventCore : MonoBehaviour {
 		case LOCAL_FIRE_DEFENDER_WEAPON:
 			FireDefenderWeapon fireDefenderWeapon = (FireDefenderWeapon)postponedEvent.actualEvent;
 			GameObject go = GameObject.Find(fireDefenderWeapon.unitName);
-			go.SendMessage("Shoot", new BulletSpawnData(fireDefenderWeapon.bulletSeed, gameController.clock.GetNow().Distance(postponedEvent.triggerAt)), SendMessageOptions.DontRequireReceiver) ;
+			// The unit may already be gone on this side (destroyed before its relayed shot is due).
+			if (go != null)
+				go.SendMessage("Shoot", new BulletSpawnData(fireDefenderWeapon.bulletSeed, gameController.clock.GetNow().Distance(postponedEvent.triggerAt)), SendMessageOptions.DontRequireReceiver) ;
 			break;
 		case (short)MyMessageType.SpecialAbilityCommand:
 			SpecialAbilityCommand specialAbilityCommand = (SpecialAbilityCommand)postponedEvent.actualEvent;
@@ -694,6 +699,8 @@ public class EventCore : MonoBehaviour {
 			shipControls.shipControlledByPlayer = false;
 		}
 		gameController.GetComponent<EndGameSequence>().FaderTransparent();
+		// Events still waiting from the last round belong to the old clock: they are dropped.
+		postponedEvents.Clear();
 		// The clock is reset before gameRunning is set, so nothing runs against the old time.
 		clock.Reset(gameStartedEvent.startMinutes, gameStartedEvent.startSeconds);
 		shipControls.defenderDelay = defenderDelay;

@@ -32,7 +32,8 @@ public class GameController : MonoBehaviour
     }
 
     public DefenderScore defenderScore;
-    public AttackerScore attackerScore;
+    // Made before ResetGame, which is skipped when the tutorial bundle fails to load.
+    public AttackerScore attackerScore = new AttackerScore();
 
     public GameScore[] gameScore = new GameScore[2];
 
@@ -315,7 +316,7 @@ public class GameController : MonoBehaviour
         }
         ResetGame();
 
-        if (singlePlayer && windowConfigurationType == WindowConfigurationType.Attacker)
+        if (singlePlayer)
         {
             // Enqueue random bosses list
             BossesList brokenBosses = worldMover.GenerateRandomBossList();
@@ -718,8 +719,8 @@ public class GameController : MonoBehaviour
             // This walks the battle plan boss by boss and collects the defender units of each
             // stage; once the destroyed boss is found, one more stage's units are added before
             // stopping. For example, with bosses [A, B, C] and A destroyed, units from stages 0
-            // and 1 are collected.
-            for (int i = 0; i < interSceneDataTransfer.battlePlan.bosses.Count; i++)
+            // and 1 are collected. Single player has no plan; its random offer follows below.
+            for (int i = 0; interSceneDataTransfer.battlePlan != null && i < interSceneDataTransfer.battlePlan.bosses.Count; i++)
             {
                 // defenders[i] is indexed by the boss index, so defenders needs at least as many
                 // entries as bosses.

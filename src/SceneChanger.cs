@@ -18,10 +18,11 @@ public class SceneChanger : MonoBehaviour {
     {
         GameController gameController = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
         ReadyToPlayEvent readyEvent = new ReadyToPlayEvent();
+        // The role asked for is the one this player takes in the next round: the roles swap.
         if (gameController.windowConfigurationType == GameController.WindowConfigurationType.Defender)
-            readyEvent.roleType = ReadyToPlayEvent.Role.Defender;
-        else
             readyEvent.roleType = ReadyToPlayEvent.Role.Attacker;
+        else
+            readyEvent.roleType = ReadyToPlayEvent.Role.Defender;
         // With no client connection the ready message is silently skipped.
         if (gameController.networkController.myClient != null)
             gameController.networkController.myClient.Send(51, readyEvent);

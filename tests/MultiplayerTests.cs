@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -79,7 +80,7 @@ public sealed class Duel : IDisposable
 		while (!condition())
 		{
 			if (deadline.Elapsed.TotalSeconds > seconds)
-				Assert.Fail("timed out waiting for " + what + "\nB said:\n" + string.Join("\n", Lines(0).TakeLast(40)) + "\nA said:\n" + a.log);
+				Assert.Fail("timed out waiting for " + what + "\nB said:\n" + string.Join("\n", Lines(0).Distinct().TakeLast(60)) + "\nA said:\n" + a.log);
 			Step();
 		}
 	}
@@ -124,12 +125,6 @@ public sealed class Duel : IDisposable
 		return Lines(mark).TakeWhile(l => !l.StartsWith(path + " ")).ToList();
 	}
 
-	/// <summary>Waits for a line from B containing the text, after the line numbered from.</summary>
-	public void BSays(string text, int from = 0, double seconds = 20)
-	{
-		Until(() => Lines(from).Any(l => l.Contains(text)), "B to say " + text, seconds);
-	}
-
 	/// <summary>A creates a private match, B finds it in the list and joins with the password; both wait.</summary>
 	public void Meet(string name = "duel", string password = "pw")
 	{
@@ -146,6 +141,34 @@ public sealed class Duel : IDisposable
 		BShows("Canvas/MultiplayerMenu/PasswordPrompt", " shown");
 	}
 
+	/// <summary>A command typed into A, then its holds run out at the pace of the clock.</summary>
+	public void A(string command, double seconds = 0)
+	{
+		a.host.Execute(command);
+		Wait(seconds + 0.05);
+	}
+
+	/// <summary>The match is joined and both players are ready: both load the level, which starts. True when A attacks.</summary>
+	public bool Play()
+	{
+		Meet();
+		JoinWith("pw");
+		BShows("Canvas/WaitForPlayersController/OtherName", "\"Alpha\"");
+		a.Do("click Canvas/WaitForPlayersController/Ready");
+		B("click Canvas/WaitForPlayersController/Ready");
+		return Started();
+	}
+
+	/// <summary>Waits for a round to start on both sides; the roles are each other's. True when A attacks.</summary>
+	public bool Started()
+	{
+		Until(() => SceneManager.GetActiveScene().buildIndex == 1 && a.At<GameController>("GameController").gameRunning, "A's round to start");
+		bool attacks = a.At<GameController>("GameController").windowConfigurationType == GameController.WindowConfigurationType.Attacker;
+		Assert.Equal(attacks, a.Shown("Canvas/AttackerSpecific"));
+		BShows("Canvas/DefenderSpecific", attacks ? " shown" : " hidden");
+		return attacks;
+	}
+
 	public void JoinWith(string password)
 	{
 		B("type Canvas/MultiplayerMenu/PasswordPrompt/Password " + password);
@@ -158,6 +181,7 @@ public sealed class Duel : IDisposable
 		NetworkServer.Shutdown();
 		try { Directory.Delete(bDir, true); Directory.Delete(matchDir, true); } catch (IOException) { }
 		Assert.DoesNotContain(Lines(0), l => l.Contains("Exception"));
+		Assert.True(Engine.exceptions == 0, string.Join("\n", a.log.ToString().Split('\n').SkipWhile(l => !l.StartsWith("Error:")).Take(8)));
 		a.Dispose();
 	}
 }
@@ -211,5 +235,126 @@ public class MultiplayerTests
 			d.BShows("Canvas/WaitForPlayersController/OtherName", "\"Alpha\"");
 			d.Until(() => d.a.At<Text>("Canvas/WaitForPlayersController/OtherName").text == "Bravo", "Bravo's name on A");
 		}
+	}
+
+	[Fact]
+	public void MatchRelaysBothSidesAndPlaysTwoRoundsWithRolesSwapped()
+	{
+		using (var d = new Duel())
+		{
+			bool aAttacks = d.Play();
+			Round(d, aAttacks, "Round one is over");
+			d.A("click Canvas/EndGameReport/ReadyForNextRound");
+			d.B("click Canvas/EndGameReport/ReadyForNextRound");
+			Assert.NotEqual(aAttacks, d.Started());
+			Round(d, !aAttacks, "Game over");
+			Assert.True(d.a.Shown("Canvas/EndGameReport/ReturnToMenu"));
+			d.BShows("Canvas/EndGameReport/ReturnToMenu", " shown");
+		}
+	}
+
+	[Fact]
+	public void ResigningFromThePauseMenuEndsTheMatchAsAForfeitOnTheOtherSideAndTheyMeetAgain()
+	{
+		using (var d = new Duel())
+		{
+			d.Play();
+			d.B("key Escape");
+			d.B("click Canvas/PauseMenu/QuitToMenu");
+			d.Until(() => d.a.Shown("Canvas/EndGameReport"), "A's report");
+			Assert.Equal("Game forfeited ", d.a.At<Text>("Canvas/EndGameReport/Title").text);
+			Assert.True(d.a.Shown("Canvas/EndGameReport/ReturnToMenu"));
+			Assert.False(d.a.Shown("Canvas/EndGameReport/ReadyForNextRound"));
+			d.BShows("Canvas/EndGameReport/Title", "text=\"Game forfeited \"");
+
+			// Back in the menu, the finished match is gone from the list and the two meet again.
+			d.a.Do("click Canvas/EndGameReport/ReturnToMenu");
+			Assert.True(d.a.Shown("Canvas/MainMenu"));
+			d.B("click Canvas/EndGameReport/ReturnToMenu");
+			d.Meet("rematch");
+			d.JoinWith("pw");
+			d.BShows("Canvas/WaitForPlayersController/OtherName", "\"Alpha\"");
+			d.Until(() => d.a.At<Text>("Canvas/WaitForPlayersController/OtherName").text == "Bravo", "Bravo's name on A");
+		}
+	}
+
+	[Fact]
+	public void ClosingOneHostShowsTheOtherThatThePlayerLeft()
+	{
+		using (var d = new Duel())
+		{
+			d.Play();
+			Assert.False(d.a.Shown("Canvas/PlayerDisconnected"));
+			d.B("quit");
+			d.Until(() => d.a.Shown("Canvas/PlayerDisconnected"), "A's player-disconnected menu");
+			Assert.False(d.a.At<GameController>("GameController").gameRunning);
+			d.a.Do("click Canvas/PlayerDisconnected/ReturnToMenu");
+			Assert.True(d.a.Shown("Canvas/MainMenu"));
+		}
+	}
+
+	const string Slots = "Canvas/DefenderSpecific/DefenderUnitPanel/DefenderDeploymentsList/";
+	const string Drop = "Canvas/Middle/Defender/DropArea";
+
+	static bool Exists(string name)
+	{
+		return Engine.Active<Transform>().Any(t => t.name == name);
+	}
+
+	/// <summary>
+	/// A round seen from A: what the other player does shows here, and the attacker shoots a turret down. Round
+	/// one ends with the attacker giving up, round two with the ship flying into the boss; both reports agree.
+	/// </summary>
+	static void Round(Duel d, bool aAttacks, string title)
+	{
+		var game = d.a.At<GameController>("GameController");
+		var ship = d.a.At<ShipControls>("AttackerShip");
+		if (aAttacks)
+		{
+			// B's turret comes in ahead of the ship and fires, and is shot down; B's airplanes retreat on B's order.
+			d.B("mouse 960 1060");
+			d.B("drag " + Slots + "SimpleTurret " + Drop);
+			d.B("drag " + Slots + "SimpleAirplane " + Drop);
+			d.Until(() => Exists("dragNdrop-0"), "B's turret on A");
+			d.Until(() => Engine.Active<DamageDealer>().Any(dd => dd.objectProps.name == "TurretBullet"), "the turret's shots on A");
+			d.A("button Fire1 2");
+			d.Until(() => Engine.Active<AirplaneFormationController>().Any(), "B's airplanes on A");
+			d.B("click Canvas/DefenderSpecific/SpecialAbilities/SimpleAirplane/Retreat");
+			d.Until(() => Engine.Active<AirplaneFormationController>().Any(f => f.state == AirplaneFormationController.State.Retreating), "the retreat on A");
+		}
+		else
+		{
+			// A's turret comes in ahead of B's ship; B's ship goes right and back, and shoots the turret down.
+			Vector3 ahead = game.defenderCameraMonitor.WorldToScreenPoint(ship.transform.position + new Vector3(0, -2.5f, 24));
+			d.A("mouse " + (int)ahead.x + " " + (int)ahead.y);
+			d.A("drag " + Slots + "SimpleTurret " + Drop);
+			d.B("axis ShipHorizontal 1 0.1");
+			d.Until(() => ship.transform.position.x > 4, "B's ship moving on A");
+			d.B("axis ShipHorizontal -1 0.1");
+			d.B("button Fire1 8");
+			d.Until(() => Mathf.Abs(ship.transform.position.x) < 0.5f, "B's ship moving back on A");
+			d.Until(() => Engine.Active<Transform>().Any(t => t.name.StartsWith("A-")), "B's shots on A");
+		}
+		d.Until(() => game.attackerScore.kills.ContainsKey(GameController.DeployableUnitType.SimpleTurret), "the turret's kill on A");
+
+		Action<string> attacker = aAttacks ? (Action<string>)(c => d.A(c)) : d.B;
+		if (title == "Round one is over")
+		{
+			// Giving up reaches the other side at once, what came before it only after the defender's delay.
+			d.Wait(3.5);
+			attacker("key Escape");
+			attacker("click Canvas/PauseMenu/GiveUp");
+		}
+		else
+		{
+			d.Until(() => Engine.Active<VulnerableBoss>().Any(), "the boss on A", 30);
+			attacker("axis ShipVertical 1 4");
+		}
+		d.Until(() => d.a.Shown("Canvas/EndGameReport"), "A's report");
+		Assert.Equal(title, d.a.At<Text>("Canvas/EndGameReport/Title").text);
+		d.BShows("Canvas/EndGameReport/Title", "text=\"" + title + "\"");
+		d.BShows("Canvas/EndGameReport", " shown");
+		foreach (string figure in new[] { "Attacker/Score", "Attacker/BossesDestroyed", "Defender/ScoreDeployed" })
+			d.BShows("Canvas/EndGameReport/" + figure, "text=\"" + d.a.At<Text>("Canvas/EndGameReport/" + figure).text + "\"");
 	}
 }

@@ -155,6 +155,20 @@ namespace UnityEngine.Networking.Match
 			return new MatchInfo { port = match.port, networkId = netId, nodeId = (NodeID)node, accessToken = new NetworkAccessToken(token) };
 		}
 
+		/// <summary>A host that stops serving leaves the matchmaker, which forgets its matches (NetworkServer.Shutdown tells it).</summary>
+		internal static void HostStopped(int port)
+		{
+			foreach (string path in Directory.GetFiles(Folder(), "*.json")) {
+				try {
+					MatchRecord match = JsonSerializer.Deserialize<MatchRecord>(File.ReadAllText(path), json);
+					if (match != null && match.hostProcess == Environment.ProcessId && match.port == port)
+						File.Delete(path);
+				} catch (Exception) {
+					// being written, or gone
+				}
+			}
+		}
+
 		static bool HostAlive(MatchRecord match)
 		{
 			try {

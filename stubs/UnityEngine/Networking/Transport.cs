@@ -218,8 +218,10 @@ namespace UnityEngine.Networking
 
 		static void Stop()
 		{
-			if (listener != null)
+			if (listener != null) {
+				NetworkMatch.HostStopped(((IPEndPoint)listener.LocalEndpoint).Port);
 				listener.Stop();
+			}
 			listener = null;
 			foreach (NetworkConnection conn in connections.ToArray())
 				conn.Close();

@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Kind = GameController.DeployableUnitType;
+
+/// <summary>The level's jobs in single player as the attacker: the ship, the units, the bosses, pause and the report.</summary>
+public class LevelTests
+{
+	readonly Xunit.Abstractions.ITestOutputHelper o;
+	public LevelTests(Xunit.Abstractions.ITestOutputHelper o) { this.o = o; }
+
+	/// <summary>A new pilot starts single player in the given mode (Attacker or Normal).</summary>
+	static Harness Level(string mode, Action assets = null)
+	{
+		var h = new Harness();
+		assets?.Invoke();
+		h.Do("type Canvas/NewPlayerMenu/PilotName Ann");
+		h.Do("click Canvas/NewPlayerMenu/OK");
+		h.Do("click Canvas/MainMenu/SinglePlayer");
+		h.Do("click Canvas/SinglePlayerMenu/" + mode);
+		return h;
+	}
+
+	/// <summary>A ground turret put down by the defender at a world position (as the other player would).</summary>
+	static VulnerableObject Turret(Harness h, Vector3 at)
+	{
+		Vector3 local;
+		h.At<DeployableList>("GameController").DeployAt(Kind.SimpleTurret, at - h.At("World").transform.position, "T" + at.x, true, 0, out local, 0, false);
+		h.Frames(1);
+		return h.At("World/T" + at.x).GetComponent<VulnerableObject>();
+	}
+
+	static void Invulnerable(Harness h)
+	{
+		var shield = h.At<CollisionHandler>("AttackerShip");
+		shield.maxShield = shield.shield = 1e6f;
+	}
+
+	[Fact]
+	public void ShipFliesShootsAndSwitchesWeapons()
+	{
+		using (var h = Level("Attacker"))
+		{
+			Assert.True(h.Shown("Canvas/AttackerSpecific"));
+			Assert.False(h.Shown("Canvas/DefenderSpecific"));
+			var audio = h.At<AudioController>("AudioController");
+			Assert.Equal("level1", audio.music[audio.musicPlaying].clip.name);
+			Assert.True(audio.music[audio.musicPlaying].isPlaying);
+
+			var ship = h.At<ShipControls>("AttackerShip");
+			h.Do("axis ShipHorizontal 0.5 0.1");
+			Assert.Equal(3f, ship.transform.position.x, 3);
+			h.Do("axis ShipHorizontal 1 0.5");
+			h.Do("axis ShipVertical -1 0.5");
+			Assert.Equal(new Vector3(8, 2.5f, -10), ship.transform.position);
+
+			// Fire1: volleys of bullets fly ahead and hit the turret in front.
+			VulnerableObject turret = Turret(h, ship.transform.position + new Vector3(0, -2.5f, 14));
+			h.Do("button Fire1 0.5");
+			Assert.True(ship.intSequence >= 3);
+			Assert.Contains(Engine.Active<BulletCollisionHandler>(), b => b.transform.position.z > ship.transform.position.z + 4);
+			h.Do("wait 1");
+			Assert.True(turret.hp <= 25);
+
+			// 2: the laser heats while it fires, burns the turret down and cools afterwards.
+			h.Do("key Alpha2");
+			Assert.Same(ship.laserGun, ship.currentWeaponry);
+			h.Do("button Fire1 1.5");
+			Assert.True(turret.destroyed);
+			Assert.Equal(1, h.At<GameController>("GameController").attackerScore.kills[Kind.SimpleTurret]);
+			float heat = ship.laserGun.GetHeatFactor();
+			Assert.True(heat > 0.25f);
+			h.Do("wait 0.5");
+			Assert.True(ship.laserGun.GetHeatFactor() < heat);
+
+			// 3: the beam locks on the nearest enemy in reach and burns it.
+			h.Do("key Alpha3");
+			Assert.Same(ship.selfTargetingBeam, ship.currentWeaponry);
+			VulnerableObject target = Turret(h, ship.transform.position + new Vector3(-2, -2.5f, 5));
+			h.Do("button Fire1 0.3");
+			Assert.Equal(target.transform.position.x, h.At<BeamBuilder>("AttackerShip/Beam").endPoint.x);
+			Assert.True(target.hp < 30);
+			Assert.False(h.Shown("AttackerShip/Beam"));
+
+			h.Do("key Alpha1");
+			Assert.Same(ship.guns, ship.currentWeaponry);
+		}
+	}
+
+	static bool Shots(string bullet)
+	{
+		return Engine.Active<DamageDealer>().Any(d => d.objectProps.name == bullet && d.GetComponent<VulnerableObject>() == null);
+	}
+
+	[Fact]
+	public void DefenderAIDeploysUnitsThatMoveFireAndDropPowerups()
+	{
+		using (var h = Level("Attacker"))
+		{
+			Invulnerable(h);
+			var ship = h.At<ShipControls>("AttackerShip");
+			ship.powerupChanceMultiplier = 1;
+			var list = h.At<DeployableList>("GameController");
+			List<Kind> offer = list.currentlyAvailableDeployables.ToList();
+			Assert.Equal(5, offer.Distinct().Count());
+			h.Frames(60);
+			var deployed = Engine.Active<VulnerableObject>().Select(v => v.objectProps.unitType).Distinct().ToList();
+			Assert.NotEmpty(deployed);
+			Assert.All(deployed, kind => Assert.Contains(kind, offer));
+
+			// Every unit in the list, put down at once: each moves and fires in its own way.
+			for (int i = 0; i < list.deployables.deployablesAvailable.Length; i++)
+			{
+				Vector3 at;
+				Assert.True(list.DeployAt(i, new Vector3(6 - i, 0, 19), "U" + i + "-", true, 0, out at, 0, false));
+			}
+			var fired = new Dictionary<Kind, Func<bool>> {
+				[Kind.SimpleTurret] = () => Shots("TurretBullet"),
+				[Kind.SimpleAirplane] = () => Engine.Active<AirplaneFormationController>().Any(f => f.state >= AirplaneFormationController.State.Patroling),
+				[Kind.DiamondFormationAirplane] = () => Shots("DiamondFormationAirplaneBullet"),
+				[Kind.WedgeFormation] = () => Shots("WedgeFormationBullet"),
+				[Kind.HeavyCruiser] = () => Engine.Active<HeavyCruiserController>().Any(c => c.beamGraphic.activeSelf),
+				[Kind.AircraftLauncher] = () => Engine.Active<FighterController>().Any(),
+				[Kind.Sideliner] = () => Engine.Active<VulnerableObject>().Any(v => v.objectProps.unitType == Kind.Sideliner && Mathf.Abs(v.transform.position.x) < 6),
+				[Kind.LaserChain] = () => Engine.Active<LaserChainFormationController>().Any(c => c.transform.position.z < 15),
+				[Kind.MiniShooter] = () => Shots("MiniShooterBullet"),
+				[Kind.ZigZagger] = () => Shots("ZigZaggerBullet"),
+				[Kind.LaserDrone] = () => Engine.Active<LaserDroneController>().Any(d => d.beamDown.activeSelf),
+				[Kind.Buldog] = () => Shots("BuldogBullet"),
+			};
+			var seen = new HashSet<Kind>();
+			for (int frame = 0; frame < 60 * 15; frame++)
+			{
+				h.Frames(1);
+				seen.UnionWith(fired.Where(f => f.Value()).Select(f => f.Key));
+			}
+			Assert.Equal(fired.Keys.OrderBy(k => k), seen.OrderBy(k => k));
+
+			// Units that rammed the ship were destroyed: kills and score, and the powerups they dropped
+			// at the ship were collected.
+			var score = h.At<GameController>("GameController").attackerScore;
+			Assert.True(score.kills.Values.Sum() > 0 && score.score > 0);
+			Assert.True(ship.guns.GetWeaponSpreadLevel() > 1);
+		}
+	}
+
+	static bool Fights(GameObject boss)
+	{
+		var simple = boss.GetComponent<SimpleBossController>();
+		var laser = boss.GetComponent<LaserBossController>();
+		return simple != null ? simple.strongbombRemainingCD > 0 : laser.verticalLaserState != LaserBossController.LaserState.Idle;
+	}
+
+	[Theory]
+	[InlineData("Attacker", "Game over", true)]
+	[InlineData("Normal", "Round one is over", false)]
+	public void WorldScrollsBossesFightAndTheLastBossEndsTheRound(string mode, string title, bool finalRound)
+	{
+		using (var h = Level(mode, () => { foreach (BasicBossData b in Assets.bosses.bossesAvailable) { b.hp = 1; b.distance = 30; } }))
+		try {
+			Invulnerable(h);
+			var world = h.At<WorldMover>("World");
+			var marker = (RectTransform)h.At("Canvas/Middle/BossMonitor/Distance/Ship").transform;
+			float markerAt = marker.anchoredPosition.x;
+			h.Frames(60);
+			Assert.True(world.distanceTraveled > 2.9f && marker.anchoredPosition.x > markerAt);
+			Assert.Equal(2, world.bossesLeftToSpawn.Count);
+
+			h.Do("key Alpha3");
+			for (int i = 0; i < 2; i++)
+			{
+				for (int wait = 0; wait < 150 && world.state != WorldMover.State.BossFighting; wait++) h.Frames(10);
+				var boss = GameObject.FindGameObjectWithTag("Boss").GetComponent<VulnerableBoss>();
+				h.Frames(90);
+				Assert.True(Fights(boss.gameObject));
+				// The beam takes the nearest enemy first, and the boss in its turn.
+				for (int shot = 0; shot < 20 && !boss.destroyed; shot++)
+				{
+					h.Do("button Fire1 1");
+					h.Do("wait 0.5");
+				}
+				Assert.True(boss.destroyed);
+			}
+			h.Do("wait 2.5");
+			Assert.True(h.Shown("Canvas/EndGameReport"));
+			Assert.Equal(title, h.At<Text>("Canvas/EndGameReport/Title").text);
+			Assert.Equal("2", h.At<Text>("Canvas/EndGameReport/Attacker/BossesDestroyed").text);
+			Assert.Equal(finalRound, h.Shown("Canvas/EndGameReport/ReturnToMenu"));
+			Assert.Equal(!finalRound, h.Shown("Canvas/EndGameReport/ReadyForNextRound"));
+			if (Engine.exceptions > 0) throw new Exception("errors");
+		} catch (Exception e) { o.WriteLine(e.ToString()); o.WriteLine("exc=" + Engine.exceptions + " state=" + h.At<WorldMover>("World").state + " left=" + h.At<WorldMover>("World").bossesLeftToSpawn.Count + " ending=" + h.At<EndGameSequence>("GameController").state); o.WriteLine(string.Join("\n", h.log.ToString().Split('\n').Where(l => l.Contains("Error") || l.Contains(" at ") || l.Contains("Start:") || l.Contains("OnDestroy")).Take(30))); Engine.exceptions = 0; throw; }
+	}
+
+	[Fact]
+	public void ShipDestroyedEndsTheRoundAsLost()
+	{
+		using (var h = Level("Attacker"))
+		{
+			h.At<CollisionHandler>("AttackerShip").shield = 1;
+			var ending = h.At<EndGameSequence>("GameController");
+			for (int wait = 0; wait < 60 && ending.state != EndGameSequence.State.AttackerLost; wait++) h.Frames(30);
+			Assert.Equal(EndGameSequence.State.AttackerLost, ending.state);
+			Assert.True(h.At<CollisionHandler>("AttackerShip").shipDestroyed);
+			h.Do("wait 2.5");
+			Assert.True(h.Shown("Canvas/EndGameReport/Attacker"));
+			Assert.Equal("Game over", h.At<Text>("Canvas/EndGameReport/Title").text);
+		}
+	}
+
+	[Fact]
+	public void EscapePausesQuitEndsWithTheReportAndItReturnsToTheMenu()
+	{
+		using (var h = Level("Attacker"))
+		{
+			var world = h.At<WorldMover>("World");
+			h.Do("key Escape");
+			Assert.True(h.Shown("Canvas/PauseMenu"));
+			Assert.False(h.Shown("Canvas/PauseMenu/GiveUp"));
+			Assert.Equal(0f, Time.timeScale);
+			float distance = world.distanceTraveled;
+			h.Frames(30);
+			Assert.Equal(distance, world.distanceTraveled);
+
+			h.Do("click Canvas/PauseMenu/Resume");
+			Assert.False(h.Shown("Canvas/PauseMenu"));
+			h.Frames(30);
+			Assert.True(world.distanceTraveled > distance);
+
+			h.Do("key Escape");
+			h.Do("click Canvas/PauseMenu/QuitToMenu");
+			h.Do("wait 2.5");
+			Assert.True(h.Shown("Canvas/EndGameReport"));
+			Assert.Equal("Game forfeited ", h.At<Text>("Canvas/EndGameReport/Title").text);
+			h.Do("click Canvas/EndGameReport/ReturnToMenu");
+			Assert.True(h.Shown("Canvas/MainMenu"));
+			Assert.Equal("Ann", h.At("Canvas/MainMenu/PilotName").GetComponentInChildren<Text>().text);
+		}
+	}
+}

@@ -52,7 +52,7 @@ public static class Assets
 		var turret = Unit<GroundTurretDeployData>("SimpleTurret", Kind.SimpleTurret, 30, 50);
 		turret.shootingFrequency = 1.5f;
 		turret.bulletSpeed = 8;
-		turret.bulletData = Bullet("TurretBullet", 10, 8);
+		turret.bulletData = Bullet("TurretBullet", 5, 8);
 		turret.turretPrefab = UnitPrefab("GroundTurret", 1.5f, typeof(GroundTurrentShootingControl));
 		turret.turretPrefab.GetComponent<GroundTurrentShootingControl>().turretObject = Part("Head", turret.turretPrefab, new Vector3(0, 1, 0));
 
@@ -155,7 +155,7 @@ public static class Assets
 		buldog.imobilizedTime = 1; buldog.damageToExtraShootingTimeConversion = 0.05f;
 		buldog.moveSpeed = 3; buldog.retreatSpeed = 6;
 		buldog.minx = -6; buldog.maxx = 6; buldog.miny = 8; buldog.maxy = 16;
-		buldog.bulletData = Bullet("BuldogBullet", 4, 9);
+		buldog.bulletData = Bullet("BuldogBullet", 2, 9);
 		buldog.prefab = Buldog();
 
 		deployables = ScriptableObject.CreateInstance<DeployablesList>();
@@ -263,7 +263,7 @@ public static class Assets
 		// No body of its own: the formation's body carries the planes' colliders, so it hears the barriers.
 		data.airplaneData.prefab = Prefab(name + "Plane", Defenders, typeof(VulnerableObject), typeof(DamageDealer));
 		Box(data.airplaneData.prefab, 1, 1, true, null);
-		data.airplaneData.bulletData = Bullet(name + "Bullet", 8, 8);
+		data.airplaneData.bulletData = Bullet(name + "Bullet", 4, 8);
 		data.formationPrefab = Formation(prefabName, typeof(DiamondFormationController));
 		var controller = data.formationPrefab.GetComponent<DiamondFormationController>();
 		controller.diamondFormation = new Transform[slots.Length];
@@ -292,7 +292,7 @@ public static class Assets
 		data.spawnCount = count;
 		data.airplaneData = Unit<MiniShooterData>(name + "Plane", kind, hp, 8);
 		data.airplaneData.prefab = UnitPrefab(name, 1, false, typeof(MiniShooterController));
-		data.airplaneData.bulletData = Bullet(name + "Bullet", 5, 10);
+		data.airplaneData.bulletData = Bullet(name + "Bullet", 2, 10);
 		return data;
 	}
 
@@ -360,7 +360,7 @@ public static class Assets
 		controller.strongBombAbilityCooldown = 4;
 		controller.strongBombPrefab = Engine.Prefab("StrongBomb", typeof(StrongbombController));
 		var bomb = controller.strongBombPrefab.GetComponent<StrongbombController>();
-		bomb.fragmentProperties = Bullet("BombFragment", 15, 7);
+		bomb.fragmentProperties = Bullet("BombFragment", 8, 7);
 		bomb.fragmentPrefab = bomb.fragmentProperties.prefab;
 		bomb.fragmentPrefab.AddComponent<AutoRotator>();
 		return Boss("SimpleBoss", GameController.BossType.SimpleBoss, 300, g);
@@ -383,7 +383,7 @@ public static class Assets
 		c.sideLaserBeamLeft = Part("SideBeamLeft", g, new Vector3(-10, 0, 0), false);
 		c.sideLaserBeamRight = Part("SideBeamRight", g, new Vector3(10, 0, 0), false);
 		c.mainGunPoint = Part("GunPoint", g, new Vector3(0, 0, -2)).transform;
-		c.bulletData = Bullet("BossBullet", 10, 8);
+		c.bulletData = Bullet("BossBullet", 5, 8);
 		c.heatPerSecond = 0.2f;
 		c.heatDisipatedPerSecond = 0.3f;
 		c.warmUpTime = 1;

@@ -83,6 +83,11 @@ public class GameHost
 		{
 			output.WriteLine("? " + line + ": " + e.Message);
 		}
+		catch (Exception e)
+		{
+			// A script that throws in a UI handler is logged and the game goes on, as in Unity.
+			Debug.LogException(e);
+		}
 	}
 
 	void Run(string[] args)

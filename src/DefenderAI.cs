@@ -192,7 +192,8 @@ public class DefenderAI : MonoBehaviour {
             {
                 // Spawn points span x in [-8.5, 8.5] at a fixed z of 19.
                 var rndVector = new Vector3(Random.Range(-8.5f, 8.5f), 0, 19);
-                string label = "AP-" + this.gameController.defenderIntSeq;
+                // The closing dash keeps names apart: "AP-1" and unit 2 must not make "AP-12".
+                string label = "AP-" + this.gameController.defenderIntSeq + "-";
                 Vector3 emitPos = new Vector3();
                 if (deployableList.DeployAt(deployableList.deployables.deployablesAvailable[airplanes[rnd]].unitToDeploy.unitType, rndVector, label, false, 0, out emitPos, 0f, true))
                 {
@@ -216,7 +217,7 @@ public class DefenderAI : MonoBehaviour {
             if (deployableList.remainingCooldowns[groundTurrets[i]] <= 0)
             {
                 var rndVector = new Vector3(Random.Range(-8.5f, 8.5f), 0, 19);
-                var label = "GT-" + this.gameController.defenderIntSeq;
+                var label = "GT-" + this.gameController.defenderIntSeq + "-";
                 Vector3 emitPos = new Vector3();
                 // Each turret off cooldown is deployed in the same frame, so several may appear at
                 // once.

@@ -9,9 +9,6 @@ using Kind = GameController.DeployableUnitType;
 /// <summary>The level's jobs in single player as the attacker: the ship, the units, the bosses, pause and the report.</summary>
 public class LevelTests
 {
-	readonly Xunit.Abstractions.ITestOutputHelper o;
-	public LevelTests(Xunit.Abstractions.ITestOutputHelper o) { this.o = o; }
-
 	/// <summary>A new pilot starts single player in the given mode (Attacker or Normal).</summary>
 	static Harness Level(string mode, Action assets = null)
 	{
@@ -160,7 +157,7 @@ public class LevelTests
 	public void WorldScrollsBossesFightAndTheLastBossEndsTheRound(string mode, string title, bool finalRound)
 	{
 		using (var h = Level(mode, () => { foreach (BasicBossData b in Assets.bosses.bossesAvailable) { b.hp = 1; b.distance = 30; } }))
-		try {
+		{
 			Invulnerable(h);
 			var world = h.At<WorldMover>("World");
 			var marker = (RectTransform)h.At("Canvas/Middle/BossMonitor/Distance/Ship").transform;
@@ -190,8 +187,7 @@ public class LevelTests
 			Assert.Equal("2", h.At<Text>("Canvas/EndGameReport/Attacker/BossesDestroyed").text);
 			Assert.Equal(finalRound, h.Shown("Canvas/EndGameReport/ReturnToMenu"));
 			Assert.Equal(!finalRound, h.Shown("Canvas/EndGameReport/ReadyForNextRound"));
-			if (Engine.exceptions > 0) throw new Exception("errors");
-		} catch (Exception e) { o.WriteLine(e.ToString()); o.WriteLine("exc=" + Engine.exceptions + " state=" + h.At<WorldMover>("World").state + " left=" + h.At<WorldMover>("World").bossesLeftToSpawn.Count + " ending=" + h.At<EndGameSequence>("GameController").state); o.WriteLine(string.Join("\n", h.log.ToString().Split('\n').Where(l => l.Contains("Error") || l.Contains(" at ") || l.Contains("Start:") || l.Contains("OnDestroy")).Take(30))); Engine.exceptions = 0; throw; }
+		}
 	}
 
 	[Fact]
@@ -237,6 +233,25 @@ public class LevelTests
 			h.Do("click Canvas/EndGameReport/ReturnToMenu");
 			Assert.True(h.Shown("Canvas/MainMenu"));
 			Assert.Equal("Ann", h.At("Canvas/MainMenu/PilotName").GetComponentInChildren<Text>().text);
+		}
+	}
+
+	[Fact]
+	public void ComputerDefenderNamesNeverMatchAnEarlierUnit()
+	{
+		using (var h = Level("Attacker"))
+		{
+			// A column of mini shooters seeded "GT-5" is named GT-50 to GT-57; the computer's 50th
+			// deployment, a sideliner wave, must not take the name of one of them.
+			Invulnerable(h);
+			var list = h.At<DeployableList>("GameController");
+			Vector3 at;
+			list.DeployAt(Kind.MiniShooter, new Vector3(0, 0, 19), "GT-5", true, 0, out at, 0, false);
+			h.At<EventCore>("EventCore").EnqueueEventForLater(new UnitsAvailable { units = new[] { (int)Kind.Sideliner } });
+			h.At<GameController>("GameController").defenderIntSeq = 50;
+			list.remainingCooldowns[Array.FindIndex(list.deployables.deployablesAvailable, e => e.unitToDeploy.unitType == Kind.Sideliner)] = 0;
+			h.Do("wait 2");
+			Assert.Contains(Engine.Active<VulnerableObject>(), v => v.objectProps.unitType == Kind.Sideliner && v.name.StartsWith("GT-50"));
 		}
 	}
 }

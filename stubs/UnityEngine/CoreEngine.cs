@@ -60,9 +60,8 @@ namespace UnityEngine
 				Each("FixedUpdate");
 				Physics.Simulate(Time.deltaTime);
 				Each("Update");
-				Coroutines.Step(false);
+				Coroutines.Step();
 				Each("LateUpdate");
-				Coroutines.Step(true);
 				FlushDestroy();
 				Input.EndFrame();
 			}
@@ -184,7 +183,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal float resumeAt = float.MinValue;
 		internal int yieldFrame = -1;
-		internal bool endOfFrame, done;
+		internal bool done;
 		internal Coroutine waitFor;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -201,8 +200,6 @@ namespace UnityEngine
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	internal static class Coroutines
 	{
@@ -221,14 +218,14 @@ namespace UnityEngine
 			foreach (Coroutine co in all.Where(c => c.owner == (object)owner)) co.done = true;
 		}
 
-		internal static void Step(bool endOfFrame)
+		internal static void Step()
 		{
 			foreach (Coroutine co in all.ToArray())
 			{
-				if (co.done || co.endOfFrame != endOfFrame) continue;
+				if (co.done) continue;
 				if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
 				if (co.waitFor != null && !co.waitFor.done) continue;
-				if (Time.time < co.resumeAt || !endOfFrame && co.yieldFrame == Time.frameCount) continue;
+				if (Time.time < co.resumeAt || co.yieldFrame == Time.frameCount) continue;
 				Advance(co);
 			}
 			all.RemoveAll(c => c.done);
@@ -238,7 +235,6 @@ namespace UnityEngine
 		static void Advance(Coroutine co)
 		{
 			co.waitFor = null;
-			co.endOfFrame = false;
 			co.resumeAt = float.MinValue;
 			while (co.stack.Count > 0)
 			{
@@ -252,7 +248,6 @@ namespace UnityEngine
 				// What yields in a frame resumes in a later one.
 				co.yieldFrame = Time.frameCount;
 				if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
-				else if (y is WaitForEndOfFrame) co.endOfFrame = true;
 				else if (y is Coroutine other) co.waitFor = other;
 				return;
 			}

@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 
-		public int GetInstanceID() { return id; }
-
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
 		public static bool operator ==(Object a, Object b)
@@ -43,8 +41,6 @@ namespace UnityEngine
 		{
 			if (!IsNull(obj)) Engine.ScheduleDestroy(obj, t);
 		}
-
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -72,8 +68,6 @@ namespace UnityEngine
 		{
 			return (T)Cloner.Clone(original, parent, true, true, position, rotation);
 		}
-
-		public static T FindObjectOfType<T>() where T : Component { return Engine.Active<T>().FirstOrDefault(); }
 	}
 
 	public class ScriptableObject : Object
@@ -103,7 +97,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public bool CompareTag(string t) { return go.tag == t; }
 
 		public void SendMessage(string methodName) { go.SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -260,8 +253,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -302,8 +293,6 @@ namespace UnityEngine
 		{
 			return Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{

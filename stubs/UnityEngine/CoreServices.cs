@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 
 		internal static void Advance(float dt)
 		{
@@ -58,19 +57,14 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return Down("key:" + key); }
 		public static bool GetKeyUp(KeyCode key) { return Up("key:" + key); }
 		public static bool GetButton(string name) { return held.Contains("button:" + name); }
-		public static bool GetButtonDown(string name) { return Down("button:" + name); }
 		public static bool GetButtonUp(string name) { return Up("button:" + name); }
-		public static bool GetMouseButton(int button) { return held.Contains("mouse:" + button); }
 		public static bool GetMouseButtonDown(int button) { return Down("mouse:" + button); }
-		public static bool GetMouseButtonUp(int button) { return Up("mouse:" + button); }
 
 		public static float GetAxis(string name)
 		{
 			float v;
 			return axes.TryGetValue(name, out v) ? v : 0f;
 		}
-
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
 
 		internal static void EndFrame()
 		{
@@ -93,7 +87,6 @@ namespace UnityEngine
 		public static Action<string> sink = Console.WriteLine;
 
 		public static void Log(object message) { sink(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { sink("Warning: " + message); }
 		public static void LogError(object message) { sink("Error: " + message); }
 		public static void LogException(Exception e) { Engine.Report(e); }
 	}

@@ -33,10 +33,7 @@ namespace UnityEngine
 			set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value, Vector3.up); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
@@ -48,8 +45,6 @@ namespace UnityEngine
 			Vector3 s = lossyScale;
 			return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
 		}
-
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -106,13 +101,6 @@ namespace UnityEngine
 		}
 
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t._parent) if (t == p) return true;
-			return false;
-		}
 
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
@@ -132,8 +120,6 @@ namespace UnityEngine
 			if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.Euler(eulers);
 			else rotation = Quaternion.Euler(eulers) * rotation;
 		}
-
-		public void Translate(Vector3 translation) { position = position + rotation * translation; }
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}

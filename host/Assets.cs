@@ -74,6 +74,11 @@ public static class Assets
 		diamond.formationPrefab.tag = "DiamondFormation";
 		var wedge = FormationData("WedgeFormation", Kind.WedgeFormation, "WedgeFormation",
 			new[] { new Vector3(-4.5f, 0, 2.5f), new Vector3(4.5f, 0, 2.5f), new Vector3(-3, 0, 1), new Vector3(3, 0, 1), new Vector3(-1.5f, 0, -0.5f), new Vector3(1.5f, 0, -0.5f), new Vector3(0, 0, -2) });
+		// The wedge makes one pass: once the AI flies it, it dives down past the ship and out at the back
+		// barrier, to be dodged or to ram.
+		wedge.retreatPosition = new Vector3(0, 0, -30);
+		wedge.retreatTime = 6;
+		wedge.formationPrefab.GetComponent<DiamondFormationController>().numberLeftToRetreat = 7;
 
 		var cruiser = Unit<HeavyCruiserFormationDeployData>("HeavyCruiser", Kind.HeavyCruiser, 0, 0);
 		cruiser.startPosition = new Vector3(0, 0, 30);

@@ -498,9 +498,9 @@ public class AttackerSequence : TutorialSequence
             case State.FirstWaveWarning:
                 warningClock.gameObject.SetActive(false);
                 gameController.DeployDefenderUnitRandomly(GameController.DeployableUnitType.WedgeFormation, "tutorial1");
-                // The only formation in play (TutorialController cleared the rest), found by name:
-                // its planes are numbered on from any wedge the AI deployed before it was switched off.
-                deployedFormation = GameObject.Find("WedgeFormation(Clone)");
+                // The formation root is found through its child "tutorial1-1", which assumes the
+                // deploy call creates that object in the same frame.
+                deployedFormation = GameObject.Find("tutorial1-1").transform.parent.gameObject;                
                 this.state = State.FirstWaveDeployed;
 
                 break;

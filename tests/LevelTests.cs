@@ -118,7 +118,7 @@ public class LevelTests
 				[Kind.SimpleTurret] = () => Shots("TurretBullet"),
 				[Kind.SimpleAirplane] = () => Engine.Active<AirplaneFormationController>().Any(f => f.state >= AirplaneFormationController.State.Patroling),
 				[Kind.DiamondFormationAirplane] = () => Shots("DiamondFormationAirplaneBullet"),
-				[Kind.WedgeFormation] = () => Shots("WedgeFormationBullet"),
+				[Kind.WedgeFormation] = () => Engine.Active<VulnerableObject>().Any(v => v.objectProps.unitType == Kind.WedgeFormation && v.transform.position.z < 0),
 				[Kind.HeavyCruiser] = () => Engine.Active<HeavyCruiserController>().Any(c => c.beamGraphic.activeSelf),
 				[Kind.AircraftLauncher] = () => Engine.Active<FighterController>().Any(),
 				[Kind.Sideliner] = () => Engine.Active<VulnerableObject>().Any(v => v.objectProps.unitType == Kind.Sideliner && Mathf.Abs(v.transform.position.x) < 6),

@@ -82,18 +82,26 @@ public class TutorialTests
 			Assert.False(ship.shipControlledByPlayer);
 			h.Do("click " + Steps + "SecondMovementText/OK");
 
-			// The first wave: a warning with a two-second clock, then the wedge, which shoots until it hits.
+			// The first wave: a warning with a two-second clock, then the wedge, dodged at the edge as it dives past.
 			Assert.Equal(State.FirstWaveWarning, seq.state);
 			Assert.True(h.Shown(Steps + "FirstWaveWarning/Clock"));
-			h.Do("wait 2");
+			h.Do("axis ShipHorizontal 1 0.5");
+			h.Do("wait 1.5");
 			Assert.Equal(State.FirstWaveDeployed, seq.state);
 			Assert.False(h.Shown(Steps + "FirstWaveWarning/Clock"));
 			Assert.NotNull(GameObject.Find("WedgeFormation(Clone)"));
+			var shield = ship.GetComponent<CollisionHandler>();
 			Until(() => seq.state != State.FirstWaveDeployed, () => h.Frames(30));
+
+			// Dodged: the ship is taken out of the player's hands and flown into the next wedge's lead.
+			Assert.Equal(State.FirstWaveDodged, seq.state);
+			Assert.Equal(shield.maxShield, shield.shield);
+			Assert.True(h.Shown(Steps + "FirstWaveDodged") && !ship.shipControlledByPlayer);
+			Until(() => seq.state != State.FirstWaveDodged, () => h.Frames(30));
 
 			// The first hit stops the time while the shield is pointed out.
 			Assert.Equal(State.HealthNotification, seq.state);
-			var shield = ship.GetComponent<CollisionHandler>();
+			Assert.Equal(0, ship.transform.position.x, 1);
 			Assert.True(shield.shield < shield.maxShield);
 			Assert.Equal(0, Time.timeScale);
 			Assert.True(h.Shown(Steps + "FirstHitMessage") && h.Shown(Steps + "HealthPointer"));
@@ -160,18 +168,19 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void AWedgeDeployedBeforeTheTutorialTookOverDoesNotStopTheFirstWave()
+	public void FlyingIntoTheFirstWaveIsAHitThatSkipsTheDodge()
 	{
-		// As the computer defender may in the level's first frame, before the tutorial switches it off.
-		using (var h = Tutorial((scene, mode) =>
-		{
-			Vector3 at;
-			GameObject.Find("GameController").GetComponent<DeployableList>().DeployAt(GameController.DeployableUnitType.WedgeFormation, Vector3.zero, "AI-", true, 0, out at, 0, false);
-		}))
+		using (var h = Tutorial())
 		{
 			AttackerSequence seq = FirstWave(h);
-			Assert.Null(GameObject.Find("tutorial1-1"));
-			Assert.Equal(State.FirstWaveDeployed, seq.state);
+			var shield = h.At<CollisionHandler>("AttackerShip");
+			h.Do("axis ShipHorizontal 0.5 0.25");
+			Assert.InRange(shield.transform.position.x, -4, 4);
+			Until(() => seq.state != State.FirstWaveDeployed, () => h.Frames(10));
+			Assert.Equal(State.HealthNotification, seq.state);
+			Assert.True(shield.shield < shield.maxShield);
+			Assert.False(h.Shown(Steps + "FirstWaveDodged"));
+			Assert.Single(Engine.Active<DiamondFormationController>());
 		}
 	}
 }

@@ -51,12 +51,17 @@ namespace UnityEngine
 			{
 				Time.Advance(dt);
 				BeforeUpdate?.Invoke();
-				foreach (MonoBehaviour mb in Running().ToArray())
-					if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed)
-					{
-						mb.started = true;
-						Lifecycle.Call(mb, "Start");
-					}
+				// Objects made by a Start start too, before any Update, as Unity does.
+				for (bool any = true; any; )
+				{
+					any = false;
+					foreach (MonoBehaviour mb in Running().ToArray())
+						if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed)
+						{
+							mb.started = any = true;
+							Lifecycle.Call(mb, "Start");
+						}
+				}
 				Each("FixedUpdate");
 				Physics.Simulate(Time.deltaTime);
 				Each("Update");

@@ -78,7 +78,8 @@ public static class Assets
 		// barrier, to be dodged or to ram.
 		wedge.retreatPosition = new Vector3(0, 0, -30);
 		wedge.retreatTime = 6;
-		wedge.formationPrefab.GetComponent<DiamondFormationController>().numberLeftToRetreat = 7;
+		var wedgeController = wedge.formationPrefab.GetComponent<DiamondFormationController>();
+		wedgeController.numberLeftToRetreat = wedgeController.diamondFormation.Length;
 
 		var cruiser = Unit<HeavyCruiserFormationDeployData>("HeavyCruiser", Kind.HeavyCruiser, 0, 0);
 		cruiser.startPosition = new Vector3(0, 0, 30);

@@ -77,6 +77,8 @@ public class AudioWindowController : MonoBehaviour {
 		audioController.liveVolumeRecompute = false;
 
 		audioController.audioSettings = originalSetings;
+
+		audioController.music [audioController.musicPlaying].volume = originalSetings.masterVolume * originalSetings.musicVolume;
 	}
 
 

@@ -101,6 +101,7 @@ public class MenuTests
 			h.Do("click Canvas/AudioMenu/Cancel");
 			audio = GameObject.FindGameObjectWithTag("AudioController").GetComponent<AudioController>();
 			Assert.Equal(0.5f, audio.audioSettings.masterVolume);
+			Assert.Equal(0.25f, audio.music[audio.musicPlaying].volume, 3);
 			h.Do("click Canvas/MainMenu/Audio");
 			Assert.Equal(0.5f, h.At<Slider>("Canvas/AudioMenu/Master").value);
 		}

@@ -92,7 +92,8 @@ public static class Assets
 		cruiser.heavyCruiserParams = Unit<CruiserInfo>("Cruiser", Kind.HeavyCruiser, 80, 150);
 		cruiser.escortParams = Unit<EscortInfo>("Escort", Kind.HeavyCruiser, 15, 30);
 		cruiser.heavyCruiserPrefab = UnitPrefab("HeavyCruiser", 3, typeof(HeavyCruiserController));
-		cruiser.heavyCruiserPrefab.GetComponent<HeavyCruiserController>().beamGraphic = Part("Beam", cruiser.heavyCruiserPrefab, new Vector3(0, 0, -6), false);
+		cruiser.heavyCruiserPrefab.GetComponent<HeavyCruiserController>().beamGraphic = Part("Beam", cruiser.heavyCruiserPrefab, new Vector3(0, 0, -13.5f), false);
+		Box(cruiser.heavyCruiserPrefab.GetComponent<HeavyCruiserController>().beamGraphic, cruiser.beamWidth, 24, true, null);
 		cruiser.heavyCruiserPrefab.GetComponent<HeavyCruiserController>().bloomGraphic = Part("Bloom", cruiser.heavyCruiserPrefab, new Vector3(0, 0, -1.5f), false);
 		cruiser.escortPrefab = UnitPrefab("Escort", 1);
 		cruiser.formationPrefab = Formation("CruiserFormation", typeof(HeavyCruiserFormationController));
@@ -153,8 +154,10 @@ public static class Assets
 		var droneController = drone.prefab.GetComponent<LaserDroneController>();
 		droneController.bloomUp = Part("BloomUp", drone.prefab, new Vector3(0, 0, 1), false);
 		droneController.bloomDown = Part("BloomDown", drone.prefab, new Vector3(0, 0, -1), false);
-		droneController.beamUp = Part("BeamUp", drone.prefab, new Vector3(0, 0, 10), false);
-		droneController.beamDown = Part("BeamDown", drone.prefab, new Vector3(0, 0, -10), false);
+		droneController.beamUp = Part("BeamUp", drone.prefab, new Vector3(0, 0, 13), false);
+		droneController.beamDown = Part("BeamDown", drone.prefab, new Vector3(0, 0, -13), false);
+		Box(droneController.beamUp, 0.5f, 24, true, null);
+		Box(droneController.beamDown, 0.5f, 24, true, null);
 
 		var buldog = Unit<BuldogInfo>("Buldog", Kind.Buldog, 70, 140);
 		buldog.deploySpeed = 8; buldog.startPosition = 30; buldog.deployedPosition = 14; buldog.absorbTime = 3;
@@ -388,6 +391,9 @@ public static class Assets
 		c.sideLaserBloomRight = Part("SideBloomRight", g, new Vector3(3, 0, 0), false);
 		c.sideLaserBeamLeft = Part("SideBeamLeft", g, new Vector3(-10, 0, 0), false);
 		c.sideLaserBeamRight = Part("SideBeamRight", g, new Vector3(10, 0, 0), false);
+		// Like the drone's and the cruiser's, the beams hurt the ship through the DamageDealer above them.
+		foreach (GameObject beam in new[] { c.verticalLaserBeamLeft, c.verticalLaserBeamRight }) Box(beam, 0.5f, 18, true, null);
+		foreach (GameObject beam in new[] { c.sideLaserBeamLeft, c.sideLaserBeamRight }) Box(beam, 14, 0.5f, true, null);
 		c.mainGunPoint = Part("GunPoint", g, new Vector3(0, 0, -2)).transform;
 		c.bulletData = Bullet("BossBullet", 5, 8);
 		c.heatPerSecond = 0.2f;

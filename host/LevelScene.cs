@@ -53,11 +53,14 @@ public static partial class LevelScene
 		GameObject attackerCamera = Object("AttackerCamera", null, typeof(Camera));
 		attackerCamera.tag = "MainCamera";
 		attackerCamera.transform.position = new Vector3(0, 20, -12);
-		attackerCamera.transform.rotation = Quaternion.Euler(65, 0, 0);
+		// GameController moves the defender's camera to this place for a boss fight and keeps its
+		// rotation, so both have the one that takes in the ship and the boss from here, and the ship
+		// and the units' field from the defender's place.
+		attackerCamera.transform.rotation = Quaternion.Euler(79, 0, 0);
 		GameObject defenderCamera = Hidden(Object("DefenderCamera", null, typeof(Camera)));
 		defenderCamera.tag = "MainCamera";
 		defenderCamera.transform.position = new Vector3(0, 30, 4);
-		defenderCamera.transform.rotation = Quaternion.Euler(90, 0, 0);
+		defenderCamera.transform.rotation = attackerCamera.transform.rotation;
 
 		GameObject ai = Object("AI", null, typeof(DefenderAI), typeof(AttackerAI));
 		ai.tag = "AI";

@@ -88,12 +88,19 @@ public class AttackerAI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Low in the field, under the nearest unit ahead so the guns hit it, or in the middle when
-	/// nothing is ahead. Bullets (registered with a velocity) are never aimed at.
+	/// Low in the field, under the nearest unit or boss ahead so the guns hit it, or in the middle
+	/// when nothing is ahead. Bullets (registered with a velocity) are never aimed at.
 	/// </summary>
 	Vector3 Goal(Vector3 position) {
 		float x = (shipControls.minx + shipControls.maxx) / 2;
 		float nearest = float.MaxValue;
+		// The boss is not registered as a danger, so it is looked up by its tag.
+		GameObject boss = GameObject.FindGameObjectWithTag("Boss");
+		if (boss != null && boss.transform.position.z > position.z)
+		{
+			nearest = boss.transform.position.z - position.z;
+			x = boss.transform.position.x;
+		}
 		foreach (DangerObject danger in dangerObjects)
 		{
 			Vector3 at = danger.obj.transform.position;

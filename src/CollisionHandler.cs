@@ -112,6 +112,7 @@ public class CollisionHandler : MonoBehaviour {
 	private void HandleCollisionQuick(DamageDealer damageDealer) {
 		if (damageDealer != null) {
 			shield -= damageDealer.damage;
+			GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>().defenderScore.damageDone += damageDealer.damage;
 			// A shield of exactly zero survives. With shield 10 and damage 10 the shield ends at 0
 			// and only blinks.
 			if (shield < 0) {

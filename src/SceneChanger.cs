@@ -23,8 +23,17 @@ public class SceneChanger : MonoBehaviour {
             readyEvent.roleType = ReadyToPlayEvent.Role.Attacker;
         else
             readyEvent.roleType = ReadyToPlayEvent.Role.Defender;
-        // With no client connection the ready message is silently skipped.
+        // With no client connection the ready message is skipped; single player starts the next
+        // round here, in the role asked for, as GameController.Start starts the first.
         if (gameController.networkController.myClient != null)
             gameController.networkController.myClient.Send(51, readyEvent);
+        else if (gameController.singlePlayer)
+        {
+            GameStartedEvent gameStarted = new GameStartedEvent();
+            gameStarted.roleType = readyEvent.roleType == ReadyToPlayEvent.Role.Attacker ? GameStartedEvent.Role.Attacker : GameStartedEvent.Role.Defender;
+            gameController.eventCore.ForwardEvent(gameStarted);
+            gameController.eventCore.EnqueueEventForLater(gameController.worldMover.GenerateRandomBossList());
+            gameController.eventCore.EnqueueEventForLater(gameController.GetComponent<DeployableList>().GenerateRandomUnitList());
+        }
     }
 }

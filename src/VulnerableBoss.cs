@@ -42,13 +42,13 @@ public class VulnerableBoss : VulnerableObject
 
     public override void ObjectDestroyed()
     {
-        // The game controller is told first, then the canvas is removed, then the controller on
-        // this object runs its destroyed actions before the base cleanup.
+        // The canvas is removed, the controller on this object runs its destroyed actions and the
+        // base cleanup scores the kill; the game controller is told last, so its report holds it.
         GameController gameController = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
-        gameController.BossDestroyed(((BasicBossData)objectProps).bossType);
         Destroy(healthBar.GetComponentInParent<Canvas>().gameObject);
         base.SendMessage("PerformBossDestroyedAtions");
         base.ObjectDestroyed();
+        gameController.BossDestroyed(((BasicBossData)objectProps).bossType);
     }
     #endregion
 }

@@ -191,6 +191,8 @@ public class DefenderTests
 			h.Do("wait 2");
 			Assert.Equal(WorldMover.State.BossFighting, world.state);
 			Assert.Equal(close, game.defenderCameraMonitor.transform.position);
+			var boss = GameObject.FindGameObjectWithTag("Boss").GetComponent<VulnerableBoss>();
+			Assert.InRange(Camera.main.WorldToScreenPoint(boss.transform.position).y, 0, Screen.height);
 
 			// The strong bomb, armed by its button, flies at the point clicked.
 			h.Do("click " + Abilities + "SimpleBoss/StrongBomb");
@@ -200,8 +202,11 @@ public class DefenderTests
 			var bomb = h.At("DefenderObjects").transform.Cast<Transform>().Single(t => t.GetComponent<StrongbombController>() != null);
 			Assert.InRange(bomb.GetComponent<StrongbombController>().targetPosition.z, target.z - 1, target.z + 1);
 
-			// The ship's fire finishes the boss (weakened to keep the test short); the camera moves back.
-			var boss = GameObject.FindGameObjectWithTag("Boss").GetComponent<VulnerableBoss>();
+			// The boss sent aside by a right-click: the ship goes after it, and its fire finishes the boss
+			// (weakened to keep the test short); the camera moves back.
+			Aim(h, new Vector3(6, 0, boss.transform.position.z), " 1");
+			h.Do("wait 3");
+			Assert.True(ship.position.x > 3, ship.position + " " + boss.transform.position);
 			boss.hp = 10;
 			h.Do("wait 6.5");
 			Assert.Equal(1, game.attackerScore.bossesKilled);
@@ -230,6 +235,7 @@ public class DefenderTests
 			Assert.Equal("Game over", h.At<UnityEngine.UI.Text>("Canvas/EndGameReport/Title").text);
 			Assert.Equal("2", h.At<UnityEngine.UI.Text>("Canvas/EndGameReport/Defender/BossesDeployed").text);
 			Assert.Equal("50.00", h.At<UnityEngine.UI.Text>("Canvas/EndGameReport/Defender/ScoreDeployed").text);
+			Assert.NotEqual("0", h.At<UnityEngine.UI.Text>("Canvas/EndGameReport/Defender/DamageDone").text);
 			Assert.Equal(1, h.At("Canvas/EndGameReport/Defender/Deployed").transform.childCount);
 		}
 	}

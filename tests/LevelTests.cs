@@ -144,6 +144,32 @@ public class LevelTests
 		}
 	}
 
+	[Fact]
+	public void SwitchedOnBeamsTakeTheShieldDown()
+	{
+		using (var h = Level("Attacker"))
+		{
+			Invulnerable(h);
+			var list = h.At<DeployableList>("GameController");
+			Vector3 local;
+			list.DeployAt(Kind.LaserDrone, new Vector3(-4, 0, 14) - h.At("World").transform.position, "D", true, 0, out local, 0, false);
+			list.DeployAt(Kind.HeavyCruiser, new Vector3(4, 0, 14) - h.At("World").transform.position, "C", true, 0, out local, 0, false);
+			h.At<GameController>("GameController").SpawnBoss(GameController.BossType.LaserBoss);
+			h.Frames(2);
+			var hull = h.At<CollisionHandler>("AttackerShip");
+			var beams = new[] { Engine.Active<LaserBossController>().Single().verticalLaserBeamLeft, Engine.Active<LaserDroneController>().Single(d => d.name == "D").beamDown,
+				Engine.Active<HeavyCruiserController>().Single(c => c.name.StartsWith("C")).beamGraphic };
+			foreach (GameObject beam in beams)
+			{
+				float shield = hull.shield;
+				hull.transform.position = new Vector3(beam.transform.position.x, 2.5f, beam.transform.position.z);
+				beam.SetActive(true);
+				h.Frames(2);
+				Assert.True(hull.shield < shield, beam.transform.parent.name);
+			}
+		}
+	}
+
 	static bool Fights(GameObject boss)
 	{
 		var simple = boss.GetComponent<SimpleBossController>();
@@ -156,10 +182,11 @@ public class LevelTests
 	[InlineData("Normal", "Round one is over", false)]
 	public void WorldScrollsBossesFightAndTheLastBossEndsTheRound(string mode, string title, bool finalRound)
 	{
-		using (var h = Level(mode, () => { foreach (BasicBossData b in Assets.bosses.bossesAvailable) { b.hp = 1; b.distance = 30; } }))
+		using (var h = Level(mode, () => { foreach (BasicBossData b in Assets.bosses.bossesAvailable) { b.hp = 1; b.distance = 30; b.collistionDamage = 0; } }))
 		{
 			Invulnerable(h);
 			var world = h.At<WorldMover>("World");
+			var score = h.At<GameController>("GameController").attackerScore;
 			var marker = (RectTransform)h.At("Canvas/Middle/BossMonitor/Distance/Ship").transform;
 			float markerAt = marker.anchoredPosition.x;
 			h.Frames(60);
@@ -185,8 +212,20 @@ public class LevelTests
 			Assert.True(h.Shown("Canvas/EndGameReport"));
 			Assert.Equal(title, h.At<Text>("Canvas/EndGameReport/Title").text);
 			Assert.Equal("2", h.At<Text>("Canvas/EndGameReport/Attacker/BossesDestroyed").text);
+			// The last boss's 1000 points are in the report too, though not units shot during the fade.
+			Assert.InRange(float.Parse(h.At<Text>("Canvas/EndGameReport/Attacker/Score").text), score.score - 999, score.score);
 			Assert.Equal(finalRound, h.Shown("Canvas/EndGameReport/ReturnToMenu"));
 			Assert.Equal(!finalRound, h.Shown("Canvas/EndGameReport/ReadyForNextRound"));
+			if (!finalRound)
+			{
+				// Round two on this machine with the roles swapped: the computer flies the ship at the bosses.
+				h.Do("click Canvas/EndGameReport/ReadyForNextRound");
+				Assert.False(h.Shown("Canvas/EndGameReport"));
+				Assert.Equal(GameController.WindowConfigurationType.Defender, h.At<GameController>("GameController").windowConfigurationType);
+				for (int wait = 0; wait < 90 && !h.Shown("Canvas/EndGameReport"); wait++) h.Do("wait 1");
+				Assert.Equal(2, world.bossesKilled.Count);
+				Assert.True(h.Shown("Canvas/EndGameReport/ReturnToMenu"));
+			}
 		}
 	}
 

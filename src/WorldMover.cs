@@ -66,7 +66,9 @@ public class WorldMover : MonoBehaviour {
 			return;
 		}
 
-		float step = speed * Time.deltaTime;
+		// The world stands still while the clock is before the round's start (the defender's clock starts
+		// defenderDelay early), so both sides' worlds stand at the same place at the same clock time.
+		float step = Controller.clock.GetNow().CompareTo(new Timestamp()) < 0 ? 0 : speed * Time.deltaTime;
 		transform.position -= Vector3.forward * step;
 		distanceTraveled += step;
 		distanceToBoss = Mathf.Max(0, distanceToBoss - step);

@@ -250,6 +250,9 @@ public class MultiplayerTests
 			Round(d, !aAttacks, "Game over");
 			Assert.True(d.a.Shown("Canvas/EndGameReport/ReturnToMenu"));
 			d.BShows("Canvas/EndGameReport/ReturnToMenu", " shown");
+			// Each defender's world stood where the attacker's did at the same clock time, so it found what hit the ship.
+			Assert.DoesNotContain("Fail to get object that hit the ship", d.a.log.ToString());
+			Assert.DoesNotContain(d.Lines(0), l => l.Contains("Fail to get object that hit the ship"));
 		}
 	}
 

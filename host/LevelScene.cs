@@ -129,7 +129,10 @@ public static partial class LevelScene
 
 		var ending = controller.GetComponent<EndGameSequence>();
 		ending.endGameReport = report;
-		ending.animationDuration = 2;
+		// In a match the defender's clock runs defenderDelay (3 s) behind the attacker's, so it learns of the
+		// round's end that much later; the host stops serving once its own fade is over, so the fade outlasts
+		// the delay or the defender would see a disconnection instead of the end.
+		ending.animationDuration = 4;
 		ending.ship = ship.transform;
 		ending.worldMover = worldMover;
 		ending.fader = fader;

@@ -223,7 +223,7 @@ public class DefenderTests
 
 			// With both bosses down the report shows the defender's figures.
 			laser.GetComponent<VulnerableBoss>().hp = 10;
-			h.Do("wait 3");
+			h.Do("wait 5");
 			Assert.Equal(2, game.attackerScore.bossesKilled);
 			Assert.True(h.Shown("Canvas/EndGameReport/Defender"));
 			Assert.False(h.Shown("Canvas/EndGameReport/Attacker"));

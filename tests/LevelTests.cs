@@ -181,7 +181,7 @@ public class LevelTests
 				}
 				Assert.True(boss.destroyed);
 			}
-			h.Do("wait 2.5");
+			h.Do("wait 4.5");
 			Assert.True(h.Shown("Canvas/EndGameReport"));
 			Assert.Equal(title, h.At<Text>("Canvas/EndGameReport/Title").text);
 			Assert.Equal("2", h.At<Text>("Canvas/EndGameReport/Attacker/BossesDestroyed").text);
@@ -200,7 +200,7 @@ public class LevelTests
 			for (int wait = 0; wait < 60 && ending.state != EndGameSequence.State.AttackerLost; wait++) h.Frames(30);
 			Assert.Equal(EndGameSequence.State.AttackerLost, ending.state);
 			Assert.True(h.At<CollisionHandler>("AttackerShip").shipDestroyed);
-			h.Do("wait 2.5");
+			h.Do("wait 4.5");
 			Assert.True(h.Shown("Canvas/EndGameReport/Attacker"));
 			Assert.Equal("Game over", h.At<Text>("Canvas/EndGameReport/Title").text);
 		}
@@ -227,7 +227,7 @@ public class LevelTests
 
 			h.Do("key Escape");
 			h.Do("click Canvas/PauseMenu/QuitToMenu");
-			h.Do("wait 2.5");
+			h.Do("wait 4.5");
 			Assert.True(h.Shown("Canvas/EndGameReport"));
 			Assert.Equal("Game forfeited ", h.At<Text>("Canvas/EndGameReport/Title").text);
 			h.Do("click Canvas/EndGameReport/ReturnToMenu");

@@ -148,7 +148,7 @@ public class TutorialTests
 
 			// Back to the main menu through the report.
 			h.Do("click " + Steps + "BossDead/MainMenu");
-			h.Do("wait 3");
+			h.Do("wait 5");
 			h.Do("click Canvas/EndGameReport/ReturnToMenu");
 			Assert.True(h.Shown("Canvas/MainMenu"));
 		}

@@ -318,14 +318,22 @@ public class GameController : MonoBehaviour
 
         if (singlePlayer)
         {
-            // Enqueue random bosses list
-            BossesList brokenBosses = worldMover.GenerateRandomBossList();
-            eventCore.EnqueueEventForLater(brokenBosses);
-
-            // Enqueue units
-            UnitsAvailable randomUnitsList = deployableList.GenerateRandomUnitList();
-            eventCore.EnqueueEventForLater(randomUnitsList);
+            EnqueueRandomRound();
         }
+    }
+
+    /// <summary>
+    /// Single player has no other player's plan: each round gets a random boss list and unit offer.
+    /// </summary>
+    public void EnqueueRandomRound()
+    {
+        // Enqueue random bosses list
+        BossesList brokenBosses = worldMover.GenerateRandomBossList();
+        eventCore.EnqueueEventForLater(brokenBosses);
+
+        // Enqueue units
+        UnitsAvailable randomUnitsList = deployableList.GenerateRandomUnitList();
+        eventCore.EnqueueEventForLater(randomUnitsList);
     }
 
     public void ResetGame()

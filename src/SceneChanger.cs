@@ -32,8 +32,7 @@ public class SceneChanger : MonoBehaviour {
             GameStartedEvent gameStarted = new GameStartedEvent();
             gameStarted.roleType = readyEvent.roleType == ReadyToPlayEvent.Role.Attacker ? GameStartedEvent.Role.Attacker : GameStartedEvent.Role.Defender;
             gameController.eventCore.ForwardEvent(gameStarted);
-            gameController.eventCore.EnqueueEventForLater(gameController.worldMover.GenerateRandomBossList());
-            gameController.eventCore.EnqueueEventForLater(gameController.GetComponent<DeployableList>().GenerateRandomUnitList());
+            gameController.EnqueueRandomRound();
         }
     }
 }

@@ -111,8 +111,8 @@ public class DefenderAI : MonoBehaviour {
             Init();
         }
 
-        // The AI acts only in single player and only when the local player is not the defender.
-        if(gameController.windowConfigurationType == GameController.WindowConfigurationType.Defender || !gameController.singlePlayer)
+        // The AI acts only in single player, only while the game runs and only when the local player is not the defender.
+        if(gameController.windowConfigurationType == GameController.WindowConfigurationType.Defender || !gameController.singlePlayer || !gameController.gameRunning)
         {
             return;
         }

@@ -225,6 +225,8 @@ public class LevelTests
 				for (int wait = 0; wait < 90 && !h.Shown("Canvas/EndGameReport"); wait++) h.Do("wait 1");
 				Assert.Equal(2, world.bossesKilled.Count);
 				Assert.True(h.Shown("Canvas/EndGameReport/ReturnToMenu"));
+				// The player dropped nothing: the computer's units of round one did not carry over.
+				Assert.Equal("0.00", h.At<Text>("Canvas/EndGameReport/Defender/ScoreDeployed").text);
 			}
 		}
 	}

@@ -15,12 +15,7 @@ public class DefenderTests
 
 	static Harness Defender()
 	{
-		var h = new Harness();
-		h.Do("type Canvas/NewPlayerMenu/PilotName Ann");
-		h.Do("click Canvas/NewPlayerMenu/OK");
-		h.Do("click Canvas/MainMenu/SinglePlayer");
-		h.Do("click Canvas/SinglePlayerMenu/Defender");
-		return h;
+		return LevelTests.Level("Defender");
 	}
 
 	/// <summary>A known offer instead of the random one.</summary>

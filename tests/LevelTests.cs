@@ -9,11 +9,12 @@ using Kind = GameController.DeployableUnitType;
 /// <summary>The level's jobs in single player as the attacker: the ship, the units, the bosses, pause and the report.</summary>
 public class LevelTests
 {
-	/// <summary>A new pilot starts single player in the given mode (Attacker or Normal).</summary>
-	static Harness Level(string mode, Action assets = null)
+	/// <summary>A new pilot starts single player in the given mode (Attacker, Defender, Normal or Tutorial);
+	/// setUp runs before the first command.</summary>
+	internal static Harness Level(string mode, Action setUp = null)
 	{
 		var h = new Harness();
-		assets?.Invoke();
+		setUp?.Invoke();
 		h.Do("type Canvas/NewPlayerMenu/PilotName Ann");
 		h.Do("click Canvas/NewPlayerMenu/OK");
 		h.Do("click Canvas/MainMenu/SinglePlayer");

@@ -14,13 +14,7 @@ public class TutorialTests
 	/// <summary>A new pilot starts the tutorial; onLoad runs once the level is built, before its first frame.</summary>
 	static Harness Tutorial(UnityAction<Scene, LoadSceneMode> onLoad = null)
 	{
-		var h = new Harness();
-		if (onLoad != null) SceneManager.sceneLoaded += onLoad;
-		h.Do("type Canvas/NewPlayerMenu/PilotName Ann");
-		h.Do("click Canvas/NewPlayerMenu/OK");
-		h.Do("click Canvas/MainMenu/SinglePlayer");
-		h.Do("click Canvas/SinglePlayerMenu/Tutorial");
-		return h;
+		return LevelTests.Level("Tutorial", () => SceneManager.sceneLoaded += onLoad);
 	}
 
 	/// <summary>Attacker training up to its first wave, which comes two seconds after the movement lesson.</summary>

@@ -57,6 +57,7 @@ public class DeployableList : MonoBehaviour
     		Destroy(deploymentScriptHolder);
     	}
         deploymentScriptHolder = new GameObject();
+        deploymentScriptHolder.tag = "SpawnableControls";
         deployableUnitPointers = new Dictionary<GameController.DeployableUnitType, int>();
         deployableUnitControls = new DeployableUnit[deployables.deployablesAvailable.Length];
         spawnedControls = new GameObject[deployables.deployablesAvailable.Length];

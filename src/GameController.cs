@@ -377,19 +377,19 @@ public class GameController : MonoBehaviour
     void Update()
     {
 
-        if (Input.GetKeyDown(KeyCode.A) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.LeftControl)))
+        if (Input.GetKeyDown(KeyCode.A) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
         {
             windowConfigurationType = WindowConfigurationType.Attacker;
             eventCore.shipControls.shipControlledByPlayer = true;
         }
-        else if (Input.GetKeyDown(KeyCode.D) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.LeftControl)))
+        else if (Input.GetKeyDown(KeyCode.D) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
         {
             windowConfigurationType = WindowConfigurationType.Defender;
             eventCore.shipControls.shipControlledByPlayer = false;
         }
         else if (Input.GetKeyDown(KeyCode.X))
         {
-            if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.LeftControl))
+            if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl))
             {
                 gameRunning = !gameRunning;
             }

@@ -145,7 +145,7 @@ public class GameLister : MonoBehaviour
         if (blockingPanel.activeSelf)
         {
             // Display-related stuffs
-            waitTimeText.text = (waitTime / 60).ToString("00") + ":" + Mathf.FloorToInt(waitTime % 60).ToString("00");
+            waitTimeText.text = Mathf.FloorToInt(waitTime / 60).ToString("00") + ":" + Mathf.FloorToInt(waitTime % 60).ToString("00");
             waitTime += Time.deltaTime;
             if (state == State.JoiningGame)
             {
@@ -250,9 +250,12 @@ public class GameLister : MonoBehaviour
                 // after '#'; these are joined automatically and never shown in the list.
                 if (match.name.StartsWith("public-"))
                 {
-                    // long.Parse throws if the name has no '#' or the text after it is not a
-                    // number.
-                    long deltaTime = long.Parse(match.name.Split('#')[1]);
+                    // A name with no number after '#' is no random-mode match, and is skipped.
+                    long deltaTime;
+                    if (!long.TryParse(match.name.Substring(match.name.IndexOf('#') + 1), out deltaTime))
+                    {
+                        continue;
+                    }
                     // While waiting for peers, matches created at or after our own are skipped, so
                     // only an older match is joined; this keeps two waiting clients from both
                     // joining each other.
@@ -406,10 +409,9 @@ public class GameLister : MonoBehaviour
             if (userCommand == UserCommand.JoinRandomGameFirstAttempt ||
                 userCommand == UserCommand.JoinRandomGameWaitForPeers)
             {
-                // A failed random join returns to the first-attempt step, so the next listing may
-                // join another match or host one.
+                // A failed random join keeps its step: a first attempt may still join another
+                // match or host one, and a client hosting its own keeps skipping it.
                 state = State.Idle;
-                userCommand = UserCommand.JoinRandomGameFirstAttempt;
             }
             else if (userCommand == UserCommand.JoinGame)
             {

@@ -246,7 +246,10 @@ public class InLevelNetworkHandler {
             networkController.battlePlans = new ReadyToPlayEvent[2];
         }
 
-        if (readyEvent.bosses != null && readyEvent.units != null && readyEvent.bosses.Length > 0) {
+        // A ready with no plan (the next round's) keeps the stored one; an empty plan is stored
+        // when there is none yet, so the game can start on it.
+        if ((readyEvent.bosses != null && readyEvent.units != null && readyEvent.bosses.Length > 0) ||
+            networkController.battlePlans[playerPointer] == null) {
             networkController.battlePlans[playerPointer] = readyEvent;
         }
         if (readyStates[0] && readyStates[1]) {

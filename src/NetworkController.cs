@@ -125,6 +125,7 @@ public class NetworkController : MonoBehaviour
 			}
 			Debug.Log ("Create match succeeded");
 			matchCreated = true;
+			myMatch = matchInfo;
 
 			NetworkServer.Listen (matchInfo, serverPort);
 
@@ -324,6 +325,8 @@ public class NetworkController : MonoBehaviour
 
 				playerClients [pointer] = null;
 				players [pointer] = null;
+				// The freed slot is not ready, so whoever takes it next must ready up again.
+				readyStates [pointer] = false;
 
 				WaitForPlayersController wpc = waitForOthersMenu.GetComponent<WaitForPlayersController> ();
 				wpc.SetOtherName ("");

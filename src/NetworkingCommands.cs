@@ -1389,8 +1389,8 @@ public class FighterLaunchEvent : MessageBase
     public float secondsEffective;
 
     /// <summary>
-    /// originComesFromLeft and combatZone1IsAbove are not written by Serialize, so receivers always
-    /// read them as false; only the effective time crosses the wire.
+    /// originComesFromLeft and combatZone1IsAbove go on the wire after the effective time, one
+    /// byte each, in this order.
     /// </summary>
     public bool originComesFromLeft;
     public bool combatZone1IsAbove;
@@ -1423,12 +1423,16 @@ public class FighterLaunchEvent : MessageBase
     {
         writer.WritePackedUInt32((uint)minutesEffective);
         writer.Write(secondsEffective);
+        writer.Write(originComesFromLeft);
+        writer.Write(combatZone1IsAbove);
     }
 
     public override void Deserialize(NetworkReader reader)
     {
         minutesEffective = (int)reader.ReadPackedUInt32();
         secondsEffective = reader.ReadSingle();
+        originComesFromLeft = reader.ReadBoolean();
+        combatZone1IsAbove = reader.ReadBoolean();
     }
 }
 

@@ -39,8 +39,8 @@ public class Timestamp : IComparable<Timestamp>
 			seconds %= 60;
 		}
 		this.seconds += seconds;
-		// Exactly 60 is left as 60 seconds rather than rolled over.
-		while (this.seconds > 60)
+		// Exactly 60 rolls over too, to the next minute and 0 seconds.
+		while (this.seconds >= 60)
 		{
 			minutes++;
 			this.seconds -= 60;

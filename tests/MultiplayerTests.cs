@@ -238,6 +238,77 @@ public class MultiplayerTests
 	}
 
 	[Fact]
+	public void RandomSearchGoesOnPastMatchesNamedLikePublicOnes()
+	{
+		using (var d = new Duel())
+		{
+			Action<string> bHosts = name =>
+			{
+				d.B("click Canvas/MultiplayerMenu/GameLister/Create");
+				d.B("type Canvas/CreateMatchMenu/Name " + name);
+				d.B("type Canvas/CreateMatchMenu/Password pw");
+				d.B("click Canvas/CreateMatchMenu/Create");
+				d.BShows("Canvas/WaitForPlayersController", " shown");
+			};
+			// B hosts a private match named like a public one but with no number: A's list still comes back.
+			d.B("click Canvas/MainMenu/Multiplayer");
+			bHosts("public-b#");
+			d.a.Do("click Canvas/MainMenu/Multiplayer");
+			var lister = d.a.At<GameLister>("Canvas/MultiplayerMenu/GameLister");
+			d.Wait(1);
+			Assert.Equal(GameLister.State.Idle, lister.state);
+
+			// A finds nothing to join at random and hosts; B's next match looks older, and A fails to join it.
+			d.a.Do("click Canvas/MultiplayerMenu/GameLister/JoinRandom");
+			d.Until(() => lister.userCommand == GameLister.UserCommand.JoinRandomGameWaitForPeers, "A's own public match");
+			d.B("click Canvas/WaitForPlayersController/Cancel");
+			bHosts("public-b#1");
+			d.Until(() => lister.state == GameLister.State.JoiningGame, "A's join of B's match");
+			d.Until(() => lister.state != GameLister.State.JoiningGame, "A's join to fail");
+			// A keeps waiting on its own match, which it skips.
+			Assert.Equal(GameLister.UserCommand.JoinRandomGameWaitForPeers, lister.userCommand);
+		}
+	}
+
+	[Fact]
+	public void APlayerWhoLeavesTheLobbyReadyFreesASlotThatIsNotReady()
+	{
+		using (var d = new Duel())
+		{
+			d.Meet();
+			d.JoinWith("pw");
+			var network = d.a.At<NetworkController>("NetworkController");
+			d.Until(() => d.a.At<Text>("Canvas/WaitForPlayersController/OtherName").text == "Bravo", "Bravo's name on A");
+			d.B("click Canvas/WaitForPlayersController/Ready");
+			d.Until(() => network.readyStates[1], "B's ready on A");
+			d.B("quit");
+			d.Until(() => network.playerClients[1] == null, "B's leaving on A");
+			// Whoever takes the slot next must ready up again.
+			Assert.False(network.readyStates[1]);
+		}
+	}
+
+	[Fact]
+	public void MatchStartsOnPlansWithNoBoss()
+	{
+		using (var d = new Duel())
+		{
+			// Each player saves a new, empty plan and picks it in the lobby.
+			foreach (Action<string> player in new Action<string>[] { c => d.a.Do(c), d.B })
+				foreach (string c in new[] { "click Canvas/MainMenu/BattlePlanner", "click Canvas/BattlePlanner/Presets/NewPreset", "click Canvas/BattlePlanner/Save", "click Canvas/BattlePlanner/Back" })
+					player(c);
+			d.Meet();
+			d.JoinWith("pw");
+			d.BShows("Canvas/WaitForPlayersController/OtherName", "\"Alpha\"");
+			d.a.Do("select Canvas/WaitForPlayersController/BattlePlan 1");
+			d.a.Do("click Canvas/WaitForPlayersController/Ready");
+			d.B("select Canvas/WaitForPlayersController/BattlePlan 1");
+			d.B("click Canvas/WaitForPlayersController/Ready");
+			d.Started();
+		}
+	}
+
+	[Fact]
 	public void MatchRelaysBothSidesAndPlaysTwoRoundsWithRolesSwapped()
 	{
 		using (var d = new Duel())

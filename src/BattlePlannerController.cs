@@ -106,9 +106,9 @@ public class BattlePlannerController : MonoBehaviour {
 		if (!someList) {
 			AddNewPreset();
 		} else {
-			// Child 0 is the first saved plan's button, since the new-preset button is moved to
-			// the end after each add.
-			SelectPreset(presetList.transform.GetChild(0).GetComponent<PresetButtonController>(), true);
+			// The first saved plan's button is counted back from the new-preset button, which is moved
+			// to the end after each add; old buttons whose Destroy is pending still come before it.
+			SelectPreset(presetList.transform.GetChild(presetList.transform.childCount - 1 - dataBank.playerData.battlePlans.Count).GetComponent<PresetButtonController>(), true);
 		}
 	}
 
@@ -411,9 +411,11 @@ public class BattlePlannerController : MonoBehaviour {
 		PresetButtonController newlyMadePreset = newPresetButtonClone.GetComponent<PresetButtonController>();
 
 		// Unnamed presets take a number from the preset list's child count minus the new-preset
-		// button, e.g. 3 children give "2".
+		// button, e.g. 3 children give "2", or the next one that no preset has yet.
 		if (presetName == string.Empty) {
-			presetName = (presetList.transform.childCount - 1).ToString();
+			int number = presetList.transform.childCount - 1;
+			while (presetList.transform.Find(number.ToString()) != null) number++;
+			presetName = number.ToString();
 		}
 
 		newlyMadePreset.ChangeName(presetName);

@@ -43,6 +43,10 @@ public class InterSceneDataTransfer : MonoBehaviour
 
 	private void Start()
 	{
+		// Already run by an early read of gameData or playerData: Unity's later call does nothing.
+		if (_gameData != null)
+			return;
+
 		// Counts itself, so more than one means an older instance already holds the data.
 		if(GameObject.FindGameObjectsWithTag(gameObject.tag).Length > 1) 
 		{
@@ -55,7 +59,7 @@ public class InterSceneDataTransfer : MonoBehaviour
 		LoadDataFromDisk();
 
 		// if there's no player, create one!
-		if (gameData != null && gameData.lastPlayer != null)
+		if (_gameData != null && _gameData.lastPlayer != null)
 			LoadPlayerDataFromDisk ();
 		else
 			CreateNewPlayer ();

@@ -37,9 +37,12 @@ public class PlayerSpecificData
             {
                 try
                 {
-                    FileStream file = File.Open(Application.persistentDataPath + "/" + ShortenedPlayerName(playerName, i) + ".psd", FileMode.OpenOrCreate);
-                    PlayerSpecificData data = (PlayerSpecificData)bf.Deserialize(file);
-                    file.Close();
+                    PlayerSpecificData data;
+                    // Closed on every path: a handle left open by a failed read would block the next Save.
+                    using (FileStream file = File.Open(Application.persistentDataPath + "/" + ShortenedPlayerName(playerName, i) + ".psd", FileMode.OpenOrCreate))
+                    {
+                        data = (PlayerSpecificData)bf.Deserialize(file);
+                    }
                     if(data.playerName == playerName)
                     {
                         // The slot comes from where the file was found, so Save overwrites that

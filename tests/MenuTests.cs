@@ -22,6 +22,8 @@ public class MenuTests
 			h.Do("type Canvas/NewPlayerMenu/PilotName");
 			Assert.False(h.At<Button>("Canvas/NewPlayerMenu/OK").interactable);
 
+			// A pilot file left unreadable (e.g. by an older version) gives way to a new profile.
+			File.WriteAllText(Path.Combine(h.dataDir, "Maveri00.psd"), "old");
 			h.Do("type Canvas/NewPlayerMenu/PilotName Maverick");
 			h.Do("click Canvas/NewPlayerMenu/OK");
 			Assert.True(File.Exists(Path.Combine(h.dataDir, "gameSettings.gs")));

@@ -117,6 +117,13 @@ public class PlannerTests
 			h.Do("click " + P + "Delete");
 			Assert.Equal(new[] { "1", "NewPreset" }, Children(h, P + "Presets"));
 			Assert.Empty(SavedPlans());
+
+			// A new unnamed preset skips the number a remaining preset still has.
+			h.Do("click " + P + "Presets/NewPreset");
+			h.Do("click " + P + "Presets/1");
+			h.Do("click " + P + "Delete");
+			h.Do("click " + P + "Presets/NewPreset");
+			Assert.Equal(new[] { "2", "3", "NewPreset" }, Children(h, P + "Presets"));
 		}
 	}
 

@@ -40,6 +40,10 @@ public class AircraftLauncherController : MonoBehaviour {
         GetComponent<VulnerableObject>().actionOnDestroyed = LauncherDestroyed;
         GetComponent<VulnerableObject>().actionOnReachedBarrier = BarrierReached;
         worldMover = GameObject.FindGameObjectWithTag("World").GetComponent<WorldMover>();
+        // A carrier deployed straight into MovingToLaunch or Inactive has not passed through
+        // Safe, so its first batch is set up here.
+        launchCounter = launcherProps.launchFrequency;
+        launchesLeft = launcherProps.launchCount;
     }
 
     // Update is called once per frame

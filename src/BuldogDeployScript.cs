@@ -20,7 +20,7 @@ public class BuldogDeployScript : DeployableUnit {
 
     public override GameController.DeployableUnitType GetDeployableType()
     {
-        return GameController.DeployableUnitType.LaserDrone;
+        return GameController.DeployableUnitType.Buldog;
     }
 
     public override void LoadData(DeployableDefenceScriptableObject dataSource)

@@ -142,6 +142,8 @@ public class DefenderAI : MonoBehaviour {
         else if (deployableList.activeCount[saUnitPointer] == 0)
         {
             saUnitPointer = -1;
+            // The next aircraft rolls its own charges.
+            charges = -1;
         }
         else if(currentActiveControllableUnit != null){
             IssueSACommands();

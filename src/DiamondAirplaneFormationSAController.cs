@@ -101,6 +101,8 @@ public class DiamondAirplaneFormationSAController : MonoBehaviour {
     }
 
     public void MoveOnNextClick() {
+        // Arming a move cancels any pending shot, as ShootOnNextClick does the other way round.
+        shootOnNextClick = false;
         moveOnNextClick = true;
     }
 

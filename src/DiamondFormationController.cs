@@ -160,8 +160,8 @@ public class DiamondFormationController : MonoBehaviour
         else {
             originalPosition = transform.position;
             // A positive delay makes the counter larger, so the formation waits in place before
-            // Lerping: with deployTime 3 and delay -1, counter is 4.
-            counter = deployData.deployTime - preDeploymentDelay;
+            // Lerping: with deployTime 3 and delay 1, counter is 4.
+            counter = deployData.deployTime + preDeploymentDelay;
         }
     }
 

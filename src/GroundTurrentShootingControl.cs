@@ -29,8 +29,8 @@ public class GroundTurrentShootingControl : MonoBehaviour {
 
 	// Turret rotates around and shoots back at the player periodically. Uses Unity's timer methods.
 	void Update () {
-		// Do nothing if the turret hasn't been activated yet or has been destroyed.
-		if (!active || hpData.destroyed)
+		// Do nothing if the turret hasn't been activated yet, has been destroyed or has no ship to aim at.
+		if (!active || hpData.destroyed || attacker == null)
 			return;
 
 		// Only the turret head turns to face the ship; the base stays put.
@@ -77,8 +77,8 @@ public class GroundTurrentShootingControl : MonoBehaviour {
 		bullet.GetComponent<DamageDealer> ().objectProps = turretData.bulletData;
 		bullet.transform.parent = GameObject.FindGameObjectWithTag ("DefenderObjects").transform;
 		bullet.transform.position = bulletPosition;
-		// Faces the bullet along its travel direction, measured from the turret's own position.
-		bullet.transform.LookAt (transform.position + velocity, Vector3.up);
+		// Faces the bullet along its travel direction, measured from the bullet's own position.
+		bullet.transform.LookAt (bullet.transform.position + velocity, Vector3.up);
 
         if(gameController.singlePlayer && gameController.attackerAIactive)
         {

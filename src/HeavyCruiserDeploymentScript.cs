@@ -47,9 +47,9 @@ public class HeavyCruiserDeploymentScript : DeployableUnit {
 		// The formation controller and deployData must be set before this runs, since
 		// InstantiateFormation reads both.
 		InstantiateFormation(newUnit.transform);
-		// Deploy time is shortened by how late this call is. Example: deployDelay 2, delta 0.3
-		// gives a deploy counter of deployTime minus 1.7.
-		airplaneFormationController.StartAction(deployDelay - delta);
+		// Deploy time is lengthened by the deploy delay and shortened by how late this call is.
+		// Example: deployDelay 2, delta 0.3 gives a deploy counter of deployTime plus 1.7.
+		airplaneFormationController.StartAction(delta - deployDelay);
 		return true;
 	}
 
@@ -65,7 +65,7 @@ public class HeavyCruiserDeploymentScript : DeployableUnit {
 			// wins.
 			if (t.childCount == 0) {
 				GameObject newPrefab = Instantiate(deployData.heavyCruiserPrefab);
-				newPrefab.transform.localPosition = t.localPosition;
+				newPrefab.transform.localPosition = Vector3.zero;
 				newPrefab.transform.localRotation = Quaternion.identity;
 				newPrefab.name = seed + intSeq;
 				VulnerableObject vulob = newPrefab.GetComponent<VulnerableObject>();

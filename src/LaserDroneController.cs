@@ -170,7 +170,7 @@ public class LaserDroneController : MonoBehaviour
         if (timeToGenerateNewValue > 0)
             return;
 
-        if (rotation == Rotation.Horizontal || ((rotation == Rotation.Vertical) && state == State.Rotating))
+        if ((rotation == Rotation.Horizontal && state != State.Rotating) || ((rotation == Rotation.Vertical) && state == State.Rotating))
         {
             randomValue = (transform.position.x + Random.Range(objectProps.minx, objectProps.maxx)) / 2;
         }
@@ -272,12 +272,12 @@ public class LaserDroneController : MonoBehaviour
         if (transform.position.z < objectProps.deployedPosition)
         {
             transform.position = new Vector3(transform.position.x, transform.position.y, objectProps.deployedPosition);
+            from = transform.position; // Needs to be set in case the state changes to move, now or after the rotation
 
             if (pendingRotate)
                 state = State.Rotating;
             else if (pendingMove)
             {
-                from = transform.position; // Needs to be set in case to state changes to move
                 state = State.Moving;
             }
             else if (pendingShooting)

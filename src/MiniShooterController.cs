@@ -67,7 +67,7 @@ public class MiniShooterController : MonoBehaviour {
 		// The per-unit sequence keeps bullet seeds unique across bursts.
 		command.seed = name + "-bullet-" + sequence;
 		command.position = transform.position;
-		// Sent to others only. Shoot is what actually spawns the bullets.
+		// Sending also queues the command on this side; Shoot, run when it is handled, spawns the bullets.
 		gameController.eventCore.SendEventToOthers(command);
 		sequence++;
 	}

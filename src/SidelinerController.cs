@@ -21,14 +21,14 @@ public class SidelinerController : MonoBehaviour {
 	}
 
 	void Start () {
-        remainingToSpawn = deployData.spawnCount;
+        remainingToSpawn = deployData.spawnCount - 1;
         remainingTimeToSpawn = deployData.spawnDelay;
 		gameController = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
 	}
 
 	void Update () {
-		// Only the collision-handling instance schedules spawns. The count runs down to -1, so
-		// spawnCount + 1 requests are sent.
+		// Only the collision-handling instance schedules spawns. The count runs from spawnCount - 1
+		// down to -1, so spawnCount requests are sent.
 		if (!gameController.handleCollisions || remainingToSpawn < 0) {
 			return;
 		}

@@ -60,7 +60,7 @@ public class DefenderTests
 			Assert.Equal(offered, h.At(Slots).transform.Cast<Transform>().Select(t => t.name));
 			Assert.Equal(offered, h.At(FactorySlots).transform.Cast<Transform>().Select(t => t.name));
 
-			Offer(h, Kind.SimpleTurret, Kind.SimpleAirplane, Kind.LaserDrone);
+			Offer(h, Kind.SimpleTurret, Kind.SimpleAirplane, Kind.LaserDrone, Kind.HeavyCruiser);
 			h.host.Execute("hover " + Slots + "SimpleTurret");
 			Assert.Same(h.At<UnitSlotController>(Slots + "SimpleTurret"), game.mouseOverSlot);
 			h.host.Settle();
@@ -78,6 +78,9 @@ public class DefenderTests
 			h.Do("wait 3");
 			h.Do("drag " + Slots + "SimpleTurret" + Drop);
 			Assert.NotNull(GameObject.Find("World/dragNdrop-1"));
+			// The cruiser waits out the order delay at its start before it comes in.
+			h.Do("drag " + Slots + "HeavyCruiser" + Drop);
+			Assert.Equal(30f, Tagged<HeavyCruiserFormationController>("HeavyCruiser").transform.position.z);
 
 			// A factory given the airplanes deploys them at once and each time their 6 s cooldown ends.
 			h.Do("drag " + FactorySlots + "SimpleAirplane " + Panel + "Factories/Factory2");
@@ -110,25 +113,38 @@ public class DefenderTests
 			Assert.Equal(AirplaneFormationController.State.Patroling, planes.desiredState);
 			h.Do("click " + Abilities + "SimpleAirplane/Charge");
 
-			// Diamond formation: spread out once deployed, then back into the diamond once the spreading is done.
+			// Diamond formation: it waits out the order delay before coming in; with shoot armed and then move, a click
+			// orders the move alone; spread out once deployed, then back into the diamond once the spreading is done.
 			h.Do("drag " + Slots + "DiamondFormationAirplane" + Drop);
 			Assert.False(h.Shown(Abilities + "SimpleAirplane"));
 			var diamond = Tagged<DiamondFormationController>("DiamondFormation");
+			Assert.Equal(30f, diamond.transform.position.z);
+			h.Do("click " + Abilities + "DiamondFormation/Shoot");
+			h.Do("click " + Abilities + "DiamondFormation/Move");
+			Aim(h, new Vector3(3, 0, 12), " 0");
+			h.Do("wait 0.5");
+			Assert.True(diamond.isMoving && !diamond.shootWhenReady);
 			h.Do("click " + Abilities + "DiamondFormation/Spread");
-			h.Do("wait 2.5");
+			h.Do("wait 3");
 			Assert.Equal(DiamondFormationController.Formation.Spread, diamond.currentTargetFormation);
 			h.Do("click " + Abilities + "DiamondFormation/Diamond");
 
-			// The laser drone turns; the bulldog raises its shield.
+			// The laser drone, put down further back, turns and then moves as ordered while it came in, from where it
+			// stopped; the bulldog raises its shield.
+			Aim(h, new Vector3(0, 0, 22));
 			h.Do("drag " + Slots + "LaserDrone" + Drop);
 			var drone = Tagged<LaserDroneController>("LaserDrone");
 			Assert.Equal(LaserDroneController.Rotation.Vertical, drone.rotation);
 			h.Do("click " + Abilities + "LaserDrone/Rotate");
+			h.Do("click " + Abilities + "LaserDrone/Move");
+			Aim(h, new Vector3(4, 0, 12), " 0");
+			Aim(h, new Vector3(0, 0, 14));
 			h.Do("drag " + Slots + "Buldog" + Drop);
 			var buldog = Tagged<BuldogController>("Buldog");
 			h.Do("click " + Abilities + "Buldog/Shield");
 			h.Do("wait 2");
 			Assert.Equal(LaserDroneController.Rotation.Horizontal, drone.rotation);
+			Assert.InRange(drone.transform.position.z, 12, 14);
 			Assert.Equal(BuldogController.State.Shielded, buldog.state);
 			Assert.True(buldog.shield.activeSelf);
 

@@ -129,19 +129,52 @@ public class LevelTests
 				[Kind.LaserDrone] = () => Engine.Active<LaserDroneController>().Any(d => d.beamDown.activeSelf),
 				[Kind.Buldog] = () => Shots("BuldogBullet"),
 			};
+			// The carrier, put down with no delay, launches on its first approach (in about 3 s), before it ever turns back.
+			string carrier = Engine.Active<AircraftLauncherController>().Single(c => c.name.StartsWith("U")).name;
+			int firstLaunch = -1;
 			var seen = new HashSet<Kind>();
 			for (int frame = 0; frame < 60 * 15; frame++)
 			{
 				h.Frames(1);
 				seen.UnionWith(fired.Where(f => f.Value()).Select(f => f.Key));
+				if (firstLaunch < 0 && Engine.Active<FighterController>().Any(f => f.name.StartsWith(carrier))) firstLaunch = frame;
 			}
 			Assert.Equal(fired.Keys.OrderBy(k => k), seen.OrderBy(k => k));
+			Assert.InRange(firstLaunch, 0, 60 * 4);
 
 			// Units that rammed the ship were destroyed: kills and score, and the powerups they dropped
 			// at the ship were collected.
 			var score = h.At<GameController>("GameController").attackerScore;
 			Assert.True(score.kills.Values.Sum() > 0 && score.score > 0);
 			Assert.True(ship.guns.GetWeaponSpreadLevel() > 1);
+		}
+	}
+
+	[Fact]
+	public void ComputerDefenderChargesWithEachOfItsAircraft()
+	{
+		// Only airplanes, on short legs: the first formation charges, is shot down on its way out, and the next one
+		// charges too.
+		using (var h = Level("Attacker", () => {
+			foreach (DeployableElement e in Assets.deployables.deployablesAvailable)
+			{
+				e.active = e.unitToDeploy.unitType == Kind.SimpleAirplane;
+				if (e.unitToDeploy is SimpleAirplaneDeployData plane) plane.deployTime = plane.patrolTime = plane.chargeTime = plane.retreatTime = 1;
+			}
+		}))
+		{
+			Invulnerable(h);
+			h.At<DeployableList>("GameController").UpdateDeployables(new[] { (int)Kind.SimpleAirplane });
+			var charged = new HashSet<AirplaneFormationController>();
+			for (int frame = 0; frame < 60 * 18 && charged.Count < 2; frame++)
+			{
+				h.Frames(1);
+				var formations = Engine.Active<AirplaneFormationController>();
+				charged.UnionWith(formations.Where(f => f.state == AirplaneFormationController.State.Charging));
+				foreach (var f in formations.Where(f => f.state == AirplaneFormationController.State.Retreating))
+					foreach (VulnerableObject plane in f.GetComponentsInChildren<VulnerableObject>()) plane.TakeDamage(1000);
+			}
+			Assert.Equal(2, charged.Count);
 		}
 	}
 

@@ -315,10 +315,9 @@ public class AttackerSequence : TutorialSequence
 
                 if (deployedShooters == null)
                 {
-                    // The shooters lookup also searches for "WedgeFormation(Clone)", so it depends
-                    // on what that name resolves to in the scene.
+                    // The column is found through its first shooter, named from the seed.
                     gameController.DeployDefenderUnitRandomly(GameController.DeployableUnitType.MiniShooter, "tutorials2");
-                    deployedShooters = GameObject.Find("WedgeFormation(Clone)");
+                    deployedShooters = GameObject.Find("tutorials2-0");
                 }
 
                 // Score must go over 600, strictly, to reach the boss step.
@@ -545,8 +544,8 @@ public class AttackerSequence : TutorialSequence
                 healthPointer.SetActive(false);
                 firstHitMessage.SetActive(false);
                 Time.timeScale = 1f;
-                // Callback set before the weapon swap, on the weaponry active at that moment.
-                this.gameController.eventCore.shipControls.currentWeaponry.SetWeaponActivationCallback(ShotsFired);
+                // Callback set on the basic gun, which the swap below makes the active weaponry.
+                this.gameController.eventCore.shipControls.guns.SetWeaponActivationCallback(ShotsFired);
                 this.gameController.eventCore.shipControls.currentWeaponry.SwitchWeaponOff();
                 this.gameController.eventCore.shipControls.currentWeaponry = this.gameController.eventCore.shipControls.guns;
                 this.gameController.eventCore.shipControls.currentWeaponry.SwitchWeaponOn();
@@ -629,6 +628,11 @@ public class AttackerSequence : TutorialSequence
                 break;
 
             case State.BossLowHp:
+                // A smartbomb still in flight when the boss goes ends its slow motion here.
+                if (this.bossShotWeapon && !this.bossWeaponDetonated)
+                {
+                    ShowSmartbombDetonatedText();
+                }
                 bossLowHp.SetActive(false);
                 bossDead.SetActive(true);
                 smartbombDetonationText.SetActive(false);

@@ -200,9 +200,8 @@ public class LaserBossController : BossController
 
     public void StopShootingHorizontalLasers()
     {
-        // This condition checks verticalLaserState, so a horizontal warm-up is only cut short
-        // while the vertical lasers are warming up.
-        if (horizontalLaserState == LaserState.Shooting || verticalLaserState == LaserState.WarmingUp)
+        // A horizontal warm-up is cut short too, its bloom switched off before the beams fire.
+        if (horizontalLaserState == LaserState.Shooting || horizontalLaserState == LaserState.WarmingUp)
         {
             horizontalLaserState = LaserState.Idle;
             sideLaserBeamLeft.SetActive(false);
@@ -501,6 +500,8 @@ public class LaserBossController : BossController
     #region private methods
     private bool CheckShootMainGunAndUpdate()
     {
+        // The gun heats while it shoots, as the lasers do.
+        gunHeat += Time.deltaTime * heatPerSecond;
         // Heat above 1 blocks firing and sends a stop order rather than stopping locally.
         if (gunHeat > 1)
         {

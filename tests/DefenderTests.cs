@@ -220,6 +220,9 @@ public class DefenderTests
 			Assert.Equal(LaserBossController.LaserState.Shooting, laser.verticalLaserState);
 			Assert.Equal(LaserBossController.LaserState.Shooting, laser.horizontalLaserState);
 			Assert.True(laser.verticalLaserBeamLeft.activeSelf && laser.sideLaserBeamRight.activeSelf);
+			// The gun heats as it fires, and stops once it is too hot.
+			h.Do("wait 5");
+			Assert.Equal(LaserBossController.FrontGunState.Idle, laser.gunState);
 
 			// With both bosses down the report shows the defender's figures.
 			laser.GetComponent<VulnerableBoss>().hp = 10;

@@ -171,6 +171,27 @@ public class LevelTests
 		}
 	}
 
+	[Fact]
+	public void TheSimpleBossDropsOneStrongBombAtATime()
+	{
+		using (var h = Level("Attacker"))
+		{
+			// A match past its first minute, where a command timed for now can be applied a frame late.
+			Invulnerable(h);
+			h.At<GameClock>("GameController").Reset(1, 0.5f);
+			var world = h.At<WorldMover>("World");
+			world.SelectBosses(new BossesList { bosses = new[] { (int)GameController.BossType.SimpleBoss } });
+			world.distanceToBoss = world.bossSpawnDistance;
+			int flying = 0;
+			for (int frame = 0; frame < 60 * 30; frame++)
+			{
+				h.Frames(1);
+				flying = Math.Max(flying, Engine.Active<StrongbombController>().Count());
+			}
+			Assert.Equal(1, flying);
+		}
+	}
+
 	static bool Fights(GameObject boss)
 	{
 		var simple = boss.GetComponent<SimpleBossController>();

@@ -168,6 +168,7 @@ public class TutorialTests
 		{
 			AttackerSequence seq = FirstWave(h);
 			var shield = h.At<CollisionHandler>("AttackerShip");
+			h.Do("key Alpha2");
 			h.Do("axis ShipHorizontal 0.5 0.25");
 			Assert.InRange(shield.transform.position.x, -4, 4);
 			Until(() => seq.state != State.FirstWaveDeployed, () => h.Frames(10));
@@ -175,6 +176,11 @@ public class TutorialTests
 			Assert.True(shield.shield < shield.maxShield);
 			Assert.False(h.Shown(Steps + "FirstWaveDodged"));
 			Assert.Single(Engine.Active<DiamondFormationController>());
+
+			// The laser taken up during the wave makes way for the basic gun, whose shots are counted.
+			h.Do("click " + Steps + "FirstHitMessage/OK");
+			h.Do("button Fire1 2");
+			Assert.Equal(State.Overheat, seq.state);
 		}
 	}
 }

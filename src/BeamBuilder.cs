@@ -148,8 +148,7 @@ public class BeamBuilder : MonoBehaviour
 
         linePoints.Add(pastPoint);
         // stop shortens the beam by leaving out the last steps. With steps minus stop below 1 the
-        // loop never runs, only the start point is added, and the line code then reads an index
-        // before the start of the array.
+        // loop never runs and only the start point is added.
         for (int i = 1; i <= steps - stop; i++)
         {
             presentState = ST_BOTH;
@@ -368,7 +367,10 @@ public class BeamBuilder : MonoBehaviour
         beamStart.transform.localRotation = Quaternion.identity;
 
         // The end effect faces back along the last segment, which needs at least two points.
-        beamEnd.transform.LookAt(points[points.Length - 2]);
+        if (points.Length > 1)
+        {
+            beamEnd.transform.LookAt(points[points.Length - 2]);
+        }
 
         float distance = Vector3.Distance(points[0], points[points.Length - 1]);
 

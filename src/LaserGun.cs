@@ -389,9 +389,17 @@ public class LaserGun : MonoBehaviour, ShootingInterface
 
     public void Reset()
     {
+        // Every loop over the blooms stops at spreadLevel, so those of the old level are put out
+        // and scaled back here.
+        for (int i=0; i<spreadLevel; i++)
+        {
+            blooms[i].SetActive(false);
+            blooms[i].transform.localScale = Vector3.one;
+        }
         spreadLevel = 1;
         weaponLevel = 1;
         heat = 0;
+        overheated = false;
     }
 
     public void SetWeaponActivationCallback(System.Action action)

@@ -208,7 +208,7 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet2 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet2Rigidbody = bullet2.GetComponent<Rigidbody>();
         bullet2Rigidbody.velocity = new Vector3(0, 0, 10);
-        // The catch-up offset uses the first bullet's velocity for every bullet in the volley.
+        // Each bullet's catch-up offset uses its own velocity; this one flies like the first.
         bullet2.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
 
         bullet2.name = shotSeed + "2";
@@ -237,7 +237,7 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         // The angled bullets keep the sideways and forward parts adding up to 10, as in (1, 0, 9),
         // though their true speed is a little below 10.
         bullet3Rigidbody.velocity = new Vector3(1, 0, 9);
-        bullet3.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet3.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bullet3Rigidbody.velocity * secondsSinceFired;
 
         bullet3.name = shotSeed + "3";
 
@@ -245,7 +245,7 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet4 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet4Rigidbody = bullet4.GetComponent<Rigidbody>();
         bullet4Rigidbody.velocity = new Vector3(-1, 0, 9);
-        bullet4.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet4.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bullet4Rigidbody.velocity * secondsSinceFired;
 
         bullet4.name = shotSeed + "4";
     }
@@ -271,7 +271,7 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet3 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet3Rigidbody = bullet3.GetComponent<Rigidbody>();
         bullet3Rigidbody.velocity = new Vector3(1, 0, 9);
-        bullet3.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet3.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bullet3Rigidbody.velocity * secondsSinceFired;
 
         bullet3.name = shotSeed + "3";
 
@@ -279,7 +279,7 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet4 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet4Rigidbody = bullet4.GetComponent<Rigidbody>();
         bullet4Rigidbody.velocity = new Vector3(-1, 0, 9);
-        bullet4.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet4.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bullet4Rigidbody.velocity * secondsSinceFired;
 
         bullet4.name = shotSeed + "4";
 
@@ -287,14 +287,14 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet5 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet5Rigidbody = bullet5.GetComponent<Rigidbody>();
         bullet5Rigidbody.velocity = new Vector3(2, 0, 8);
-        bullet5.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet5.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bullet5Rigidbody.velocity * secondsSinceFired;
 
         bullet5.name = shotSeed + "5";
 
         GameObject bullet6 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet6Rigidbody = bullet6.GetComponent<Rigidbody>();
         bullet6Rigidbody.velocity = new Vector3(-2, 0, 8);
-        bullet6.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet6.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bullet6Rigidbody.velocity * secondsSinceFired;
 
         bullet6.name = shotSeed + "6";
     }
@@ -320,7 +320,7 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet3 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet3Rigidbody = bullet3.GetComponent<Rigidbody>();
         bullet3Rigidbody.velocity = new Vector3(1, 0, 9);
-        bullet3.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet3.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bullet3Rigidbody.velocity * secondsSinceFired;
 
         bullet3.name = shotSeed + "3";
 
@@ -328,7 +328,7 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet4 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet4Rigidbody = bullet4.GetComponent<Rigidbody>();
         bullet4Rigidbody.velocity = new Vector3(-1, 0, 9);
-        bullet4.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet4.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bullet4Rigidbody.velocity * secondsSinceFired;
 
         bullet4.name = shotSeed + "4";
 
@@ -336,14 +336,14 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet5 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet5Rigidbody = bullet5.GetComponent<Rigidbody>();
         bullet5Rigidbody.velocity = new Vector3(2, 0, 8);
-        bullet5.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet5.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bullet5Rigidbody.velocity * secondsSinceFired;
 
         bullet5.name = shotSeed + "5";
 
         GameObject bullet6 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet6Rigidbody = bullet6.GetComponent<Rigidbody>();
         bullet6Rigidbody.velocity = new Vector3(-2, 0, 8);
-        bullet6.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet6.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bullet6Rigidbody.velocity * secondsSinceFired;
 
         bullet6.name = shotSeed + "6";
 
@@ -351,14 +351,14 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet7 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet7Rigidbody = bullet7.GetComponent<Rigidbody>();
         bullet7Rigidbody.velocity = new Vector3(3, 0, 7);
-        bullet7.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet7.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bullet7Rigidbody.velocity * secondsSinceFired;
 
         bullet7.name = shotSeed + "7";
 
         GameObject bullet8 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet8Rigidbody = bullet8.GetComponent<Rigidbody>();
         bullet8Rigidbody.velocity = new Vector3(-3, 0, 7);
-        bullet8.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet8.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bullet8Rigidbody.velocity * secondsSinceFired;
 
         bullet8.name = shotSeed + "8";
     }
@@ -384,7 +384,7 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet3 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet3Rigidbody = bullet3.GetComponent<Rigidbody>();
         bullet3Rigidbody.velocity = new Vector3(1, 0, 9);
-        bullet3.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet3.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bullet3Rigidbody.velocity * secondsSinceFired;
 
         bullet3.name = shotSeed + "3";
 
@@ -392,7 +392,7 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet4 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet4Rigidbody = bullet4.GetComponent<Rigidbody>();
         bullet4Rigidbody.velocity = new Vector3(-1, 0, 9);
-        bullet4.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet4.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bullet4Rigidbody.velocity * secondsSinceFired;
 
         bullet4.name = shotSeed + "4";
 
@@ -400,14 +400,14 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet5 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet5Rigidbody = bullet5.GetComponent<Rigidbody>();
         bullet5Rigidbody.velocity = new Vector3(2, 0, 8);
-        bullet5.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet5.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bullet5Rigidbody.velocity * secondsSinceFired;
 
         bullet5.name = shotSeed + "5";
 
         GameObject bullet6 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet6Rigidbody = bullet6.GetComponent<Rigidbody>();
         bullet6Rigidbody.velocity = new Vector3(-2, 0, 8);
-        bullet6.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet6.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bullet6Rigidbody.velocity * secondsSinceFired;
 
         bullet6.name = shotSeed + "6";
 
@@ -415,14 +415,14 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         GameObject bullet7 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet7Rigidbody = bullet7.GetComponent<Rigidbody>();
         bullet7Rigidbody.velocity = new Vector3(3, 0, 7);
-        bullet7.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet7.transform.position = shipPosition + new Vector3(0.2f, 0, 1) + bullet7Rigidbody.velocity * secondsSinceFired;
 
         bullet7.name = shotSeed + "7";
 
         GameObject bullet8 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet8Rigidbody = bullet8.GetComponent<Rigidbody>();
         bullet8Rigidbody.velocity = new Vector3(-3, 0, 7);
-        bullet8.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet8.transform.position = shipPosition + new Vector3(-0.2f, 0, 1) + bullet8Rigidbody.velocity * secondsSinceFired;
 
         bullet8.name = shotSeed + "8";
 
@@ -431,14 +431,14 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
         // The last two bullets of the widest spread travel backward on z, spawning one unit behind
         // the ship.
         bullet9Rigidbody.velocity = new Vector3(3, 0, -7);
-        bullet9.transform.position = shipPosition + new Vector3(0.2f, 0, -1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet9.transform.position = shipPosition + new Vector3(0.2f, 0, -1) + bullet9Rigidbody.velocity * secondsSinceFired;
 
         bullet9.name = shotSeed + "9";
 
         GameObject bullet10 = Instantiate(bulletPrefab) as GameObject;
         Rigidbody bullet10Rigidbody = bullet10.GetComponent<Rigidbody>();
         bullet10Rigidbody.velocity = new Vector3(-3, 0, -7);
-        bullet10.transform.position = shipPosition + new Vector3(-0.2f, 0, -1) + bulletRigidbody.velocity * secondsSinceFired;
+        bullet10.transform.position = shipPosition + new Vector3(-0.2f, 0, -1) + bullet10Rigidbody.velocity * secondsSinceFired;
 
         bullet10.name = shotSeed + "10";
     }
@@ -537,13 +537,14 @@ public class PewPewGun : MonoBehaviour, ShootingInterface
     }
 
     /// <summary>
-    /// overheated is not cleared here, so a gun reset while overheated stays locked until it cools.
+    /// overheated is cleared here too, as heat set to zero never drops below zero to clear it.
     /// </summary>
     public void Reset()
     {
         this.spreadLevel = 1;
         this.weaponLevel = 1;
         this.heat = 0;
+        this.overheated = false;
     }
 
     /// <summary>

@@ -32,10 +32,11 @@ public class PowerUpCollection : ScriptableObject
                     attackerControls.powerupStates[powerups[i].powerupType] = allChances;
                 }
                 int dropCount = 0;
-                // The threshold lies between 0.6 and 1, and each drop spends 1. For example, 2.3
-                // against 0.8 drops twice and carries 0.3 on to the next object.
+                // The threshold lies between 0.6 and 1, and each drop spends 1, up to maxDropCount
+                // drops. For example, with a maxDropCount of 2, 2.3 against 0.8 drops twice and
+                // carries 0.3 on to the next object.
                 float random = Random.value * 0.4f + 0.6f;
-                while (attackerControls.powerupStates[powerups[i].powerupType] > random && powerups[i].maxChanceToDrop > dropCount)
+                while (attackerControls.powerupStates[powerups[i].powerupType] > random && powerups[i].maxDropCount > dropCount)
                 {
                     if (powerupSpawner == null)
                     {

@@ -63,6 +63,10 @@ public class ProjectileScript : MonoBehaviour {
 	}
 
 	void Start () {
+		// Start may already have run through HandleProjectileCollided.
+		if (inited) {
+			return;
+		}
 		// The prefab field is replaced by its instance, so later calls work on the spawned effect.
 		projectileParticle = Instantiate (projectileParticle, transform.position, transform.rotation) as GameObject;
 		projectileParticle.name = gameObject.name + "-projectileParticle";
@@ -84,7 +88,9 @@ public class ProjectileScript : MonoBehaviour {
 
 			PlaySoundMyWay(muzzleParticle.GetComponent<AudioSource>(), false);
 
-			muzzleParticle.transform.localScale = new Vector3 (scale, scale, scale);
+			if (scale != 0f) {
+				muzzleParticle.transform.localScale = new Vector3 (scale, scale, scale);
+			}
 			// The muzzle effect faces opposite the projectile, turned 180 degrees about X.
 			muzzleParticle.transform.rotation = transform.rotation * Quaternion.Euler(180, 0, 0);
 			Destroy (muzzleParticle, 1.5f);
@@ -149,7 +155,10 @@ public class ProjectileScript : MonoBehaviour {
 		// GameController component.
 		if (!hasCollided && HandleCollisions()) {
 			HandleProjectileCollided(hit.gameObject);
-			Destroy(gameObject);
+			// A hit that HandleProjectileCollided ignores leaves the projectile flying.
+			if (hasCollided) {
+				Destroy(gameObject);
+			}
 		}
 	}
 }

@@ -184,15 +184,16 @@ public class ShipControls : MonoBehaviour
                 }
             }
 
-            // Axis values are added unscaled by deltaTime, so speed depends on frame rate.
+            // Axis values are scaled by the real frame time to one unit a frame at 60 frames a
+            // second, so speed does not depend on frame rate; slow motion leaves it as it is.
             if (Input.GetAxis("ShipHorizontal") != 0)
 			{
-				transform.position += new Vector3(Input.GetAxis("ShipHorizontal"),0,0);
+				transform.position += new Vector3(Input.GetAxis("ShipHorizontal"),0,0) * 60 * Time.unscaledDeltaTime;
 			}
 
 			if (Input.GetAxis("ShipVertical") != 0)
 			{
-				transform.position += new Vector3(0,0,Input.GetAxis("ShipVertical"));
+				transform.position += new Vector3(0,0,Input.GetAxis("ShipVertical")) * 60 * Time.unscaledDeltaTime;
 			}
 
             // The editor y bounds limit world z, since the ship moves in the x/z plane.
@@ -246,12 +247,12 @@ public class ShipControls : MonoBehaviour
         }else{
             ShipMovedEvent evt;
             Timestamp now = clock.GetNow();
-            // Only the first event whose time has passed is taken each frame; later events wait
-            // for following frames.
+            // Only the first event whose time less defenderDelay has passed is taken each frame;
+            // later events wait for following frames.
             for(int i = 0; i < queuedEvents.Count; i++)
             {
                 evt = queuedEvents[i];
-                if (evt.effectiveTime.Distance(now) < 0)
+                if (evt.effectiveTime.Distance(now) < defenderDelay)
                 {
                     sourcePosition = transform.position;
                     sourceTime = evt.effectiveTime.Clone();

@@ -85,6 +85,26 @@ public class LevelTests
 
 			h.Do("key Alpha1");
 			Assert.Same(ship.guns, ship.currentWeaponry);
+
+			// Reset for the next round while overheated, the guns and the laser fire again.
+			h.At<PewPewGun>("AttackerShip").overheated = h.At<LaserGun>("AttackerShip").overheated = true;
+			ship.Reset();
+			int volleys = ship.intSequence;
+			h.Do("button Fire1 0.2");
+			Assert.True(ship.intSequence > volleys);
+			h.Do("key Alpha2");
+			h.Do("button Fire1 0.2");
+			Assert.True(h.Shown("AttackerShip/Laser"));
+
+			// A widest volley reported 0.1 s late: each bullet starts where its own flight has taken it, the
+			// backward ones behind; a muzzle flash of a bullet with no scale set keeps its own size.
+			Assets.shipBullet.GetComponent<ProjectileScript>().muzzleParticle = Assets.hit;
+			for (int i = 1; i < 6; i++) ship.guns.UpgradeMainWeaponSpread();
+			ship.FireMainGunOnce(Vector3.zero, "late-", 0.1f);
+			Assert.Equal(0.5f, h.At("late-9").transform.position.x, 3);
+			Assert.Equal(-1.7f, h.At("late-9").transform.position.z, 3);
+			h.Frames(1);
+			Assert.Equal(Vector3.one, h.At("late-9-muzzleParticle").transform.localScale);
 		}
 	}
 
@@ -142,6 +162,13 @@ public class LevelTests
 			var score = h.At<GameController>("GameController").attackerScore;
 			Assert.True(score.kills.Values.Sum() > 0 && score.score > 0);
 			Assert.True(ship.guns.GetWeaponSpreadLevel() > 1);
+
+			// However much chance is saved up, a destroyed unit drops a kind at most maxDropCount (1) times.
+			VulnerableObject unit = Turret(h, new Vector3(0, 0, 19));
+			ship.powerupStates[PowerupActivationController.PowerupType.MainWeaponSpreadUpgrade] = 3;
+			int boosts = Engine.Active<BoostWeaponAction>().Count();
+			unit.TakeDamage(1000);
+			Assert.Equal(boosts + 1, Engine.Active<BoostWeaponAction>().Count());
 		}
 	}
 

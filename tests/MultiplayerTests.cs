@@ -332,7 +332,10 @@ public class MultiplayerTests
 			d.A("mouse " + (int)ahead.x + " " + (int)ahead.y);
 			d.A("drag " + Slots + "SimpleTurret " + Drop);
 			d.B("axis ShipHorizontal 1 0.1");
-			d.Until(() => ship.transform.position.x > 4, "B's ship moving on A");
+			// B sends where its ship is a quarter of a second apart; on A the ship glides between, it does not jump.
+			var xs = new List<float>();
+			d.Until(() => { xs.Add(ship.transform.position.x); return xs.Last() > 4; }, "B's ship moving on A");
+			Assert.Contains(xs, x => x > 1.5f && x < 4);
 			d.B("axis ShipHorizontal -1 0.1");
 			d.B("button Fire1 8");
 			d.Until(() => Mathf.Abs(ship.transform.position.x) < 0.5f, "B's ship moving back on A");

@@ -65,10 +65,10 @@ public class AudioController : MonoBehaviour {
 
     private IEnumerator PauseMusicRoutine(){
         Debug.Log ("Pause music routine");
-        // Fades by a fixed-step amount per frame; if ResumeMusic clears the flag mid-fade, the
-        // loop ends and the track is not paused.
+        // Fades by unscaled time, as a paused single player game stops the clock; if ResumeMusic
+        // clears the flag mid-fade, the loop ends and the track is not paused.
         while (music [this.musicPlaying].volume > 0f && musicShouldPause) {
-            this.music [this.musicPlaying].volume -= Mathf.Min(this.music [this.musicPlaying].volume,Time.fixedDeltaTime*audioSettings.masterVolume*audioSettings.musicVolume);
+            this.music [this.musicPlaying].volume -= Mathf.Min(this.music [this.musicPlaying].volume,Time.unscaledDeltaTime*audioSettings.masterVolume*audioSettings.musicVolume);
             yield return null;
         }
         if (this.musicShouldPause){
@@ -80,22 +80,29 @@ public class AudioController : MonoBehaviour {
         if (!this.musicShouldPause) {
             this.music [this.musicPlaying].UnPause ();
         }
-        // Raises volume toward masterVolume alone, not masterVolume times musicVolume as used
-        // elsewhere.
-        while (music [this.musicPlaying].volume < audioSettings.masterVolume && !musicShouldPause) {
-            this.music [this.musicPlaying].volume += Mathf.Min(audioSettings.masterVolume - this.music [this.musicPlaying].volume, Time.fixedDeltaTime*audioSettings.masterVolume*audioSettings.musicVolume);
+        while (music [this.musicPlaying].volume < audioSettings.masterVolume*audioSettings.musicVolume && !musicShouldPause) {
+            this.music [this.musicPlaying].volume += Mathf.Min(audioSettings.masterVolume*audioSettings.musicVolume - this.music [this.musicPlaying].volume, Time.unscaledDeltaTime*audioSettings.masterVolume*audioSettings.musicVolume);
             yield return null;
         }
     }
+
+    private Coroutine[] musicFades = new Coroutine[2];
 
     public void SwitchMusic(MusicType musicType, bool immediate){
 
         var fadeTime = immediate ? 0.01f : this.soundBindings.fadeTime;
 
+        // A fade still running from the last switch stops, so no two fades work on one source.
+        foreach (var musicFade in this.musicFades) {
+            if (musicFade != null) {
+                StopCoroutine (musicFade);
+            }
+        }
+
         if (musicType == MusicType.None) {
             // None fades out both sources and changes no clip.
-            StartCoroutine (Fade(0, fadeTime));
-            StartCoroutine (Fade(1, fadeTime));
+            this.musicFades [0] = StartCoroutine (Fade(0, fadeTime));
+            this.musicFades [1] = StartCoroutine (Fade(1, fadeTime));
             return;
         }
 
@@ -104,13 +111,13 @@ public class AudioController : MonoBehaviour {
         if (this.music[1].volume == 0){
             musicPlaying = 1;
             this.AssignClip (musicType, 1);
-            StartCoroutine (Fade (0, fadeTime));
-            StartCoroutine (Boost (1, fadeTime));
+            this.musicFades [0] = StartCoroutine (Fade (0, fadeTime));
+            this.musicFades [1] = StartCoroutine (Boost (1, fadeTime));
         }else{
             musicPlaying = 0;
             this.AssignClip (musicType, 0);
-            StartCoroutine (Fade (1, fadeTime));
-            StartCoroutine (Boost (0, fadeTime));
+            this.musicFades [1] = StartCoroutine (Fade (1, fadeTime));
+            this.musicFades [0] = StartCoroutine (Boost (0, fadeTime));
         }
     }
 
@@ -147,9 +154,8 @@ public class AudioController : MonoBehaviour {
 
         while (music [pointer].volume < audioSettings.masterVolume*audioSettings.musicVolume) {
             yield return null;
-            // Here the step is divided by the music level rather than multiplied, so at levels
-            // below 1 fading in is faster than fading out.
-            music [pointer].volume = music [pointer].volume + ((Time.deltaTime / fadeTime)/audioSettings.masterVolume/audioSettings.musicVolume);
+            // Steps by (deltaTime / fadeTime) of the full music level, as Fade does.
+            music [pointer].volume = music [pointer].volume + ((Time.deltaTime / fadeTime)*audioSettings.masterVolume*audioSettings.musicVolume);
         }
         // Snaps to the exact target because the last step can overshoot it.
         music [pointer].volume = audioSettings.masterVolume * audioSettings.musicVolume;
@@ -283,6 +289,7 @@ public class AudioController : MonoBehaviour {
 				this.emitters [this.genericPointer] = emitter;
 				this.genericSounds [this.genericPointer].loop = true;
 			} else {
+				this.emitters [this.genericPointer] = null;
 				this.genericSounds [this.genericPointer].loop = false;
 			}
 			this.genericSounds[this.genericPointer++].Play();

@@ -56,9 +56,7 @@ public class StickyUIElement : MonoBehaviour {
 				float k = fourCornersArray[0].x + posx;
 				pos.x = k;
 				rt.localPosition = new Vector3(prefferedX, rt.localPosition.y, rt.localPosition.z);
-				// Compares the world-space target with prefferedX, which is a local value, unlike
-				// the LessThan branch.
-				if((k > prefferedX)) {
+				if((k > rt.position.x)) {
 					rt.position = pos;
 				}
 			}
@@ -81,7 +79,7 @@ public class StickyUIElement : MonoBehaviour {
 				float k = fourCornersArray[0].y + posy;
 				pos.y = k;
 				rt.localPosition = new Vector3(rt.localPosition.x, prefferedY, rt.localPosition.z);
-				if((k > prefferedY)) {
+				if((k > rt.position.y)) {
 					rt.position = pos;
 				}
 			}

@@ -47,6 +47,12 @@ public class LevelTests
 			var audio = h.At<AudioController>("AudioController");
 			Assert.Equal("level1", audio.music[audio.musicPlaying].clip.name);
 			Assert.True(audio.music[audio.musicPlaying].isPlaying);
+			// A looping sound's slot taken over by a one-shot is no longer that emitter's to stop.
+			var emitter = new GameObject("Emitter");
+			audio.PlayCustomSound(audio.soundBindings.pewPewGunClip, Vector3.zero, emitter);
+			for (int i = 0; i < audio.genericMax; i++) audio.PlaySound(AudioController.SoundType.PewPewGun, Vector3.zero);
+			audio.StopSound(emitter);
+			Assert.Equal(audio.genericMax, audio.GetComponentsInChildren<AudioSource>().Count(s => s.isPlaying && !s.loop));
 
 			var ship = h.At<ShipControls>("AttackerShip");
 			h.Do("axis ShipHorizontal 0.5 0.1");
@@ -251,9 +257,10 @@ public class LevelTests
 	[Fact]
 	public void EscapePausesQuitEndsWithTheReportAndItReturnsToTheMenu()
 	{
-		using (var h = Level("Attacker"))
+		using (var h = Level("Attacker", () => GameObject.FindGameObjectWithTag("AudioController").GetComponent<AudioController>().audioSettings.musicVolume = 0.5f))
 		{
 			var world = h.At<WorldMover>("World");
+			var audio = h.At<AudioController>("AudioController");
 			h.Do("key Escape");
 			Assert.True(h.Shown("Canvas/PauseMenu"));
 			Assert.False(h.Shown("Canvas/PauseMenu/GiveUp"));
@@ -266,6 +273,9 @@ public class LevelTests
 			Assert.False(h.Shown("Canvas/PauseMenu"));
 			h.Frames(30);
 			Assert.True(world.distanceTraveled > distance);
+			// The music comes back at the music volume, not at the master volume.
+			h.Do("wait 2");
+			Assert.Equal(0.5f, audio.music[audio.musicPlaying].volume, 3);
 
 			h.Do("key Escape");
 			h.Do("click Canvas/PauseMenu/QuitToMenu");

@@ -64,6 +64,16 @@ public class MenuTests
 			var audio = GameObject.FindGameObjectWithTag("AudioController").GetComponent<AudioController>();
 			Assert.Equal("menuMusic", audio.music[audio.musicPlaying].clip.name);
 			Assert.True(audio.music[audio.musicPlaying].isPlaying);
+			// Silence and then a track, each before the last fade ends: the track still fades in.
+			audio.SwitchMusic(AudioController.MusicType.Level1, false);
+			h.Do("wait 1");
+			audio.SwitchMusic(AudioController.MusicType.None, false);
+			h.Do("wait 0.2");
+			audio.SwitchMusic(AudioController.MusicType.Menu, false);
+			h.Do("wait 3");
+			Assert.True(audio.music[audio.musicPlaying].isPlaying);
+			Assert.Equal(1f, audio.music[audio.musicPlaying].volume);
+			Assert.False(audio.music[1 - audio.musicPlaying].isPlaying);
 
 			h.Do("click Canvas/MainMenu/Multiplayer");
 			Assert.True(h.Shown("Canvas/BattlePlanner/NoPlanWarning"));

@@ -305,12 +305,13 @@ public class BeamController : MonoBehaviour, ShootingInterface {
     }
 
     /// <summary>
-    /// Leaves overheated as it is; only CoolWeapon clears it.
+    /// Clears overheated too, as heat set to zero never drops below zero to clear it.
     /// </summary>
     public void Reset() {
         spread = 1;
         upgLevel = 1;
         heat = 0.0f;
+        overheated = false;
     }
 
     public void SetWeaponActivationCallback(System.Action action) {

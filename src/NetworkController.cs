@@ -332,7 +332,7 @@ public class NetworkController : MonoBehaviour
 				wpc.SetOtherName ("");
 				playerClients [pointer] = null;
 				players [pointer] = null;
-			} else {
+			} else if (!iAmServer) {
 				// the client disconnected, and found itself...
 				WaitForPlayersController wpc = waitForOthersMenu.GetComponent<WaitForPlayersController> ();
 				wpc.GameCanceled (netMsg);
@@ -389,6 +389,9 @@ public class NetworkController : MonoBehaviour
 		int pointer = GetPointerForConnection (netMsg.conn);
 		if (pointer < 0)
 			return;
+		// As on a disconnect: the node leaves the match and the freed slot is not ready.
+		networkMatch.DropConnection (myMatch.networkId, (NodeID)((ushort)nodeId [pointer]), 0, SuccessfulClientDrop);
+		readyStates [pointer] = false;
 		playerClients[pointer] = null;
 		players [pointer] = null;
 	}

@@ -92,9 +92,10 @@ public class LevelTests
 			h.Do("key Alpha1");
 			Assert.Same(ship.guns, ship.currentWeaponry);
 
-			// Reset for the next round while overheated, the guns and the laser fire again.
-			h.At<PewPewGun>("AttackerShip").overheated = h.At<LaserGun>("AttackerShip").overheated = true;
+			// Reset for the next round while overheated, the guns, the laser and the beam fire again.
+			h.At<PewPewGun>("AttackerShip").overheated = h.At<LaserGun>("AttackerShip").overheated = h.At<BeamController>("AttackerShip").overheated = true;
 			ship.Reset();
+			Assert.False(ship.selfTargetingBeam.IsOverheated());
 			int volleys = ship.intSequence;
 			h.Do("button Fire1 0.2");
 			Assert.True(ship.intSequence > volleys);

@@ -281,6 +281,21 @@ public class MultiplayerTests
 			d.Until(() => d.a.At<Text>("Canvas/WaitForPlayersController/OtherName").text == "Bravo", "Bravo's name on A");
 			d.B("click Canvas/WaitForPlayersController/Ready");
 			d.Until(() => network.readyStates[1], "B's ready on A");
+			// B cancels: A keeps its match and waits on, with the slot free and not ready; B can join it again.
+			d.B("click Canvas/WaitForPlayersController/Cancel");
+			d.Until(() => network.playerClients[1] == null, "B's leaving on A");
+			d.Wait(1);
+			Assert.True(d.a.Shown("Canvas/WaitForPlayersController"));
+			Assert.False(network.readyStates[1]);
+			d.BShows("Canvas/MultiplayerMenu/GameLister/Games/Game(Clone)/Name", "\"duel\"");
+			d.B("toggle Canvas/MultiplayerMenu/GameLister/Games/Game(Clone) on");
+			d.B("click Canvas/MultiplayerMenu/GameLister/Join");
+			d.BShows("Canvas/MultiplayerMenu/PasswordPrompt", " shown");
+			d.JoinWith("pw");
+			d.Until(() => d.a.At<Text>("Canvas/WaitForPlayersController/OtherName").text == "Bravo", "Bravo's name on A again");
+			d.B("click Canvas/WaitForPlayersController/Ready");
+			d.Until(() => network.readyStates[1], "B's ready on A again");
+			// B quits the program.
 			d.B("quit");
 			d.Until(() => network.playerClients[1] == null, "B's leaving on A");
 			// Whoever takes the slot next must ready up again.

@@ -76,17 +76,14 @@ public class SimpleBossController : BossController
             com.position2 = endPosition;
             com.saCode = 3;
             gameController.eventCore.SendEventToOthers(com);
-            // The cooldown restarts as the command goes out, so no second one is sent while it
-            // waits to be applied.
-            strongbombRemainingCD = strongBombAbilityCooldown;
 
         }
     }
 
     public void SpawnStrongBomb(string seed, Vector3 startPosition, Vector3 endPosition, float delta)
     {
-        // The cooldown restarts here too, on the side that did not send the command, and the
-        // pending flag is cleared.
+        // The cooldown and pending flag are reset only on spawn, so until then Update keeps
+        // resending the command each frame.
         strongbombRemainingCD = strongBombAbilityCooldown;
         shootStrongBombNow = false;
         GameObject go = Instantiate(strongBombPrefab);

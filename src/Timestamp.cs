@@ -22,8 +22,9 @@ public class Timestamp : IComparable<Timestamp>
 
 	public float Distance(Timestamp other)
 	{
-		// Signed difference in seconds, e.g. 2:10 minus 1:50 gives 20.
-		return 60 * minutes + seconds - 60 * other.minutes - other.seconds;
+		// Signed difference in seconds, e.g. 2:10 minus 1:50 gives 20. The minutes are subtracted
+		// apart from the seconds, so two equal times give exactly 0.
+		return 60 * (minutes - other.minutes) + (seconds - other.seconds);
 	}
 
 	/// <summary>

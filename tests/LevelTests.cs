@@ -243,7 +243,7 @@ public class LevelTests
 	{
 		using (var h = Level("Attacker"))
 		{
-			// A match past its first minute, where a command timed for now can be applied a frame late.
+			// A match past its first minute, where a command timed for now must still be applied at once.
 			Invulnerable(h);
 			h.At<GameClock>("GameController").Reset(1, 0.5f);
 			var world = h.At<WorldMover>("World");

@@ -82,8 +82,8 @@ public class SimpleBossController : BossController
 
     public void SpawnStrongBomb(string seed, Vector3 startPosition, Vector3 endPosition, float delta)
     {
-        // The cooldown and pending flag are reset only on spawn, so until then Update keeps
-        // resending the command each frame.
+        // The cooldown and pending flag are reset only on spawn; the sender's command, timed for
+        // now, spawns within the send, so Update sends it once.
         strongbombRemainingCD = strongBombAbilityCooldown;
         shootStrongBombNow = false;
         GameObject go = Instantiate(strongBombPrefab);

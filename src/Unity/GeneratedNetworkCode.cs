@@ -17,14 +17,13 @@ namespace Unity
             }
 			// Lengths above 65535 wrap on the cast: 65536 elements write count 0 but still write
 			// every element, and the reader falls out of step.
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
+			writer.Write((ushort)value.Length);
 			ushort num2 = 0;
-			while ((int)num2 < value.Length)
+			while (num2 < value.Length)
 			{
 				// Negative ints are cast to uint, so they take the packed form's longest encoding;
 				// the reader casts back to int, giving the same value.
-				writer.WritePackedUInt32((uint)value[(int)num2]);
+				writer.WritePackedUInt32((uint)value[num2]);
 				num2 += 1;
 			}
 		}
@@ -37,11 +36,11 @@ namespace Unity
 			{
 				return new int[0];
 			}
-			int[] array = new int[(int)num];
+			int[] array = new int[num];
 			ushort num2 = 0;
-			while ((int)num2 < array.Length)
+			while (num2 < array.Length)
 			{
-				array[(int)num2] = (int)reader.ReadPackedUInt32();
+				array[num2] = (int)reader.ReadPackedUInt32();
 				num2 += 1;
 			}
 			return array;
@@ -54,12 +53,11 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
+			writer.Write((ushort)value.Length);
 			ushort num2 = 0;
-			while ((int)num2 < value.Length)
+			while (num2 < value.Length)
 			{
-				writer.WritePackedUInt32((uint)value[(int)num2]);
+				writer.WritePackedUInt32((uint)value[num2]);
 				num2 += 1;
 			}
 		}
@@ -71,12 +69,11 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
+			writer.Write((ushort)value.Length);
 			ushort num2 = 0;
-			while ((int)num2 < value.Length)
+			while (num2 < value.Length)
 			{
-				writer.WritePackedUInt32((uint)value[(int)num2]);
+				writer.WritePackedUInt32((uint)value[num2]);
 				num2 += 1;
 			}
 		}
@@ -88,12 +85,11 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-           ushort num = (ushort)value.Length;
-			writer.Write(num);
+			writer.Write((ushort)value.Length);
 			ushort num2 = 0;
-			while ((int)num2 < value.Length)
+			while (num2 < value.Length)
 			{
-				writer.WritePackedUInt32((uint)value[(int)num2]);
+				writer.WritePackedUInt32((uint)value[num2]);
 				num2 += 1;
 			}
 		}
@@ -107,12 +103,11 @@ namespace Unity
             }
 			// Floats are written at full width, unpacked, after the same ushort count as the int
 			// arrays.
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
+			writer.Write((ushort)value.Length);
 			ushort num2 = 0;
-			while ((int)num2 < value.Length)
+			while (num2 < value.Length)
 			{
-				writer.Write(value[(int)num2]);
+				writer.Write(value[num2]);
 				num2 += 1;
 			}
 		}
@@ -124,11 +119,11 @@ namespace Unity
 			{
 				return new float[0];
 			}
-			float[] array = new float[(int)num];
+			float[] array = new float[num];
 			ushort num2 = 0;
-			while ((int)num2 < array.Length)
+			while (num2 < array.Length)
 			{
-				array[(int)num2] = reader.ReadSingle();
+				array[num2] = reader.ReadSingle();
 				num2 += 1;
 			}
 			return array;
@@ -141,12 +136,11 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-			ushort num = (ushort)value.Length;
-			writer.Write(num);
+			writer.Write((ushort)value.Length);
 			ushort num2 = 0;
-			while ((int)num2 < value.Length)
+			while (num2 < value.Length)
 			{
-				writer.WritePackedUInt32((uint)value[(int)num2]);
+				writer.WritePackedUInt32((uint)value[num2]);
 				num2 += 1;
 			}
 		}

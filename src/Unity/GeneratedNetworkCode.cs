@@ -18,32 +18,32 @@ namespace Unity
 			// Lengths above 65535 wrap on the cast: 65536 elements write count 0 but still write
 			// every element, and the reader falls out of step.
 			writer.Write((ushort)value.Length);
-			ushort num2 = 0;
-			while (num2 < value.Length)
+			ushort i = 0;
+			while (i < value.Length)
 			{
 				// Negative ints are cast to uint, so they take the packed form's longest encoding;
 				// the reader casts back to int, giving the same value.
-				writer.WritePackedUInt32((uint)value[num2]);
-				num2 += 1;
+				writer.WritePackedUInt32((uint)value[i]);
+				i += 1;
 			}
 		}
 
 		public static int[] _ReadArrayInt32_None(UnityEngine.Networking.NetworkReader reader)
 		{
-			ushort num = reader.ReadUInt16();
+			ushort count = reader.ReadUInt16();
 			// Count 0 yields a fresh empty array, which is the form null takes after a round trip.
-			if (num == 0)
+			if (count == 0)
 			{
 				return new int[0];
 			}
-			int[] array = new int[num];
-			ushort num2 = 0;
-			while (num2 < array.Length)
+			int[] result = new int[count];
+			ushort i = 0;
+			while (i < result.Length)
 			{
-				array[num2] = (int)reader.ReadPackedUInt32();
-				num2 += 1;
+				result[i] = (int)reader.ReadPackedUInt32();
+				i += 1;
 			}
-			return array;
+			return result;
 		}
 
 		public static void cj(UnityEngine.Networking.NetworkWriter writer, int[] value)
@@ -54,11 +54,11 @@ namespace Unity
                 return;
             }
 			writer.Write((ushort)value.Length);
-			ushort num2 = 0;
-			while (num2 < value.Length)
+			ushort i = 0;
+			while (i < value.Length)
 			{
-				writer.WritePackedUInt32((uint)value[num2]);
-				num2 += 1;
+				writer.WritePackedUInt32((uint)value[i]);
+				i += 1;
 			}
 		}
 
@@ -70,11 +70,11 @@ namespace Unity
                 return;
             }
 			writer.Write((ushort)value.Length);
-			ushort num2 = 0;
-			while (num2 < value.Length)
+			ushort i = 0;
+			while (i < value.Length)
 			{
-				writer.WritePackedUInt32((uint)value[num2]);
-				num2 += 1;
+				writer.WritePackedUInt32((uint)value[i]);
+				i += 1;
 			}
 		}
 
@@ -86,11 +86,11 @@ namespace Unity
                 return;
             }
 			writer.Write((ushort)value.Length);
-			ushort num2 = 0;
-			while (num2 < value.Length)
+			ushort i = 0;
+			while (i < value.Length)
 			{
-				writer.WritePackedUInt32((uint)value[num2]);
-				num2 += 1;
+				writer.WritePackedUInt32((uint)value[i]);
+				i += 1;
 			}
 		}
 
@@ -104,29 +104,29 @@ namespace Unity
 			// Floats are written at full width, unpacked, after the same ushort count as the int
 			// arrays.
 			writer.Write((ushort)value.Length);
-			ushort num2 = 0;
-			while (num2 < value.Length)
+			ushort i = 0;
+			while (i < value.Length)
 			{
-				writer.Write(value[num2]);
-				num2 += 1;
+				writer.Write(value[i]);
+				i += 1;
 			}
 		}
 
 		public static float[] _ReadArraySingle_None(UnityEngine.Networking.NetworkReader reader)
 		{
-			ushort num = reader.ReadUInt16();
-			if (num == 0)
+			ushort count = reader.ReadUInt16();
+			if (count == 0)
 			{
 				return new float[0];
 			}
-			float[] array = new float[num];
-			ushort num2 = 0;
-			while (num2 < array.Length)
+			float[] result = new float[count];
+			ushort i = 0;
+			while (i < result.Length)
 			{
-				array[num2] = reader.ReadSingle();
-				num2 += 1;
+				result[i] = reader.ReadSingle();
+				i += 1;
 			}
-			return array;
+			return result;
 		}
 
 		public static void cm(UnityEngine.Networking.NetworkWriter writer, int[] value)
@@ -137,11 +137,11 @@ namespace Unity
                 return;
             }
 			writer.Write((ushort)value.Length);
-			ushort num2 = 0;
-			while (num2 < value.Length)
+			ushort i = 0;
+			while (i < value.Length)
 			{
-				writer.WritePackedUInt32((uint)value[num2]);
-				num2 += 1;
+				writer.WritePackedUInt32((uint)value[i]);
+				i += 1;
 			}
 		}
 

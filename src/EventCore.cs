@@ -112,7 +112,7 @@ public class EventCore : MonoBehaviour {
 		startEvent.roleType = ReadyToPlayEvent.Role.Whatever;
 		startEvent.guid = guid;
 		PopulateBattlePlan(startEvent);
-		dispatcher.DispatchEvent((short)MyMessageType.ClientReady, startEvent);
+		dispatcher.DispatchEvent(MyMessageType.ClientReady, startEvent);
 	}
 
 	/// <summary>
@@ -201,12 +201,12 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Fail to get object that hit the ship - " + shipHitEvent.objectName);
 			}
 			break;
-		case (short)MyMessageType.DeployDefenderUnitClientEvent:
+		case MyMessageType.DeployDefenderUnitClientEvent:
 			DeployDefenderUnit defenderEvent = (DeployDefenderUnit)postponedEvent.actualEvent;
 			Debug.Log("Deploy " + defenderEvent.unitType + " unit with seed:" + defenderEvent.groupSeed);
 			gameController.DeployDefenderUnit(defenderEvent.unitType, defenderEvent.unitPosition, defenderEvent.groupSeed, true, delta, defenderEvent.extraParams);
 			break;
-		case (short)MyMessageType.ShotsFiredClientEvent:
+		case MyMessageType.ShotsFiredClientEvent:
 			ShotsFiredEvent shotsFiredEvent = (ShotsFiredEvent)postponedEvent.actualEvent;
 			shipControls.FireMainGunOnce(shotsFiredEvent.shipPosition, shotsFiredEvent.shotSeed, delta);
 			break;
@@ -261,22 +261,22 @@ public class EventCore : MonoBehaviour {
 			if (go != null)
 				go.SendMessage("Shoot", new BulletSpawnData(fireDefenderWeapon.bulletSeed, gameController.clock.GetNow().Distance(postponedEvent.triggerAt)), SendMessageOptions.DontRequireReceiver) ;
 			break;
-		case (short)MyMessageType.SpecialAbilityCommand:
+		case MyMessageType.SpecialAbilityCommand:
 			SpecialAbilityCommand specialAbilityCommand = (SpecialAbilityCommand)postponedEvent.actualEvent;
 			saController.UseSA (specialAbilityCommand, gameController.clock.GetNow().Distance(postponedEvent.triggerAt));
 			break;
-		case (short)MyMessageType.BossAbilityCommand:
+		case MyMessageType.BossAbilityCommand:
 			BossAbilityCommand bossAbilityCommand = (BossAbilityCommand)postponedEvent.actualEvent;
 			saController.UseBossAbility (bossAbilityCommand, gameController.clock.GetNow().Distance(postponedEvent.triggerAt));
 			break;
-		case (short)MyMessageType.DetonateStrongbombCommand:
+		case MyMessageType.DetonateStrongbombCommand:
 			DetonateStrongBomb detonateBombEvent = (DetonateStrongBomb)postponedEvent.actualEvent;
 			GameObject sb = GameObject.Find(detonateBombEvent.sbName);
 			if (sb != null) {
 				sb.GetComponent<StrongbombController>().Detonate(detonateBombEvent.position, detonateBombEvent.sbName);
 			}
 			break;
-		case (short)MyMessageType.FighterLaunchCommand:
+		case MyMessageType.FighterLaunchCommand:
 			FighterLaunched fighterLaunchedEvent = (FighterLaunched)postponedEvent.actualEvent;
 			// The launcher object is cached by name, so repeated launches from the same launcher
 			// do not call GameObject.Find each time. A null result is cached as well.
@@ -294,7 +294,7 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Could not find fighter launcher with name:" + fighterLaunchedEvent.launcherName);
 			}
 			break;
-		case (short)MyMessageType.FighterTurnCommand:
+		case MyMessageType.FighterTurnCommand:
 			FighterTurn fighterTurn = (FighterTurn)postponedEvent.actualEvent;
 			GameObject fighterObject = GameObject.Find(fighterTurn.unitName);
 			if(fighterObject != null)
@@ -306,7 +306,7 @@ public class EventCore : MonoBehaviour {
 				fighterObject.transform.position = fighterTurn.position;
 			}
 			break;
-		case (short)MyMessageType.SidelinerFighterSpawnCommand:
+		case MyMessageType.SidelinerFighterSpawnCommand:
 			SpawnSidelinerFighter sidelinerFighter = (SpawnSidelinerFighter)postponedEvent.actualEvent;
 			if(sidelinerFighterGroupName != sidelinerFighter.launcherName)
 			{
@@ -322,7 +322,7 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Could not find sideliner fighter launcher with name:" + sidelinerFighter.launcherName);
 			}
 			break;
-		case (short)MyMessageType.MiniShootersFireCommand:
+		case MyMessageType.MiniShootersFireCommand:
 			MiniShootersFireCommand miniShootersFireCommand = (MiniShootersFireCommand)postponedEvent.actualEvent;
 			GameObject miniShooter = GameObject.Find(miniShootersFireCommand.launcherName);
 			if (miniShooter != null)
@@ -334,7 +334,7 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Could not find mini shooter fighter with name:" + miniShootersFireCommand.launcherName);
 			}
 			break;
-		case (short)MyMessageType.BuldogFireCommand:
+		case MyMessageType.BuldogFireCommand:
 			BuldogFireCommand buldogFireCommand = (BuldogFireCommand)postponedEvent.actualEvent;
 			GameObject buldog = GameObject.FindGameObjectWithTag("Buldog");
 			if (buldog != null)
@@ -346,7 +346,7 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Could not find buldog:" + buldogFireCommand.launcherName);
 			}
 			break;
-		case (short)MyMessageType.LaserDamageAppliedCommand:
+		case MyMessageType.LaserDamageAppliedCommand:
 			LaserDamageApplied laserDamageApplied = (LaserDamageApplied)postponedEvent.actualEvent;
 			GameObject target = GameObject.Find(laserDamageApplied.objectName);
 			if (target != null)
@@ -358,14 +358,14 @@ public class EventCore : MonoBehaviour {
 				Debug.Log("Could not find " + laserDamageApplied.objectName + " to apply laser damage");
 			}
 			break;
-		case (short)MyMessageType.LaserGunActivationCommand:
+		case MyMessageType.LaserGunActivationCommand:
 			LaserGunActivation laserGunActivation = (LaserGunActivation)postponedEvent.actualEvent;
 			if (laserGunActivation.activeValue)
 				shipControls.currentWeaponry.ShootMain(Vector3.zero, string.Empty, true, gameController.clock.GetNow().Distance(postponedEvent.triggerAt));
 			else
 				shipControls.currentWeaponry.StopShootMain(Vector3.zero, true, gameController.clock.GetNow().Distance(postponedEvent.triggerAt));
 			break;
-		case (short)MyMessageType.NewTargetLockedCommand:
+		case MyMessageType.NewTargetLockedCommand:
 			NewTargetLocked newTargetLocked = (NewTargetLocked)postponedEvent.actualEvent;
 			GameObject locked;
 			// An empty target name means the lock is cleared: null is passed on and no search is
@@ -380,7 +380,7 @@ public class EventCore : MonoBehaviour {
 			}
 			beamController.LockTargetOnObject (locked, gameController.clock.GetNow().Distance(postponedEvent.triggerAt));
 			break;
-		case (short)MyMessageType.UnitDestroyedCommand:
+		case MyMessageType.UnitDestroyedCommand:
 			UnitDestroyed unitDestroyed = (UnitDestroyed)postponedEvent.actualEvent;
 			GameObject destroyedUnit = GameObject.Find(unitDestroyed.objectName);
 			if (destroyedUnit != null)
@@ -392,7 +392,7 @@ public class EventCore : MonoBehaviour {
 				Debug.Log ("Destroyed unit not found!");
 			}
 			break;
-		case (short)MyMessageType.WeaponSwitchCommand:
+		case MyMessageType.WeaponSwitchCommand:
 			SwitchWeapon switchWeapon = (SwitchWeapon)postponedEvent.actualEvent;
 			// Each branch turns the current weapon off before it is replaced, so only one weapon
 			// is ever switched on. An unknown value leaves the weapon as it was.
@@ -411,12 +411,12 @@ public class EventCore : MonoBehaviour {
 				shipControls.currentWeaponry.SwitchWeaponOn ();
 			}
 			break;
-		case (short)MyMessageType.BossesListCommand:
+		case MyMessageType.BossesListCommand:
 			Debug.Log("And applying info");
 			BossesList bossesList = (BossesList)postponedEvent.actualEvent;
 			gameController.worldMover.SelectBosses(bossesList);
 			break;
-		case (short)MyMessageType.UnitListCommand:
+		case MyMessageType.UnitListCommand:
 			UnitsAvailable unitsAvailable = (UnitsAvailable)postponedEvent.actualEvent;
 			gameController.UpdateDeployables(unitsAvailable);
 			break;
@@ -505,7 +505,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.SpecialAbilityCommand;
+		postponedEvent.eventType = MyMessageType.SpecialAbilityCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -514,7 +514,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.BossAbilityCommand;
+		postponedEvent.eventType = MyMessageType.BossAbilityCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -531,7 +531,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.DetonateStrongbombCommand;
+		postponedEvent.eventType = MyMessageType.DetonateStrongbombCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -540,7 +540,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.FighterLaunchCommand;
+		postponedEvent.eventType = MyMessageType.FighterLaunchCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -549,7 +549,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.FighterTurnCommand;
+		postponedEvent.eventType = MyMessageType.FighterTurnCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -558,7 +558,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.SidelinerFighterSpawnCommand;
+		postponedEvent.eventType = MyMessageType.SidelinerFighterSpawnCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -567,7 +567,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.MiniShootersFireCommand;
+		postponedEvent.eventType = MyMessageType.MiniShootersFireCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -576,7 +576,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.BuldogFireCommand;
+		postponedEvent.eventType = MyMessageType.BuldogFireCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -585,7 +585,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.LaserDamageAppliedCommand;
+		postponedEvent.eventType = MyMessageType.LaserDamageAppliedCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -594,7 +594,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.LaserGunActivationCommand;
+		postponedEvent.eventType = MyMessageType.LaserGunActivationCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -603,7 +603,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.NewTargetLockedCommand;
+		postponedEvent.eventType = MyMessageType.NewTargetLockedCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -612,7 +612,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.UnitDestroyedCommand;
+		postponedEvent.eventType = MyMessageType.UnitDestroyedCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -624,7 +624,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.ShotsFiredClientEvent;
+		postponedEvent.eventType = MyMessageType.ShotsFiredClientEvent;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -633,7 +633,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.DeployDefenderUnitClientEvent;
+		postponedEvent.eventType = MyMessageType.DeployDefenderUnitClientEvent;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -642,7 +642,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = gameEvent.effectiveTime;
-		postponedEvent.eventType = (short)MyMessageType.WeaponSwitchCommand;
+		postponedEvent.eventType = MyMessageType.WeaponSwitchCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -654,7 +654,7 @@ public class EventCore : MonoBehaviour {
 		// This event carries no time of its own and is stamped with "now", so AddOrExecuteEvent
 		// always runs it right away.
 		postponedEvent.triggerAt = clock.GetNow();
-		postponedEvent.eventType = (short)MyMessageType.BossesListCommand;
+		postponedEvent.eventType = MyMessageType.BossesListCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -663,7 +663,7 @@ public class EventCore : MonoBehaviour {
 		PostponedEvent postponedEvent = new PostponedEvent();
 		postponedEvent.actualEvent = gameEvent;
 		postponedEvent.triggerAt = clock.GetNow();
-		postponedEvent.eventType = (short)MyMessageType.UnitListCommand;
+		postponedEvent.eventType = MyMessageType.UnitListCommand;
 		AddOrExecuteEvent(postponedEvent);
 	}
 
@@ -713,47 +713,47 @@ public class EventCore : MonoBehaviour {
 	 */
 	public void SendEventToOthers(ShipMovedEvent eventToSend)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.ShipMovedClientEvent, eventToSend);
+		dispatcher.DispatchEvent(MyMessageType.ShipMovedClientEvent, eventToSend);
 	}
 
 	public void SendEventToOthers(ShotsFiredEvent eventToSend)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.ShotsFiredClientEvent, eventToSend);
+		dispatcher.DispatchEvent(MyMessageType.ShotsFiredClientEvent, eventToSend);
 	}
 	
 	public void SendEventToOthers(DeployDefenderUnit eventToSend)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.DeployDefenderUnitClientEvent, eventToSend);
+		dispatcher.DispatchEvent(MyMessageType.DeployDefenderUnitClientEvent, eventToSend);
 	}
 
 	public void SendEventToOthers(ObjectHitEvent objectHitEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.ObjectHitClientEvent, objectHitEvent);
+		dispatcher.DispatchEvent(MyMessageType.ObjectHitClientEvent, objectHitEvent);
 	}
 
 	public void SendEventToOthers(ShipHitEvent shipHitEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.ShipHitClientEvent, shipHitEvent);
+		dispatcher.DispatchEvent(MyMessageType.ShipHitClientEvent, shipHitEvent);
 	}
 
 	public void SendEventToOthers(SpawnBoss spawnBossEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.SpawnBossCommand, spawnBossEvent);
+		dispatcher.DispatchEvent(MyMessageType.SpawnBossCommand, spawnBossEvent);
 	}
 
 	public void SendEventToOthers(PowerUpCollected gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.PowerUpCollectedCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.PowerUpCollectedCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(PowerupSpawned gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.PowerUpSpawnedCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.PowerUpSpawnedCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(FireDefenderWeapon gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.DefenderShotFiredCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.DefenderShotFiredCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(SpecialAbilityCommand gameEvent)
@@ -762,84 +762,84 @@ public class EventCore : MonoBehaviour {
 		// both sides use the same effectiveTime. For the other send-only events, the local effect
 		// happens somewhere else.
 		EnqueueEventForLater (gameEvent);
-		dispatcher.DispatchEvent((short)MyMessageType.SpecialAbilityCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.SpecialAbilityCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(BossAbilityCommand gameEvent)
 	{
 		EnqueueEventForLater (gameEvent);
-		dispatcher.DispatchEvent((short)MyMessageType.BossAbilityCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.BossAbilityCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(DetonateStrongBomb gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.DetonateStrongbombCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.DetonateStrongbombCommand, gameEvent);
 		EnqueueEventForLater(gameEvent);
 	}
 
 	public void SendEventToOthers(FighterLaunched gameEvent)
 	{
 		EnqueueEventForLater(gameEvent);
-		dispatcher.DispatchEvent((short)MyMessageType.FighterLaunchCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.FighterLaunchCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(FighterTurn gameEvent)
 	{
 		EnqueueEventForLater(gameEvent);
-		dispatcher.DispatchEvent((short)MyMessageType.FighterTurnCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.FighterTurnCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(SpawnSidelinerFighter gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.SidelinerFighterSpawnCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.SidelinerFighterSpawnCommand, gameEvent);
 		EnqueueEventForLater(gameEvent);
 	}
 
 	public void SendEventToOthers(MiniShootersFireCommand gameEvent)
 	{
 		EnqueueEventForLater(gameEvent);
-		dispatcher.DispatchEvent((short)MyMessageType.MiniShootersFireCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.MiniShootersFireCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(BuldogFireCommand gameEvent)
 	{
 		EnqueueEventForLater(gameEvent);
-		dispatcher.DispatchEvent((short)MyMessageType.BuldogFireCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.BuldogFireCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(LaserDamageApplied gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.LaserDamageAppliedCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.LaserDamageAppliedCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(LaserGunActivation gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.LaserGunActivationCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.LaserGunActivationCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(NewTargetLocked gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.NewTargetLockedCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.NewTargetLockedCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(UnitDestroyed gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.UnitDestroyedCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.UnitDestroyedCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(SwitchWeapon gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.WeaponSwitchCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.WeaponSwitchCommand, gameEvent);
 	}
 
 	public void SendEventToOthers(Resign gameEvent)
 	{
-		dispatcher.DispatchEvent((short)MyMessageType.ResignCommand, gameEvent);
+		dispatcher.DispatchEvent(MyMessageType.ResignCommand, gameEvent);
 	}
 	    
 	public void SendEventToOthers(UnitsAvailable gameEvent)
 	{
-	    dispatcher.DispatchEvent((short)MyMessageType.UnitListCommand, gameEvent);
+	    dispatcher.DispatchEvent(MyMessageType.UnitListCommand, gameEvent);
 	}
 
 	public void OtherPlayerDisconnected()

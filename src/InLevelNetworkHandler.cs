@@ -268,8 +268,8 @@ public class InLevelNetworkHandler {
         BossesList bosses = new BossesList();
         bosses.bosses = new int[networkController.battlePlans[defender].bosses.Length];
         networkController.battlePlans[defender].bosses.CopyTo(bosses.bosses, 0);
-        networkController.playerClients[attacker].Send(274, bosses);
-        networkController.playerClients[defender].Send(274, bosses);
+        networkController.playerClients[attacker].Send(MyMessageType.BossesListEvent, bosses);
+        networkController.playerClients[defender].Send(MyMessageType.BossesListEvent, bosses);
 
         UnitsAvailable units = new UnitsAvailable();
         Debug.Log("Sending initial units [" + defender + "]:" +
@@ -286,15 +286,15 @@ public class InLevelNetworkHandler {
         }
         units.units = defenderUnits.ToArray();
 
-        networkController.playerClients[attacker].Send(275, units);
-        networkController.playerClients[defender].Send(275, units);
+        networkController.playerClients[attacker].Send(MyMessageType.UnitListEvent, units);
+        networkController.playerClients[defender].Send(MyMessageType.UnitListEvent, units);
 
         GameStartedEvent gameStartDefender = new GameStartedEvent();
         gameStartDefender.startMinutes = timestamp.minutes;
         gameStartDefender.startSeconds = timestamp.seconds - networkController.defenderDelay;
         gameStartDefender.roleType = GameStartedEvent.Role.Defender;
         gameStartDefender.guid = playerGuids[defender];
-        networkController.playerClients[defender].Send(250, gameStartDefender);
+        networkController.playerClients[defender].Send(MyMessageType.StartGame, gameStartDefender);
 
         GameStartedEvent gameStartedAttacker = new GameStartedEvent();
 
@@ -302,7 +302,7 @@ public class InLevelNetworkHandler {
         gameStartedAttacker.startSeconds = timestamp.seconds;
         gameStartedAttacker.guid = playerGuids[attacker];
         gameStartedAttacker.roleType = GameStartedEvent.Role.Attacker;
-        networkController.playerClients[attacker].Send(250, gameStartedAttacker);
+        networkController.playerClients[attacker].Send(MyMessageType.StartGame, gameStartedAttacker);
     }
 
     // ==========================================
@@ -314,52 +314,52 @@ public class InLevelNetworkHandler {
 
     public void CommandToMoveShipHandler(NetworkMessage netMsg) {
         ShipMovedEvent movedEvent = netMsg.ReadMessage<ShipMovedEvent>();
-        networkController.playerClients[defender].Send(252, movedEvent);
+        networkController.playerClients[defender].Send(MyMessageType.ShipMovedServerEvent, movedEvent);
     }
 
     public void CommandShotsFiredHandler(NetworkMessage netMsg) {
         ShotsFiredEvent firedEvent = netMsg.ReadMessage<ShotsFiredEvent>();
-        networkController.playerClients[defender].Send(253, firedEvent);
+        networkController.playerClients[defender].Send(MyMessageType.ShotsFiredServerEvent, firedEvent);
     }
 
     public void CommandDeployDefenderUnitHandler(NetworkMessage netMsg) {
         DeployDefenderUnit deployUnitEvent = netMsg.ReadMessage<DeployDefenderUnit>();
-        networkController.playerClients[attacker].Send(254, deployUnitEvent);
+        networkController.playerClients[attacker].Send(MyMessageType.DeployDefenderUnitServerEvent, deployUnitEvent);
     }
 
     public void ShipHitClientEventHandler(NetworkMessage netMsg) {
         ShipHitEvent hitEvent = netMsg.ReadMessage<ShipHitEvent>();
-        networkController.playerClients[defender].Send(256, hitEvent);
+        networkController.playerClients[defender].Send(MyMessageType.ShipHitServerEvent, hitEvent);
     }
 
     public void ObjectHitClientEventHandler(NetworkMessage netMsg) {
         ObjectHitEvent hitEvent = netMsg.ReadMessage<ObjectHitEvent>();
-        networkController.playerClients[defender].Send(255, hitEvent);
+        networkController.playerClients[defender].Send(MyMessageType.ObjectHitServerEvent, hitEvent);
     }
 
     public void SpawnBossCommandHandler(NetworkMessage netMsg) {
         SpawnBoss spawnBossEvent = netMsg.ReadMessage<SpawnBoss>();
-        networkController.playerClients[defender].Send(257, spawnBossEvent);
+        networkController.playerClients[defender].Send(MyMessageType.SpawnBossEvent, spawnBossEvent);
     }
 
     public void PowerupCollectedCommandHandler(NetworkMessage netMsg) {
         PowerUpCollected powerUpCollected = netMsg.ReadMessage<PowerUpCollected>();
-        networkController.playerClients[defender].Send(259, powerUpCollected);
+        networkController.playerClients[defender].Send(MyMessageType.PowerUpCollectedEvent, powerUpCollected);
     }
 
     public void PowerupSpawnedCommandHandler(NetworkMessage netMsg) {
         PowerupSpawned powerUpSpawned = netMsg.ReadMessage<PowerupSpawned>();
-        networkController.playerClients[defender].Send(260, powerUpSpawned);
+        networkController.playerClients[defender].Send(MyMessageType.PowerUpSpawnedEvent, powerUpSpawned);
     }
 
     public void DefenderShotFiredCommandHandler(NetworkMessage netMsg) {
         FireDefenderWeapon fireDefenderWeapon = netMsg.ReadMessage<FireDefenderWeapon>();
-        networkController.playerClients[defender].Send(258, fireDefenderWeapon);
+        networkController.playerClients[defender].Send(MyMessageType.DefenderShotFiredEvent, fireDefenderWeapon);
     }
 
     public void SpecialAbilityCommandHandler(NetworkMessage netMsg) {
         SpecialAbilityCommand specialAbilityCommand = netMsg.ReadMessage<SpecialAbilityCommand>();
-        networkController.playerClients[attacker].Send(261, specialAbilityCommand);
+        networkController.playerClients[attacker].Send(MyMessageType.SpecialAbilityEvent, specialAbilityCommand);
     }
 
     public void BossAbilityCommandHandler(NetworkMessage netMsg) {
@@ -367,57 +367,57 @@ public class InLevelNetworkHandler {
         int fromPlayer = networkController.GetPointerForConnection(netMsg.conn);
         int toPlayer = (fromPlayer + 1) % 2;
         BossAbilityCommand bossAbilityCommand = netMsg.ReadMessage<BossAbilityCommand>();
-        networkController.playerClients[toPlayer].Send(262, bossAbilityCommand);
+        networkController.playerClients[toPlayer].Send(MyMessageType.BossAbilityEvent, bossAbilityCommand);
     }
 
     public void DetonateStrongbombCommandHandler(NetworkMessage netMsg) {
         DetonateStrongBomb detonateStrongbombCommand = netMsg.ReadMessage<DetonateStrongBomb>();
-        networkController.playerClients[defender].Send(263, detonateStrongbombCommand);
+        networkController.playerClients[defender].Send(MyMessageType.DetonateStrongbombEvent, detonateStrongbombCommand);
     }
 
     public void FighterLaunchedCommandHandler(NetworkMessage netMsg) {
         FighterLaunched fighterLaunchedEvent = netMsg.ReadMessage<FighterLaunched>();
-        networkController.playerClients[defender].Send(264, fighterLaunchedEvent);
+        networkController.playerClients[defender].Send(MyMessageType.FighterLaunchEvent, fighterLaunchedEvent);
     }
 
     public void FighterTurnCommandHandler(NetworkMessage netMsg) {
         FighterTurn fighterTurnEvent = netMsg.ReadMessage<FighterTurn>();
-        networkController.playerClients[defender].Send(265, fighterTurnEvent);
+        networkController.playerClients[defender].Send(MyMessageType.FighterTurnEvent, fighterTurnEvent);
     }
 
     public void SidelinerFighterSpawnCommandHandler(NetworkMessage netMsg) {
         SpawnSidelinerFighter spawnSidelinerFighter = netMsg.ReadMessage<SpawnSidelinerFighter>();
-        networkController.playerClients[defender].Send(266, spawnSidelinerFighter);
+        networkController.playerClients[defender].Send(MyMessageType.SidelinerFighterSpawnEvent, spawnSidelinerFighter);
     }
 
     public void MiniShootersFireCommandHandler(NetworkMessage netMsg) {
         MiniShootersFireCommand miniShootersFireCommand = netMsg.ReadMessage<MiniShootersFireCommand>();
-        networkController.playerClients[defender].Send(267, miniShootersFireCommand);
+        networkController.playerClients[defender].Send(MyMessageType.MiniShootersFireEvent, miniShootersFireCommand);
     }
 
     public void LaserDamageAppliedCommandHandler(NetworkMessage netMsg) {
         LaserDamageApplied laserDamageApplied = netMsg.ReadMessage<LaserDamageApplied>();
-        networkController.playerClients[defender].Send(268, laserDamageApplied);
+        networkController.playerClients[defender].Send(MyMessageType.LaserDamageAppliedEvent, laserDamageApplied);
     }
 
     public void LaserGunActivationCommandHandler(NetworkMessage netMsg) {
         LaserGunActivation laserGunActivation = netMsg.ReadMessage<LaserGunActivation>();
-        networkController.playerClients[defender].Send(269, laserGunActivation);
+        networkController.playerClients[defender].Send(MyMessageType.LaserGunActivationEvent, laserGunActivation);
     }
 
     public void NewTargetLockedCommandHandler(NetworkMessage netMsg) {
         NewTargetLocked newTargetLocked = netMsg.ReadMessage<NewTargetLocked>();
-        networkController.playerClients[defender].Send(270, newTargetLocked);
+        networkController.playerClients[defender].Send(MyMessageType.NewTargetLockedEvent, newTargetLocked);
     }
 
     public void UnitDestroyedCommandHandler(NetworkMessage netMsg) {
         UnitDestroyed unitDestroyed = netMsg.ReadMessage<UnitDestroyed>();
-        networkController.playerClients[defender].Send(271, unitDestroyed);
+        networkController.playerClients[defender].Send(MyMessageType.UnitDestroyedEvent, unitDestroyed);
     }
 
     public void WeaponSwitchCommandHandler(NetworkMessage netMsg) {
         SwitchWeapon weaponSwitch = netMsg.ReadMessage<SwitchWeapon>();
-        networkController.playerClients[defender].Send(272, weaponSwitch);
+        networkController.playerClients[defender].Send(MyMessageType.WeaponSwitchEvent, weaponSwitch);
     }
 
     public void ResignCommandHandler(NetworkMessage netMsg) {
@@ -426,7 +426,7 @@ public class InLevelNetworkHandler {
         int toPlayer = (fromPlayer + 1) % 2;
 
         Resign resign = netMsg.ReadMessage<Resign>();
-        networkController.playerClients[toPlayer].Send(273, resign);
+        networkController.playerClients[toPlayer].Send(MyMessageType.ResignEvent, resign);
     }
 
     public void BossesListCommandHandler(NetworkMessage netMsg) {
@@ -434,7 +434,7 @@ public class InLevelNetworkHandler {
         int toPlayer = (fromPlayer + 1) % 2;
 
         BossesList list = netMsg.ReadMessage<BossesList>();
-        networkController.playerClients[toPlayer].Send(274, list);
+        networkController.playerClients[toPlayer].Send(MyMessageType.BossesListEvent, list);
     }
 
     public void UnitListCommandHandler(NetworkMessage netMsg) {
@@ -442,12 +442,12 @@ public class InLevelNetworkHandler {
         int toPlayer = (fromPlayer + 1) % 2;
 
         UnitsAvailable list = netMsg.ReadMessage<UnitsAvailable>();
-        networkController.playerClients[toPlayer].Send(275, list);
+        networkController.playerClients[toPlayer].Send(MyMessageType.UnitListEvent, list);
     }
 
     public void BuldogFireCommandHandler(NetworkMessage netMsg) {
         BuldogFireCommand list = netMsg.ReadMessage<BuldogFireCommand>();
-        networkController.playerClients[defender].Send(276, list);
+        networkController.playerClients[defender].Send(MyMessageType.BuldogFireEvent, list);
     }
 
     

@@ -208,38 +208,38 @@ public class NetworkController : MonoBehaviour
 		WaitForPlayersController wpc = waitForOthersMenu.GetComponent<WaitForPlayersController> ();
 		// Server-to-client message IDs (248 and up) must match the IDs the server sends, e.g. 248
 		// for the other name and 249 for the scene change.
-		myClient.RegisterHandler (248, wpc.OtherPlayerNameReceived);
-		myClient.RegisterHandler (249, wpc.ChangeSceneHandler);
-		myClient.RegisterHandler (251, wpc.GameCanceled);
+		myClient.RegisterHandler (MyMessageType.ProvideOtherPlayerName, wpc.OtherPlayerNameReceived);
+		myClient.RegisterHandler (MyMessageType.ChangeScene, wpc.ChangeSceneHandler);
+		myClient.RegisterHandler (MyMessageType.ServerClosed, wpc.GameCanceled);
 
-		myClient.RegisterHandler (250, inLevelNetworkHandler.StartGameHandler);
-		myClient.RegisterHandler (252, inLevelNetworkHandler.ShipMovedEventHandler);
-		myClient.RegisterHandler (253, inLevelNetworkHandler.ShotsFiredEventHandler);
-		myClient.RegisterHandler (254, inLevelNetworkHandler.DeployDefenderUnitEventHandler);
+		myClient.RegisterHandler (MyMessageType.StartGame, inLevelNetworkHandler.StartGameHandler);
+		myClient.RegisterHandler (MyMessageType.ShipMovedServerEvent, inLevelNetworkHandler.ShipMovedEventHandler);
+		myClient.RegisterHandler (MyMessageType.ShotsFiredServerEvent, inLevelNetworkHandler.ShotsFiredEventHandler);
+		myClient.RegisterHandler (MyMessageType.DeployDefenderUnitServerEvent, inLevelNetworkHandler.DeployDefenderUnitEventHandler);
 		// game state
-		myClient.RegisterHandler (256, inLevelNetworkHandler.ShipHitServerEventHandler);
+		myClient.RegisterHandler (MyMessageType.ShipHitServerEvent, inLevelNetworkHandler.ShipHitServerEventHandler);
 		// Registration order does not matter; only the ID-to-handler pairing does.
-		myClient.RegisterHandler (255, inLevelNetworkHandler.ObjectHitServerEventHandler);
-		myClient.RegisterHandler (257, inLevelNetworkHandler.SpawnBossEventHandler);
-		myClient.RegisterHandler (259, inLevelNetworkHandler.PowerupCollectedEventHandler);
-		myClient.RegisterHandler (260, inLevelNetworkHandler.PowerupSpawnedEventHandler);
-		myClient.RegisterHandler (258, inLevelNetworkHandler.DefenderShotFiredEventHandler);
-		myClient.RegisterHandler (261, inLevelNetworkHandler.SpecialAbilityEventHandler);
-		myClient.RegisterHandler (262, inLevelNetworkHandler.BossAbilityEventHandler);
-		myClient.RegisterHandler (263, inLevelNetworkHandler.DetonateStrongbombEventHandler);
-		myClient.RegisterHandler (264, inLevelNetworkHandler.FighterLaunchedEventHandler);
-		myClient.RegisterHandler (265, inLevelNetworkHandler.FighterTurnEventHandler);
-		myClient.RegisterHandler (266, inLevelNetworkHandler.SidelinerFighterSpawnEventHandler);
-		myClient.RegisterHandler (267, inLevelNetworkHandler.MiniShootersFireEventHandler);
-		myClient.RegisterHandler (268, inLevelNetworkHandler.LaserDamageAppliedEventHandler);
-		myClient.RegisterHandler (269, inLevelNetworkHandler.LaserGunActivationEventHandler);
-		myClient.RegisterHandler (270, inLevelNetworkHandler.NewTargetLockedEventHandler);
-		myClient.RegisterHandler (271, inLevelNetworkHandler.UnitDestroyedEventHandler);
-		myClient.RegisterHandler (272, inLevelNetworkHandler.WeaponSwitchEventHandler);
-		myClient.RegisterHandler (273, inLevelNetworkHandler.ResignEventHandler);
-		myClient.RegisterHandler (274, inLevelNetworkHandler.BossesListEventHandler);
-		myClient.RegisterHandler (275, inLevelNetworkHandler.UnitsAvailableEventHandler);
-		myClient.RegisterHandler (276, inLevelNetworkHandler.BuldogFireEventHandler);
+		myClient.RegisterHandler (MyMessageType.ObjectHitServerEvent, inLevelNetworkHandler.ObjectHitServerEventHandler);
+		myClient.RegisterHandler (MyMessageType.SpawnBossEvent, inLevelNetworkHandler.SpawnBossEventHandler);
+		myClient.RegisterHandler (MyMessageType.PowerUpCollectedEvent, inLevelNetworkHandler.PowerupCollectedEventHandler);
+		myClient.RegisterHandler (MyMessageType.PowerUpSpawnedEvent, inLevelNetworkHandler.PowerupSpawnedEventHandler);
+		myClient.RegisterHandler (MyMessageType.DefenderShotFiredEvent, inLevelNetworkHandler.DefenderShotFiredEventHandler);
+		myClient.RegisterHandler (MyMessageType.SpecialAbilityEvent, inLevelNetworkHandler.SpecialAbilityEventHandler);
+		myClient.RegisterHandler (MyMessageType.BossAbilityEvent, inLevelNetworkHandler.BossAbilityEventHandler);
+		myClient.RegisterHandler (MyMessageType.DetonateStrongbombEvent, inLevelNetworkHandler.DetonateStrongbombEventHandler);
+		myClient.RegisterHandler (MyMessageType.FighterLaunchEvent, inLevelNetworkHandler.FighterLaunchedEventHandler);
+		myClient.RegisterHandler (MyMessageType.FighterTurnEvent, inLevelNetworkHandler.FighterTurnEventHandler);
+		myClient.RegisterHandler (MyMessageType.SidelinerFighterSpawnEvent, inLevelNetworkHandler.SidelinerFighterSpawnEventHandler);
+		myClient.RegisterHandler (MyMessageType.MiniShootersFireEvent, inLevelNetworkHandler.MiniShootersFireEventHandler);
+		myClient.RegisterHandler (MyMessageType.LaserDamageAppliedEvent, inLevelNetworkHandler.LaserDamageAppliedEventHandler);
+		myClient.RegisterHandler (MyMessageType.LaserGunActivationEvent, inLevelNetworkHandler.LaserGunActivationEventHandler);
+		myClient.RegisterHandler (MyMessageType.NewTargetLockedEvent, inLevelNetworkHandler.NewTargetLockedEventHandler);
+		myClient.RegisterHandler (MyMessageType.UnitDestroyedEvent, inLevelNetworkHandler.UnitDestroyedEventHandler);
+		myClient.RegisterHandler (MyMessageType.WeaponSwitchEvent, inLevelNetworkHandler.WeaponSwitchEventHandler);
+		myClient.RegisterHandler (MyMessageType.ResignEvent, inLevelNetworkHandler.ResignEventHandler);
+		myClient.RegisterHandler (MyMessageType.BossesListEvent, inLevelNetworkHandler.BossesListEventHandler);
+		myClient.RegisterHandler (MyMessageType.UnitListEvent, inLevelNetworkHandler.UnitsAvailableEventHandler);
+		myClient.RegisterHandler (MyMessageType.BuldogFireEvent, inLevelNetworkHandler.BuldogFireEventHandler);
 
 
 		myClient.RegisterHandler (MsgType.Error, ErrorHandler);
@@ -251,41 +251,41 @@ public class NetworkController : MonoBehaviour
 	{
 
 		// server connections
-		NetworkServer.RegisterHandler (50, ReadyToPlayHandler);
+		NetworkServer.RegisterHandler (MyMessageType.ReadyToPlay, ReadyToPlayHandler);
 		// Client-to-server IDs sit in the 48 to 77 range, separate from the 248+ server-to-client
 		// range.
-		NetworkServer.RegisterHandler (49, RequestOtherPlayerNameHandler);
-		NetworkServer.RegisterHandler (52, ClientLeavingHandler);
-		NetworkServer.RegisterHandler (48, JoinedMatchHandler);
+		NetworkServer.RegisterHandler (MyMessageType.RequestOtherPlayerName, RequestOtherPlayerNameHandler);
+		NetworkServer.RegisterHandler (MyMessageType.ClientLeaving, ClientLeavingHandler);
+		NetworkServer.RegisterHandler (MyMessageType.JoinedMatch, JoinedMatchHandler);
 
 
-		NetworkServer.RegisterHandler (51, inLevelNetworkHandler.ClientReadyHandler);
-		NetworkServer.RegisterHandler (53, inLevelNetworkHandler.CommandToMoveShipHandler);
-		NetworkServer.RegisterHandler (54, inLevelNetworkHandler.CommandShotsFiredHandler);
-		NetworkServer.RegisterHandler (55, inLevelNetworkHandler.CommandDeployDefenderUnitHandler);
+		NetworkServer.RegisterHandler (MyMessageType.ClientReady, inLevelNetworkHandler.ClientReadyHandler);
+		NetworkServer.RegisterHandler (MyMessageType.ShipMovedClientEvent, inLevelNetworkHandler.CommandToMoveShipHandler);
+		NetworkServer.RegisterHandler (MyMessageType.ShotsFiredClientEvent, inLevelNetworkHandler.CommandShotsFiredHandler);
+		NetworkServer.RegisterHandler (MyMessageType.DeployDefenderUnitClientEvent, inLevelNetworkHandler.CommandDeployDefenderUnitHandler);
 		// game state
-		NetworkServer.RegisterHandler (57, inLevelNetworkHandler.ShipHitClientEventHandler);
-		NetworkServer.RegisterHandler (56, inLevelNetworkHandler.ObjectHitClientEventHandler);
-		NetworkServer.RegisterHandler (58, inLevelNetworkHandler.SpawnBossCommandHandler);
-		NetworkServer.RegisterHandler (60, inLevelNetworkHandler.PowerupCollectedCommandHandler);
-		NetworkServer.RegisterHandler (61, inLevelNetworkHandler.PowerupSpawnedCommandHandler);
-		NetworkServer.RegisterHandler (59, inLevelNetworkHandler.DefenderShotFiredCommandHandler);
-		NetworkServer.RegisterHandler (62, inLevelNetworkHandler.SpecialAbilityCommandHandler);
-		NetworkServer.RegisterHandler (63, inLevelNetworkHandler.BossAbilityCommandHandler);
-		NetworkServer.RegisterHandler (64, inLevelNetworkHandler.DetonateStrongbombCommandHandler);
-		NetworkServer.RegisterHandler (65, inLevelNetworkHandler.FighterLaunchedCommandHandler);
-		NetworkServer.RegisterHandler (66, inLevelNetworkHandler.FighterTurnCommandHandler);
-		NetworkServer.RegisterHandler (67, inLevelNetworkHandler.SidelinerFighterSpawnCommandHandler);
-		NetworkServer.RegisterHandler (68, inLevelNetworkHandler.MiniShootersFireCommandHandler);
-		NetworkServer.RegisterHandler (69, inLevelNetworkHandler.LaserDamageAppliedCommandHandler);
-		NetworkServer.RegisterHandler (70, inLevelNetworkHandler.LaserGunActivationCommandHandler);
-		NetworkServer.RegisterHandler (71, inLevelNetworkHandler.NewTargetLockedCommandHandler);
-		NetworkServer.RegisterHandler (72, inLevelNetworkHandler.UnitDestroyedCommandHandler);
-		NetworkServer.RegisterHandler (73, inLevelNetworkHandler.WeaponSwitchCommandHandler);
-		NetworkServer.RegisterHandler (74, inLevelNetworkHandler.ResignCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.ShipHitClientEvent, inLevelNetworkHandler.ShipHitClientEventHandler);
+		NetworkServer.RegisterHandler (MyMessageType.ObjectHitClientEvent, inLevelNetworkHandler.ObjectHitClientEventHandler);
+		NetworkServer.RegisterHandler (MyMessageType.SpawnBossCommand, inLevelNetworkHandler.SpawnBossCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.PowerUpCollectedCommand, inLevelNetworkHandler.PowerupCollectedCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.PowerUpSpawnedCommand, inLevelNetworkHandler.PowerupSpawnedCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.DefenderShotFiredCommand, inLevelNetworkHandler.DefenderShotFiredCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.SpecialAbilityCommand, inLevelNetworkHandler.SpecialAbilityCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.BossAbilityCommand, inLevelNetworkHandler.BossAbilityCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.DetonateStrongbombCommand, inLevelNetworkHandler.DetonateStrongbombCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.FighterLaunchCommand, inLevelNetworkHandler.FighterLaunchedCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.FighterTurnCommand, inLevelNetworkHandler.FighterTurnCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.SidelinerFighterSpawnCommand, inLevelNetworkHandler.SidelinerFighterSpawnCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.MiniShootersFireCommand, inLevelNetworkHandler.MiniShootersFireCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.LaserDamageAppliedCommand, inLevelNetworkHandler.LaserDamageAppliedCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.LaserGunActivationCommand, inLevelNetworkHandler.LaserGunActivationCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.NewTargetLockedCommand, inLevelNetworkHandler.NewTargetLockedCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.UnitDestroyedCommand, inLevelNetworkHandler.UnitDestroyedCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.WeaponSwitchCommand, inLevelNetworkHandler.WeaponSwitchCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.ResignCommand, inLevelNetworkHandler.ResignCommandHandler);
 		// ID 75 has no handler here, so such a message reaches no handler.
-		NetworkServer.RegisterHandler (76, inLevelNetworkHandler.UnitListCommandHandler);
-		NetworkServer.RegisterHandler (77, inLevelNetworkHandler.BuldogFireCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.UnitListCommand, inLevelNetworkHandler.UnitListCommandHandler);
+		NetworkServer.RegisterHandler (MyMessageType.BuldogFireCommand, inLevelNetworkHandler.BuldogFireCommandHandler);
 
 		NetworkServer.RegisterHandler (MsgType.Error, ErrorHandler);
 		NetworkServer.RegisterHandler (MsgType.Disconnect, DisconnectHandler);
@@ -441,7 +441,7 @@ public class NetworkController : MonoBehaviour
 			ChangeScene newCmd = new ChangeScene ();
 			newCmd.comments = "start now";
 			// 249 is handled on clients by ChangeSceneHandler.
-			NetworkServer.SendToAll (249, newCmd);
+			NetworkServer.SendToAll (MyMessageType.ChangeScene, newCmd);
 		}
 	}
 
@@ -454,7 +454,7 @@ public class NetworkController : MonoBehaviour
 				ProvideOtherPlayerName cmd = new ProvideOtherPlayerName ();
 				cmd.otherPlayerName = players [i];
 
-				netMsg.conn.Send (248, cmd);
+				netMsg.conn.Send (MyMessageType.ProvideOtherPlayerName, cmd);
   
 				break;
 			}
@@ -480,7 +480,7 @@ public class NetworkController : MonoBehaviour
 			else if (playerClients [i] != null) {
 				ProvideOtherPlayerName cmd = new ProvideOtherPlayerName ();
 				cmd.otherPlayerName = mdg.playerName;
-				playerClients [i].Send (248, cmd);
+				playerClients [i].Send (MyMessageType.ProvideOtherPlayerName, cmd);
 			}
 		}
 		if (!handled) {

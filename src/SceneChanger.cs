@@ -26,7 +26,7 @@ public class SceneChanger : MonoBehaviour {
         // With no client connection the ready message is skipped; single player starts the next
         // round here, in the role asked for, as GameController.Start starts the first.
         if (gameController.networkController.myClient != null)
-            gameController.networkController.myClient.Send(51, readyEvent);
+            gameController.networkController.myClient.Send(MyMessageType.ClientReady, readyEvent);
         else if (gameController.singlePlayer)
         {
             GameStartedEvent gameStarted = new GameStartedEvent();

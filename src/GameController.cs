@@ -303,8 +303,8 @@ public class GameController : MonoBehaviour
                         return;
                     }
 
-                    var assetName = myLoadedAssetBundle.LoadAsset<GameObject>("Tutorial");
-                    GameObject obstacle = Instantiate(assetName) as GameObject;
+                    var tutorialPrefab = myLoadedAssetBundle.LoadAsset<GameObject>("Tutorial");
+                    GameObject tutorial = Instantiate(tutorialPrefab) as GameObject;
                     // Unload(false) frees the bundle but keeps the objects already instantiated
                     // from it.
                     myLoadedAssetBundle.Unload(false);
@@ -328,8 +328,8 @@ public class GameController : MonoBehaviour
     public void EnqueueRandomRound()
     {
         // Enqueue random bosses list
-        BossesList brokenBosses = worldMover.GenerateRandomBossList();
-        eventCore.EnqueueEventForLater(brokenBosses);
+        BossesList randomBossesList = worldMover.GenerateRandomBossList();
+        eventCore.EnqueueEventForLater(randomBossesList);
 
         // Enqueue units
         UnitsAvailable randomUnitsList = deployableList.GenerateRandomUnitList();
@@ -788,16 +788,16 @@ public class GameController : MonoBehaviour
     {
         // Here the factor also falls from 1 to 0, but the Lerp ends are swapped, so the view moves
         // from the attacker framing back to the defender framing.
-        float initialTimeToConfrontation = timeToReset;
+        float initialTimeToReset = timeToReset;
 
         while (timeToReset > 0 && gameRunning)
         {
 
-            defenderCameraMonitor.fieldOfView = Mathf.Lerp(normalDefenderFOV, attackerCamera.fieldOfView, timeToReset / initialTimeToConfrontation);
-            defenderCameraMonitor.transform.position = Vector3.Lerp(normalDefendeCameraPosition, attackerCamera.transform.position, timeToReset / initialTimeToConfrontation);
+            defenderCameraMonitor.fieldOfView = Mathf.Lerp(normalDefenderFOV, attackerCamera.fieldOfView, timeToReset / initialTimeToReset);
+            defenderCameraMonitor.transform.position = Vector3.Lerp(normalDefendeCameraPosition, attackerCamera.transform.position, timeToReset / initialTimeToReset);
 
-            playgroundSizer.middleAspectRatio = Mathf.Lerp(playgroundSizer.normalDefenderRatio, playgroundSizer.normalAttackerRatio, timeToReset / initialTimeToConfrontation);
-            defenderArea.preferredHeight = Mathf.Lerp(2000, 0f, timeToReset / initialTimeToConfrontation);
+            playgroundSizer.middleAspectRatio = Mathf.Lerp(playgroundSizer.normalDefenderRatio, playgroundSizer.normalAttackerRatio, timeToReset / initialTimeToReset);
+            defenderArea.preferredHeight = Mathf.Lerp(2000, 0f, timeToReset / initialTimeToReset);
 
             timeToReset -= Time.deltaTime;
             yield return null;

@@ -251,15 +251,15 @@ public class GameLister : MonoBehaviour
                 if (match.name.StartsWith("public-"))
                 {
                     // A name with no number after '#' is no random-mode match, and is skipped.
-                    long deltaTime;
-                    if (!long.TryParse(match.name.Substring(match.name.IndexOf('#') + 1), out deltaTime))
+                    long matchTimestamp;
+                    if (!long.TryParse(match.name.Substring(match.name.IndexOf('#') + 1), out matchTimestamp))
                     {
                         continue;
                     }
                     // While waiting for peers, matches created at or after our own are skipped, so
                     // only an older match is joined; this keeps two waiting clients from both
                     // joining each other.
-                    if (myGameTimestamp <= deltaTime &&
+                    if (myGameTimestamp <= matchTimestamp &&
                         userCommand == UserCommand.JoinRandomGameWaitForPeers)
                     {
                         continue;

@@ -446,8 +446,8 @@ public class InLevelNetworkHandler {
     }
 
     public void BuldogFireCommandHandler(NetworkMessage netMsg) {
-        BuldogFireCommand list = netMsg.ReadMessage<BuldogFireCommand>();
-        networkController.playerClients[defender].Send(MyMessageType.BuldogFireEvent, list);
+        BuldogFireCommand buldogFireCommand = netMsg.ReadMessage<BuldogFireCommand>();
+        networkController.playerClients[defender].Send(MyMessageType.BuldogFireEvent, buldogFireCommand);
     }
 
     

@@ -464,7 +464,7 @@ public class NetworkController : MonoBehaviour
 	public void JoinedMatchHandler(NetworkMessage netMsg)
 	{
 		bool handled = false;
-		ClientJoinedMatch mdg = netMsg.ReadMessage<ClientJoinedMatch> ();
+		ClientJoinedMatch joinedMatch = netMsg.ReadMessage<ClientJoinedMatch> ();
 		// The loop continues after seating so every already-seated player, but not the newcomer,
 		// learns the new name.
 		for (int i = 0; i < playerClients.Length; i++) {
@@ -472,14 +472,14 @@ public class NetworkController : MonoBehaviour
 			//player slot is empty
 			if (playerClients [i] == null && !handled) {
 				playerClients [i] = netMsg.conn;
-				nodeId [i] = mdg.nodeId;
-				players [i] = mdg.playerName;
+				nodeId [i] = joinedMatch.nodeId;
+				players [i] = joinedMatch.playerName;
 				handled = true;
 			}
 			//if there's someone in the slot, you should send him the new guy's name
 			else if (playerClients [i] != null) {
 				ProvideOtherPlayerName cmd = new ProvideOtherPlayerName ();
-				cmd.otherPlayerName = mdg.playerName;
+				cmd.otherPlayerName = joinedMatch.playerName;
 				playerClients [i].Send (MyMessageType.ProvideOtherPlayerName, cmd);
 			}
 		}

@@ -31,7 +31,7 @@ public class FighterTurn : MessageBase {
 
     public override void Serialize(NetworkWriter writer) {
         writer.Write(unitName);
-        writer.WritePackedUInt32((uint)direction);
+        writer.WritePackedUInt32(direction);
         // A negative angle would not survive the uint round trip; angles are always positive here.
         writer.WritePackedUInt32((uint)angle);
         writer.Write(position);

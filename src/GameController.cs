@@ -304,7 +304,7 @@ public class GameController : MonoBehaviour
                     }
 
                     var tutorialPrefab = myLoadedAssetBundle.LoadAsset<GameObject>("Tutorial");
-                    GameObject tutorial = Instantiate(tutorialPrefab) as GameObject;
+                    GameObject tutorial = Instantiate(tutorialPrefab);
                     // Unload(false) frees the bundle but keeps the objects already instantiated
                     // from it.
                     myLoadedAssetBundle.Unload(false);

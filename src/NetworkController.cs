@@ -103,12 +103,11 @@ public class NetworkController : MonoBehaviour
 		} else
 			_name = name;
 		
-		uint _size = (uint) 2;
+		uint _size = 2;
 		bool _advertise = true;
-		string _password = password;
 
 		// Match size 2 with advertising on; the result arrives asynchronously in OnMatchCreate.
-		networkMatch.CreateMatch (_name, _size, _advertise, _password, String.Empty, String.Empty, 0, 0, OnMatchCreate);
+		networkMatch.CreateMatch (_name, _size, _advertise, password, String.Empty, String.Empty, 0, 0, OnMatchCreate);
 
 
 	}

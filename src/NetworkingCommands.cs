@@ -1883,7 +1883,7 @@ public class SwitchWeapon : MessageBase
         writer.Write(secondsEffective);
         // The byte weapon is widened and packed, so values up to 127 take one byte; on read the
         // cast back to byte keeps only the low eight bits.
-        writer.WritePackedUInt32((uint)weapon);
+        writer.WritePackedUInt32(weapon);
     }
 
     public override void Deserialize(NetworkReader reader)

@@ -17,8 +17,7 @@ public class SpawnSidelinerFighter: MessageBase {
     /// </summary>
     public Timestamp effectiveTime {
         get {
-            Timestamp ts = new Timestamp() { minutes = minutesEffective, seconds = secondsEffective };
-            return ts;
+            return new Timestamp() { minutes = minutesEffective, seconds = secondsEffective };
         }
         set {
             if (value == null) {

@@ -63,19 +63,19 @@ public class CreateMatchMenuController : MonoBehaviour
 
         // Handlers are registered before any message is sent, so replies to the name request
         // cannot come in unhandled.
-        networkController.myClient.RegisterHandler((short)MyMessageType.ProvideOtherPlayerName, pc.OtherPlayerNameReceived);
-        networkController.myClient.RegisterHandler((short)MyMessageType.ChangeScene, pc.ChangeSceneHandler);
-        networkController.myClient.RegisterHandler((short)MyMessageType.ServerClosed, pc.GameCanceled);
+        networkController.myClient.RegisterHandler(MyMessageType.ProvideOtherPlayerName, pc.OtherPlayerNameReceived);
+        networkController.myClient.RegisterHandler(MyMessageType.ChangeScene, pc.ChangeSceneHandler);
+        networkController.myClient.RegisterHandler(MyMessageType.ServerClosed, pc.GameCanceled);
 
         ClientJoinedMatch myMessage = new ClientJoinedMatch();
         myMessage.playerName = GameObject.FindGameObjectWithTag("InterSceneDataTransfer").GetComponent<InterSceneDataTransfer>().playerData.playerName;
         pc.SetMyName(myMessage.playerName);
 
-        networkController.myClient.Send((short)MyMessageType.JoinedMatch, myMessage);
+        networkController.myClient.Send(MyMessageType.JoinedMatch, myMessage);
 
         RequestOtherPlayerName myMessage2 = new RequestOtherPlayerName();
 
-        networkController.myClient.Send((short)MyMessageType.RequestOtherPlayerName, myMessage2);
+        networkController.myClient.Send(MyMessageType.RequestOtherPlayerName, myMessage2);
 
         // The wait screen is shown and this menu hidden only after connecting; if creation fails
         // the form stays open with the error.

@@ -77,7 +77,7 @@ public class WaitForPlayersController : MonoBehaviour
             readyToPlay.state = ready;
             // Message id 50 carries the ready state in both directions; the same id is sent when
             // readiness is withdrawn.
-            networkController.myClient.Send(50, readyToPlay);
+            networkController.myClient.Send(MyMessageType.ReadyToPlay, readyToPlay);
 
             InterSceneDataTransfer idt = GameObject.FindGameObjectWithTag("InterSceneDataTransfer").GetComponent<InterSceneDataTransfer>();
             // The chosen plan is looked up by its displayed name, so two plans sharing a name
@@ -91,7 +91,7 @@ public class WaitForPlayersController : MonoBehaviour
 
             ReadyToPlay readyToPlay = new ReadyToPlay();
             readyToPlay.state = ready;
-            networkController.myClient.Send(50, readyToPlay);
+            networkController.myClient.Send(MyMessageType.ReadyToPlay, readyToPlay);
         }
     }
 
@@ -126,7 +126,7 @@ public class WaitForPlayersController : MonoBehaviour
             ServerClosed serverClosed = new ServerClosed();
             // The server tells every client the match is closed before cancelling it, so the other
             // player leaves the lobby too.
-            NetworkServer.SendToAll(251, serverClosed);
+            NetworkServer.SendToAll(MyMessageType.ServerClosed, serverClosed);
             networkController.CancelActiveMatch();
             multiplayerMenu.SetActive(true);
             gameObject.SetActive(false);
@@ -136,7 +136,7 @@ public class WaitForPlayersController : MonoBehaviour
             ClientLeaving clientLeaving = new ClientLeaving();
             // The client announces it is leaving on id 52 before disconnecting, since the message
             // cannot be sent once the connection is closed.
-            networkController.myClient.Send(52, clientLeaving);
+            networkController.myClient.Send(MyMessageType.ClientLeaving, clientLeaving);
             networkController.myClient.Disconnect();
             multiplayerMenu.SetActive(true);
             gameObject.SetActive(false);

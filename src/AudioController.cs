@@ -165,9 +165,9 @@ public class AudioController : MonoBehaviour {
         this._music = new AudioSource[2];
 
         for (var i = 0; i < this.music.Length; i++) {
-            var obj = new GameObject ();
-            obj.transform.SetParent (this.gameObject.transform);
-            this.music [i] = obj.AddComponent<AudioSource> ();
+            var musicObject = new GameObject ();
+            musicObject.transform.SetParent (this.gameObject.transform);
+            this.music [i] = musicObject.AddComponent<AudioSource> ();
             this.music [i].loop = true;
             this.music [i].volume = audioSettings.masterVolume * audioSettings.musicVolume;
         }
@@ -199,9 +199,9 @@ public class AudioController : MonoBehaviour {
             this.emitters = new GameObject[this.genericMax];
 
             for (int i = 0; i < genericMax; i++) {
-                GameObject obj = new GameObject ();
-                obj.transform.SetParent (gameObject.transform);
-                this.genericSounds [i] = obj.AddComponent<AudioSource> ();
+                GameObject soundObject = new GameObject ();
+                soundObject.transform.SetParent (gameObject.transform);
+                this.genericSounds [i] = soundObject.AddComponent<AudioSource> ();
                 this.genericSounds [i].loop = false;
             }
         }

@@ -89,7 +89,7 @@ public class BattlePlannerController : MonoBehaviour {
 	private bool returnToMainMenu = false;
 
 	private void OnEnable() {
-		bool someList = false;
+		bool anyPlanSaved = false;
 
 		// Only preset buttons are removed so the new-preset button in the same list survives.
 		foreach (Transform child in presetList.transform) {
@@ -99,11 +99,11 @@ public class BattlePlannerController : MonoBehaviour {
 		}
 
 		foreach (BattlePlan plan in dataBank.playerData.battlePlans) {
-			someList = true;
+			anyPlanSaved = true;
 			AddPresetButton(plan.name, false, true);
 		}
 
-		if (!someList) {
+		if (!anyPlanSaved) {
 			AddNewPreset();
 		} else {
 			// The first saved plan's button is counted back from the new-preset button, which is moved

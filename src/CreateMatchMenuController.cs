@@ -73,9 +73,9 @@ public class CreateMatchMenuController : MonoBehaviour
 
         networkController.myClient.Send(MyMessageType.JoinedMatch, myMessage);
 
-        RequestOtherPlayerName myMessage2 = new RequestOtherPlayerName();
+        RequestOtherPlayerName nameRequest = new RequestOtherPlayerName();
 
-        networkController.myClient.Send(MyMessageType.RequestOtherPlayerName, myMessage2);
+        networkController.myClient.Send(MyMessageType.RequestOtherPlayerName, nameRequest);
 
         // The wait screen is shown and this menu hidden only after connecting; if creation fails
         // the form stays open with the error.

@@ -80,21 +80,21 @@ public class InterSceneDataTransfer : MonoBehaviour
 		// Requires a root object named Canvas; shows only its NewPlayerMenu child and hides every
 		// other child.
 		var go = GameObject.Find("/Canvas");
-		foreach (Transform tra in go.transform) {
-			if (tra.gameObject.name == "NewPlayerMenu")
+		foreach (Transform child in go.transform) {
+			if (child.gameObject.name == "NewPlayerMenu")
 			{
-				var au = GameObject.FindGameObjectWithTag("AudioController").GetComponent<AudioController>();
+				var audioController = GameObject.FindGameObjectWithTag("AudioController").GetComponent<AudioController>();
 				// Restarts menu music only when a different clip is playing, so an already-playing
 				// menu track is not cut off.
-				if(au.music[au.musicPlaying].clip != au.soundBindings.menuMusic)
+				if(audioController.music[audioController.musicPlaying].clip != audioController.soundBindings.menuMusic)
 				{
-					au.SwitchMusic(AudioController.MusicType.Menu, true);
+					audioController.SwitchMusic(AudioController.MusicType.Menu, true);
 				}
-				tra.gameObject.SetActive(true);
+				child.gameObject.SetActive(true);
 			}
 			else
 			{
-				tra.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 			}
 		}
 	}

@@ -44,19 +44,19 @@ public class StickyUIElement : MonoBehaviour {
 				pos.x = posx + fourCornersArray[0].x;
 				rt.position = pos;
 			} else if(horizontalFloat == FloatMode.LessThan) {
-				float k = fourCornersArray[0].x + posx;
-				pos.x = k;
+				float anchoredX = fourCornersArray[0].x + posx;
+				pos.x = anchoredX;
 				// Resets to the preferred local position first, then moves to the anchored spot
 				// only if that is further left.
 				rt.localPosition = new Vector3(prefferedX, rt.localPosition.y, rt.localPosition.z);
-				if(k < rt.position.x) {
+				if(anchoredX < rt.position.x) {
 					rt.position = pos;
 				}
 			} else if(horizontalFloat == FloatMode.MoreThan) {
-				float k = fourCornersArray[0].x + posx;
-				pos.x = k;
+				float anchoredX = fourCornersArray[0].x + posx;
+				pos.x = anchoredX;
 				rt.localPosition = new Vector3(prefferedX, rt.localPosition.y, rt.localPosition.z);
-				if((k > rt.position.x)) {
+				if((anchoredX > rt.position.x)) {
 					rt.position = pos;
 				}
 			}
@@ -69,17 +69,17 @@ public class StickyUIElement : MonoBehaviour {
 				pos.y = posy + fourCornersArray[0].y;
 				rt.position = pos;
 			} else if(verticalFloat == FloatMode.LessThan) {
-				float k = fourCornersArray[0].y + posy;
-				pos.y = k;
+				float anchoredY = fourCornersArray[0].y + posy;
+				pos.y = anchoredY;
 				rt.localPosition = new Vector3(rt.localPosition.x, prefferedY, rt.localPosition.z);
-				if(k < rt.position.y) {
+				if(anchoredY < rt.position.y) {
 					rt.position = pos;
 				}
 			} else if(verticalFloat == FloatMode.MoreThan) {
-				float k = fourCornersArray[0].y + posy;
-				pos.y = k;
+				float anchoredY = fourCornersArray[0].y + posy;
+				pos.y = anchoredY;
 				rt.localPosition = new Vector3(rt.localPosition.x, prefferedY, rt.localPosition.z);
-				if((k > rt.position.y)) {
+				if((anchoredY > rt.position.y)) {
 					rt.position = pos;
 				}
 			}

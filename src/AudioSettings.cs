@@ -21,8 +21,7 @@ public class AudioSettings
             // A missing or unreadable file falls through to the catch, so the first run gets
             // defaults instead of an error.
             string json = File.ReadAllText(Application.persistentDataPath + "/audioSettings.asv");
-            AudioSettings settings = JsonUtility.FromJson<AudioSettings>(json);
-            return settings;
+            return JsonUtility.FromJson<AudioSettings>(json);
         }
         catch (System.Exception)
         {

@@ -15,7 +15,7 @@ public class LaserDroneSAController : MonoBehaviour {
 	public SpecialAbilitySAController saController;
 	
 	/// <summary>
-	/// These codes travel in SpecialAbilityCommand.saCode and must match the numeric cases in
+	/// These codes travel in SpecialAbilityCommand.saCode and are the cases in
 	/// SpecialAbilitySAController.UseSA for LaserDrone.
 	/// </summary>
 	public const int saCode_Move = 0;

@@ -102,7 +102,7 @@ public class SpecialAbilitySAController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Received commands are dropped when the unit no longer exists. The numeric cases must match
+	/// Received commands are dropped when the unit no longer exists. The cases use
 	/// each controller's saCode constants.
 	/// </summary>
 	public void UseSA(SpecialAbilityCommand command, float delta) {
@@ -130,19 +130,19 @@ public class SpecialAbilitySAController : MonoBehaviour {
 				return;
 			}
 			switch(command.saCode) {
-			case 0:
+			case DiamondAirplaneFormationSAController.saCode_Move:
 				diamondAirplaneFormationSAController.Move(command.position, delta);
 				break;
-			case 2:
+			case DiamondAirplaneFormationSAController.saCode_Shoot:
 				diamondAirplaneFormationSAController.Shoot(command.seed, command.position, delta);
 				break;
-			case 1:
+			case DiamondAirplaneFormationSAController.saCode_Retreat:
 				diamondAirplaneFormationSAController.Retreat();
 				break;
-			case 4:
+			case DiamondAirplaneFormationSAController.saCode_FormationSpread:
 				diamondAirplaneFormationSAController.ChangeFormation(DiamondFormationController.Formation.Spread);
 				break;
-			case 3:
+			case DiamondAirplaneFormationSAController.saCode_FormationDiamond:
 				diamondAirplaneFormationSAController.ChangeFormation(DiamondFormationController.Formation.Diamond);
 				break;
 			}
@@ -153,13 +153,13 @@ public class SpecialAbilitySAController : MonoBehaviour {
 				return;
 			}
 			switch(command.saCode) {
-			case 0:
+			case HeavyCruiserSAController.saCode_Move:
 				heavyCruiserSAController.Move(command.position, delta);
 				break;
-			case 2:
+			case HeavyCruiserSAController.saCode_Shoot:
 				heavyCruiserSAController.Shoot(delta);
 				break;
-			case 1:
+			case HeavyCruiserSAController.saCode_Retreat:
 				heavyCruiserSAController.Retreat();
 				break;
 			}
@@ -170,19 +170,19 @@ public class SpecialAbilitySAController : MonoBehaviour {
 				return;
 			}
 			switch(command.saCode) {
-			case 0:
+			case LaserDroneSAController.saCode_Move:
 				laserDroneSAController.Move(command.position, delta);
 				break;
-			case 1:
+			case LaserDroneSAController.saCode_Retreat:
 				laserDroneSAController.Retreat();
 				break;
-			case 3:
+			case LaserDroneSAController.saCode_Rotate:
 				laserDroneSAController.Rotate(delta);
 				break;
-			case 2:
+			case LaserDroneSAController.saCode_Shoot:
 				laserDroneSAController.Shoot(delta);
 				break;
-			case 4:
+			case LaserDroneSAController.saCode_StopShoot:
 				laserDroneSAController.StopShoot(delta);
 				break;
 			}
@@ -193,13 +193,13 @@ public class SpecialAbilitySAController : MonoBehaviour {
 				return;
 			}
 			switch(command.saCode) {
-			case 0:
+			case BuldogSAController.saCode_Move:
 				buldogSAController.Move(command.position, delta);
 				break;
-			case 1:
+			case BuldogSAController.saCode_Retreat:
 				buldogSAController.Retreat();
 				break;
-			case 2:
+			case BuldogSAController.saCode_Shield:
 				buldogSAController.ActivateShield(delta);
 				break;
 			}
@@ -232,37 +232,37 @@ public class SpecialAbilitySAController : MonoBehaviour {
 			if(!laserBossController.ObjectExists()) return;
 			
 			switch(eventMessage.saCode) {
-			case 0:
+			case LaserBossSAController.saCode_Move:
 				laserBossController.MoveBoss(eventMessage.position, delta);
 				break;
-			case 1:
+			case LaserBossSAController.saCode_ShootMainGun:
 				laserBossController.ShootMainGun(delta);
 				break;
-			case 2:
+			case LaserBossSAController.saCode_CreateProjectileM:
 				laserBossController.CreateProjectile(eventMessage.position, LaserBossController.FrontGunState.ShootingMultiple, delta);
 				break;
-			case 3:
+			case LaserBossSAController.saCode_CreateProjectileS:
 				laserBossController.CreateProjectile(eventMessage.position, LaserBossController.FrontGunState.ShootingOne, delta);
 				break;
-			case 4:
+			case LaserBossSAController.saCode_ActivateVerticalLaser:
 				laserBossController.ActivateVerticalLaser(delta);
 				break;
-			case 5:
+			case LaserBossSAController.saCode_DeactivateVerticalLaser:
 				laserBossController.DeactivateVerticalLaser(delta);
 				break;
-			case 6:
+			case LaserBossSAController.saCode_ActivateHorizontalLaser:
 				laserBossController.ActivateHorizontalLaser(delta);
 				break;
-			case 7:
+			case LaserBossSAController.saCode_DeactivateHorizontalLaser:
 				laserBossController.DeactivateHorizontalLaser(delta);
 				break;
-			case 10:
+			case LaserBossSAController.saCode_StopShootMainGun:
 				laserBossController.DeactivateMainGun();
 				break;
-			case 11:
+			case LaserBossSAController.saCode_RotateUp:
 				laserBossController.RotateVerticalLaserUp(delta);
 				break;
-			case 12:
+			case LaserBossSAController.saCode_RotateDown:
 				laserBossController.RotateVerticalLaserDown(delta);
 				break;
 			}

@@ -23,8 +23,8 @@ public class SpecialAbilitySAController : MonoBehaviour {
 	}
 	
 	public void ShowSaMenuFor(GameController.DeployableUnitType unitType) {
-		// With window configuration 0 no ability windows are shown at all.
-		if(GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>().windowConfigurationType == 0) {
+		// With the attacker's window configuration no ability windows are shown at all.
+		if(GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>().windowConfigurationType == GameController.WindowConfigurationType.Attacker) {
 			HideLast();
 			return;
 		}
@@ -39,7 +39,7 @@ public class SpecialAbilitySAController : MonoBehaviour {
 	}
 
 	public void ShowSaMenuForBoss(GameController.BossType unitType) {
-		if(GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>().windowConfigurationType == 0) {
+		if(GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>().windowConfigurationType == GameController.WindowConfigurationType.Attacker) {
 			return;
 		}
 

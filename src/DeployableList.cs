@@ -65,15 +65,15 @@ public class DeployableList : MonoBehaviour
         activeCount = new int[deployables.deployablesAvailable.Length];
 
         int ind = 0;
-        DeployableUnit dep;
-        foreach(var f in deployables.deployablesAvailable) {
-            deployableUnitPointers[f.unitToDeploy.unitType] = ind;
+        DeployableUnit control;
+        foreach(var element in deployables.deployablesAvailable) {
+            deployableUnitPointers[element.unitToDeploy.unitType] = ind;
             remainingCooldowns[ind] = 0;
             // Only resets scripts already on this object; it does not add missing ones here.
-            dep = GetOrAddComponentToControl(f.unitToDeploy.unitType, false);
-            if (dep!=null)
+            control = GetOrAddComponentToControl(element.unitToDeploy.unitType, false);
+            if (control!=null)
             {
-            	dep.Reset();
+            	control.Reset();
             }
             ind++;
         }

@@ -98,21 +98,21 @@ public class FighterController : MonoBehaviour {
             }
         }
 
-        float val = currentTurningSpeed * delta;
+        float turnAngle = currentTurningSpeed * delta;
 
         // While outside the walls the turn keeps going; inside, the remaining angle is used up and
         // the last step is clamped to land on it.
         if (positionOk) {
-            if (this.bounceAngle < Mathf.Abs(val)) {
-                val = this.bounceAngle * Mathf.Sign(val);
+            if (this.bounceAngle < Mathf.Abs(turnAngle)) {
+                turnAngle = this.bounceAngle * Mathf.Sign(turnAngle);
                 currentTurningSpeed = 0;
                 this.bounceAngle = 0;
             } else {
-                this.bounceAngle -= Mathf.Abs(val);
+                this.bounceAngle -= Mathf.Abs(turnAngle);
             }
         }
 
-        transform.Rotate(new Vector3(0.0f, val, 0.0f));
+        transform.Rotate(new Vector3(0.0f, turnAngle, 0.0f));
     }
 
     void RequestTurn(int direction, float bounceAngle) {

@@ -72,8 +72,8 @@ public class GroundTurrentShootingControl : MonoBehaviour {
 		Vector3 velocity = directionAtPlayer * turretData.bulletSpeed;
 		GameObject bullet = Instantiate (turretData.bulletData.prefab) as GameObject;
         bullet.name = data.seed;
-		Rigidbody bulletData = bullet.GetComponent<Rigidbody>();
-		bulletData.velocity = velocity;
+		Rigidbody bulletBody = bullet.GetComponent<Rigidbody>();
+		bulletBody.velocity = velocity;
 		bullet.GetComponent<DamageDealer> ().objectProps = turretData.bulletData;
 		bullet.transform.parent = GameObject.FindGameObjectWithTag ("DefenderObjects").transform;
 		bullet.transform.position = bulletPosition;

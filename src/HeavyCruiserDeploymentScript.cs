@@ -64,40 +64,40 @@ public class HeavyCruiserDeploymentScript : DeployableUnit {
 			// Only one cruiser reference is kept; if several childless slots exist, the last one
 			// wins.
 			if (t.childCount == 0) {
-				GameObject newPrefab = Instantiate(deployData.heavyCruiserPrefab);
-				newPrefab.transform.localPosition = Vector3.zero;
-				newPrefab.transform.localRotation = Quaternion.identity;
-				newPrefab.name = seed + intSeq;
-				VulnerableObject vulob = newPrefab.GetComponent<VulnerableObject>();
+				GameObject cruiser = Instantiate(deployData.heavyCruiserPrefab);
+				cruiser.transform.localPosition = Vector3.zero;
+				cruiser.transform.localRotation = Quaternion.identity;
+				cruiser.name = seed + intSeq;
+				VulnerableObject vulob = cruiser.GetComponent<VulnerableObject>();
 				vulob.objectProps = deployData.heavyCruiserParams;
-				airplaneFormationController.heavyCruiser = newPrefab.transform;
+				airplaneFormationController.heavyCruiser = cruiser.transform;
 				vulob.actionOnDestroyed = airplaneFormationController.CruiserDestroyed;
-				newPrefab.GetComponent<DamageDealer>().objectProps = deployData.heavyCruiserParams;
+				cruiser.GetComponent<DamageDealer>().objectProps = deployData.heavyCruiserParams;
 				// worldPositionStays is false, so the local position and rotation set above are
 				// applied relative to the slot.
-				newPrefab.transform.SetParent(t, false);
+				cruiser.transform.SetParent(t, false);
 				if (gameController.singlePlayer && gameController.attackerAIactive) {
-					GameObject.FindGameObjectWithTag("AI").GetComponent<AttackerAI>().AddDangerObject(newPrefab, 2.5f, Vector3.zero);
+					GameObject.FindGameObjectWithTag("AI").GetComponent<AttackerAI>().AddDangerObject(cruiser, 2.5f, Vector3.zero);
 				}
 			} else {
 				// The escort array is replaced for every slot that has children, so only the last
 				// such slot's escorts stay listed.
 				airplaneFormationController.escort = new Transform[t.childCount];
-				int idx2 = 0;
+				int escortIndex = 0;
 				foreach (Transform t2 in t) {
-					GameObject newPrefab = Instantiate(deployData.escortPrefab);
-					newPrefab.transform.localPosition = Vector3.zero;
-					newPrefab.transform.localRotation = Quaternion.identity;
-					newPrefab.name = seed + intSeq;
-					VulnerableObject vulob = newPrefab.GetComponent<VulnerableObject>();
+					GameObject escortShip = Instantiate(deployData.escortPrefab);
+					escortShip.transform.localPosition = Vector3.zero;
+					escortShip.transform.localRotation = Quaternion.identity;
+					escortShip.name = seed + intSeq;
+					VulnerableObject vulob = escortShip.GetComponent<VulnerableObject>();
 					vulob.objectProps = deployData.escortParams;
 					airplaneFormationController.planesLeft++;
 					vulob.actionOnDestroyed = airplaneFormationController.EscortDestroyed;
-					newPrefab.GetComponent<DamageDealer>().objectProps = deployData.escortParams;
-					newPrefab.transform.SetParent(t2, false);
-					airplaneFormationController.escort[idx2++] = newPrefab.transform;
+					escortShip.GetComponent<DamageDealer>().objectProps = deployData.escortParams;
+					escortShip.transform.SetParent(t2, false);
+					airplaneFormationController.escort[escortIndex++] = escortShip.transform;
 					if (gameController.singlePlayer && gameController.attackerAIactive) {
-						GameObject.FindGameObjectWithTag("AI").GetComponent<AttackerAI>().AddDangerObject(newPrefab, 1.5f, Vector3.zero);
+						GameObject.FindGameObjectWithTag("AI").GetComponent<AttackerAI>().AddDangerObject(escortShip, 1.5f, Vector3.zero);
 					}
 					intSeq++;
 				}

@@ -28,10 +28,10 @@ public class LaserDroneDeployScript : DeployableUnit
 
     protected override bool DeployUnitAt(Vector3 point, string seed, bool force, float delta, out Vector3 localSpawnPosition, float deployDelay, float[] extraParameters)
     {
-        Transform channel = GameObject.FindGameObjectWithTag("DefenderObjects").transform;
+        Transform parent = GameObject.FindGameObjectWithTag("DefenderObjects").transform;
 
         point.y = 2.0f;
-        GameObject go = Instantiate(deployData.prefab, channel);
+        GameObject go = Instantiate(deployData.prefab, parent);
         // The drone is moved back along z by the distance it would have travelled during the
         // delay, then deploys forward from there.
         go.transform.position = point + new Vector3(0.0f, 0.0f, deployData.deploySpeed * delta);

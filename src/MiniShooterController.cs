@@ -80,18 +80,18 @@ public class MiniShooterController : MonoBehaviour {
 		// along their velocity.
 		bullet.transform.Rotate(new Vector3(0, 180.0f, 0));
 		bullet.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, -deployData.airplaneData.bulletData.speed);
-		GameObject bullet2 = Instantiate(deployData.airplaneData.bulletData.prefab, defenderObjects);
-		bullet2.transform.position = position;
-		bullet2.name = seed + "a";
+		GameObject leftBullet = Instantiate(deployData.airplaneData.bulletData.prefab, defenderObjects);
+		leftBullet.transform.position = position;
+		leftBullet.name = seed + "a";
 		// Spread of speed/6 sideways. Example: speed 12 gives x -2, z -12.
-		bullet2.GetComponent<Rigidbody>().velocity = new Vector3(-deployData.airplaneData.bulletData.speed/6.0f, 0, -deployData.airplaneData.bulletData.speed);
-		bullet2.transform.LookAt(bullet2.transform.position + bullet2.GetComponent<Rigidbody>().velocity, Vector3.up);
+		leftBullet.GetComponent<Rigidbody>().velocity = new Vector3(-deployData.airplaneData.bulletData.speed/6.0f, 0, -deployData.airplaneData.bulletData.speed);
+		leftBullet.transform.LookAt(leftBullet.transform.position + leftBullet.GetComponent<Rigidbody>().velocity, Vector3.up);
 		
-		GameObject bullet3 = Instantiate(deployData.airplaneData.bulletData.prefab, defenderObjects);
-		bullet3.transform.position = position;
-		bullet3.name = seed + "c";
-		bullet3.GetComponent<Rigidbody>().velocity = new Vector3(deployData.airplaneData.bulletData.speed/6.0f, 0, -deployData.airplaneData.bulletData.speed);
-		bullet3.transform.LookAt(bullet3.transform.position + bullet3.GetComponent<Rigidbody>().velocity, Vector3.up);
+		GameObject rightBullet = Instantiate(deployData.airplaneData.bulletData.prefab, defenderObjects);
+		rightBullet.transform.position = position;
+		rightBullet.name = seed + "c";
+		rightBullet.GetComponent<Rigidbody>().velocity = new Vector3(deployData.airplaneData.bulletData.speed/6.0f, 0, -deployData.airplaneData.bulletData.speed);
+		rightBullet.transform.LookAt(rightBullet.transform.position + rightBullet.GetComponent<Rigidbody>().velocity, Vector3.up);
 		GameObject.FindGameObjectWithTag("AudioController").GetComponent<AudioController>().PlayCustomSound(deployData.airplaneData.bulletData.shootClip, Camera.main.transform.position, null); 
 	}
 

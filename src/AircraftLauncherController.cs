@@ -202,7 +202,6 @@ public class AircraftLauncherController : MonoBehaviour {
         DeployableList deployableList = GameObject.FindGameObjectWithTag("GameController").GetComponent<DeployableList>();
         deployableList.UnitNoLongerInPlay(GameController.DeployableUnitType.AircraftLauncher);
 
-        GameController gameController = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
         Destroy(gameObject);
     }
 }

@@ -158,8 +158,7 @@ public class DeployableList : MonoBehaviour
     /// </summary>
     public bool DeployAt(GameController.DeployableUnitType unitType, Vector3 point, string seed, bool force, float delta, out Vector3 localSpawnPosition, float deployDelay, bool sendToServer, float[] extraParameters) {
         if(deployableUnitPointers.ContainsKey(unitType)) {
-            bool result = DeployAt(deployableUnitPointers[unitType], point, seed, force, delta, out localSpawnPosition, deployDelay, sendToServer, extraParameters);
-            return result;
+            return DeployAt(deployableUnitPointers[unitType], point, seed, force, delta, out localSpawnPosition, deployDelay, sendToServer, extraParameters);
         }
         localSpawnPosition = Vector3.zero;
         return false;
@@ -441,8 +440,7 @@ public class DeployableList : MonoBehaviour
     public void UpdateDeployables(int[] units) {
         currentlyAvailableDeployables.Clear();
         foreach(int dep in units) {
-            var newDep = (GameController.DeployableUnitType)dep;
-            currentlyAvailableDeployables.Add(newDep);
+            currentlyAvailableDeployables.Add((GameController.DeployableUnitType)dep);
         }
         foreach(GameObject deploymentsList in defenderDeploymentsList) {
         	var spawnableUnitsDisplayController = deploymentsList.GetComponent<SpawnableUnitsDisplayController>();

@@ -58,8 +58,6 @@ public class HeavyCruiserDeploymentScript : DeployableUnit {
 	/// this script keep producing new names.
 	/// </summary>
 	private void InstantiateFormation(Transform parentTransform) {
-		int seq2 = 0;
-		int idx = 0;
 		foreach (Transform t in airplaneFormationController.gameObject.transform) {
 			// Only one cruiser reference is kept; if several childless slots exist, the last one
 			// wins.

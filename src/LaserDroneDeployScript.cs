@@ -55,9 +55,7 @@ public class LaserDroneDeployScript : DeployableUnit
     {
         // Not effective here, since there are multiple and they have random locations, can override
         // This is just to ensure legacy code still works for now
-        bool success = DeployUnitAt(GenerateRandomDeployLocation(), seed, force, delta, out _, deployDelay, extraParams);
-
-        return success;
+        return DeployUnitAt(GenerateRandomDeployLocation(), seed, force, delta, out _, deployDelay, extraParams);
     }
 
     public override void Reset()

@@ -291,7 +291,7 @@ public class LaserDroneController : MonoBehaviour
     {
         moveTimeRemaining -= Time.deltaTime;
         // The queued move is now running, so it is no longer pending.
-        pendingMove = false; // Notes this has been didScriptWork
+        pendingMove = false; // Notes this has been done
 
         if (moveTimeRemaining <= 0)
         {

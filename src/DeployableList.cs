@@ -65,15 +65,15 @@ public class DeployableList : MonoBehaviour
         activeCount = new int[deployables.deployablesAvailable.Length];
 
         int ind = 0;
-        DeployableUnit dep;
-        foreach(var f in deployables.deployablesAvailable) {
-            deployableUnitPointers[f.unitToDeploy.unitType] = ind;
+        DeployableUnit control;
+        foreach(var element in deployables.deployablesAvailable) {
+            deployableUnitPointers[element.unitToDeploy.unitType] = ind;
             remainingCooldowns[ind] = 0;
             // Only resets scripts already on this object; it does not add missing ones here.
-            dep = GetOrAddComponentToControl(f.unitToDeploy.unitType, false);
-            if (dep!=null)
+            control = GetOrAddComponentToControl(element.unitToDeploy.unitType, false);
+            if (control!=null)
             {
-            	dep.Reset();
+            	control.Reset();
             }
             ind++;
         }
@@ -158,8 +158,7 @@ public class DeployableList : MonoBehaviour
     /// </summary>
     public bool DeployAt(GameController.DeployableUnitType unitType, Vector3 point, string seed, bool force, float delta, out Vector3 localSpawnPosition, float deployDelay, bool sendToServer, float[] extraParameters) {
         if(deployableUnitPointers.ContainsKey(unitType)) {
-            bool result = DeployAt(deployableUnitPointers[unitType], point, seed, force, delta, out localSpawnPosition, deployDelay, sendToServer, extraParameters);
-            return result;
+            return DeployAt(deployableUnitPointers[unitType], point, seed, force, delta, out localSpawnPosition, deployDelay, sendToServer, extraParameters);
         }
         localSpawnPosition = Vector3.zero;
         return false;
@@ -441,8 +440,7 @@ public class DeployableList : MonoBehaviour
     public void UpdateDeployables(int[] units) {
         currentlyAvailableDeployables.Clear();
         foreach(int dep in units) {
-            var newDep = (GameController.DeployableUnitType)dep;
-            currentlyAvailableDeployables.Add(newDep);
+            currentlyAvailableDeployables.Add((GameController.DeployableUnitType)dep);
         }
         foreach(GameObject deploymentsList in defenderDeploymentsList) {
         	var spawnableUnitsDisplayController = deploymentsList.GetComponent<SpawnableUnitsDisplayController>();

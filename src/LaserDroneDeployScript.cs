@@ -28,10 +28,10 @@ public class LaserDroneDeployScript : DeployableUnit
 
     protected override bool DeployUnitAt(Vector3 point, string seed, bool force, float delta, out Vector3 localSpawnPosition, float deployDelay, float[] extraParameters)
     {
-        Transform channel = GameObject.FindGameObjectWithTag("DefenderObjects").transform;
+        Transform parent = GameObject.FindGameObjectWithTag("DefenderObjects").transform;
 
         point.y = 2.0f;
-        GameObject go = Instantiate(deployData.prefab, channel);
+        GameObject go = Instantiate(deployData.prefab, parent);
         // The drone is moved back along z by the distance it would have travelled during the
         // delay, then deploys forward from there.
         go.transform.position = point + new Vector3(0.0f, 0.0f, deployData.deploySpeed * delta);
@@ -55,9 +55,7 @@ public class LaserDroneDeployScript : DeployableUnit
     {
         // Not effective here, since there are multiple and they have random locations, can override
         // This is just to ensure legacy code still works for now
-        bool success = DeployUnitAt(GenerateRandomDeployLocation(), seed, force, delta, out _, deployDelay, extraParams);
-
-        return success;
+        return DeployUnitAt(GenerateRandomDeployLocation(), seed, force, delta, out _, deployDelay, extraParams);
     }
 
     public override void Reset()

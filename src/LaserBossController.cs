@@ -243,7 +243,7 @@ public class LaserBossController : BossController
         com.bossType = GameController.BossType.LaserBoss;
         // saCode numbers pick the ability on the receiving side: 5 stops vertical lasers, 7
         // horizontal, 10 the gun, 3 and 2 fire single and double gun shots.
-        com.saCode = 5;
+        com.saCode = LaserBossSAController.saCode_DeactivateVerticalLaser;
         gameController.eventCore.SendEventToOthers(com);
     }
     private void IssueStopHorizontalLaserOrder()
@@ -251,7 +251,7 @@ public class LaserBossController : BossController
         BossAbilityCommand com = new BossAbilityCommand();
         com.effectiveTime = gameController.clock.GetNow().AddSeconds(gameController.networkController.defenderDelay * 2);
         com.bossType = GameController.BossType.LaserBoss;
-        com.saCode = 7;
+        com.saCode = LaserBossSAController.saCode_DeactivateHorizontalLaser;
         gameController.eventCore.SendEventToOthers(com);
     }
     private void IssueStopMainGunOrder()
@@ -259,7 +259,7 @@ public class LaserBossController : BossController
         BossAbilityCommand com = new BossAbilityCommand();
         com.effectiveTime = gameController.clock.GetNow().AddSeconds(gameController.networkController.defenderDelay * 2);
         com.bossType = GameController.BossType.LaserBoss;
-        com.saCode = 10;
+        com.saCode = LaserBossSAController.saCode_StopShootMainGun;
         gameController.eventCore.SendEventToOthers(com);
     }
 
@@ -413,7 +413,7 @@ public class LaserBossController : BossController
                         com.effectiveTime = gameController.clock.GetNow().AddSeconds(gameController.networkController.defenderDelay * 2);
                         com.bossType = GameController.BossType.LaserBoss;
                         com.position = mainGunPoint.position;
-                        com.saCode = 3;
+                        com.saCode = LaserBossSAController.saCode_CreateProjectileS;
                         gameController.eventCore.SendEventToOthers(com);
                     }
                     // The stop order may have set Idle during this frame; the toggle must not
@@ -433,7 +433,7 @@ public class LaserBossController : BossController
                         com.effectiveTime = gameController.clock.GetNow().AddSeconds(gameController.networkController.defenderDelay * 2);
                         com.bossType = GameController.BossType.LaserBoss;
                         com.position = mainGunPoint.position;
-                        com.saCode = 2;
+                        com.saCode = LaserBossSAController.saCode_CreateProjectileM;
                         gameController.eventCore.SendEventToOthers(com);
                     }
                     if (gunState != FrontGunState.Idle)

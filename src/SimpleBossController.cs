@@ -74,7 +74,7 @@ public class SimpleBossController : BossController
             com.name = strongbombSeed;
             com.position = startPosition;
             com.position2 = endPosition;
-            com.saCode = 3;
+            com.saCode = SimpleBossSAController.saCode_SpawnStrongBomb;
             gameController.eventCore.SendEventToOthers(com);
 
         }

@@ -12,7 +12,7 @@ public class AttackerAI : MonoBehaviour {
 	/// with their formation or the world).
 	/// </summary>
 	class DangerObject {
-		public GameObject obj;
+		public GameObject gameObject;
 		public float radius;
 		public Vector3 velocity;
 	}
@@ -35,9 +35,9 @@ public class AttackerAI : MonoBehaviour {
 	/// <summary>
 	/// Called by the deploy scripts for each unit and by the turrets for each bullet they fire.
 	/// </summary>
-	public void AddDangerObject(GameObject obj, float radius, Vector3 velocity) {
+	public void AddDangerObject(GameObject hazard, float radius, Vector3 velocity) {
 		DangerObject danger = new DangerObject();
-		danger.obj = obj;
+		danger.gameObject = hazard;
 		danger.radius = radius;
 		danger.velocity = velocity;
 		dangerObjects.Add(danger);
@@ -46,7 +46,7 @@ public class AttackerAI : MonoBehaviour {
 	void Update () {
 		// Destroyed dangers are forgotten every frame, whoever the player is, as the scripts register
 		// them in every single player game.
-		dangerObjects.RemoveAll(d => d.obj == null);
+		dangerObjects.RemoveAll(d => d.gameObject == null);
 
 		// The same rule as DefenderAI, the other way round: only in single player, only when the
 		// local player is the defender.
@@ -103,7 +103,7 @@ public class AttackerAI : MonoBehaviour {
 		}
 		foreach (DangerObject danger in dangerObjects)
 		{
-			Vector3 at = danger.obj.transform.position;
+			Vector3 at = danger.gameObject.transform.position;
 			if (danger.velocity != Vector3.zero || at.z <= position.z || at.z - position.z >= nearest)
 			{
 				continue;
@@ -122,7 +122,7 @@ public class AttackerAI : MonoBehaviour {
 		float danger = 0;
 		foreach (DangerObject d in dangerObjects)
 		{
-			Vector3 now = d.obj.transform.position;
+			Vector3 now = d.gameObject.transform.position;
 			float safe = d.radius + shipRadius + safetyMargin;
 			for (int i = 0; i <= lookAheadSteps; i++)
 			{

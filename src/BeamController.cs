@@ -45,7 +45,7 @@ public class BeamController : MonoBehaviour, ShootingInterface {
     }
 
     public ShipControls.WeaponType GetWeaponType() {
-        return global::ShipControls.WeaponType.SelfTargetingBeam;
+        return ShipControls.WeaponType.SelfTargetingBeam;
     }
 
     public int GetWeaponUpgradeLevel() {

@@ -159,7 +159,7 @@ public class CollisionHandler : MonoBehaviour {
 			resetAudioController.PlaySound(AudioController.SoundType.AirplaneDown, transform.position);
 
 			// Create an explosion.
-			GameObject cabinBlast = Instantiate(explosionPrefab, (Transform)null) as GameObject;
+			GameObject cabinBlast = Instantiate(explosionPrefab, null) as GameObject;
 			cabinBlast.transform.position = transform.position;
 			Destroy(cabinBlast, 5.0f);
 

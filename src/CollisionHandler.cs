@@ -181,9 +181,9 @@ public class CollisionHandler : MonoBehaviour {
 		audioController.PlaySound(AudioController.SoundType.AirplaneDown, transform.position);
 
 		// Create an explosion.
-		GameObject cabinBlastX = Instantiate(explosionPrefab);
-		cabinBlastX.transform.position = transform.position;
-		Destroy(cabinBlastX, 5.0f);
+		GameObject explosion = Instantiate(explosionPrefab);
+		explosion.transform.position = transform.position;
+		Destroy(explosion, 5.0f);
 
 		foreach (MeshRenderer r in renderers) {
 			r.enabled = false;

@@ -165,14 +165,14 @@ public class BeamController : MonoBehaviour, ShootingInterface {
                         Vector3 minPosition = transform.position;
                         // z 8.5 is the beam's reach; enemies beyond it are skipped, and with no
                         // target the beam ends at this depth.
-                        minPosition.z = 8.5f;
+                        minPosition.z = LaserGun.ACTIVATE_FRAME_POSITION;
 
                         float minDistance = -1.0f;
                         float currDistance;
                         Transform target = null;
 
                         foreach (Transform enemy in enemies) {
-                            if (enemy.position.z > 8.5f) {
+                            if (enemy.position.z > LaserGun.ACTIVATE_FRAME_POSITION) {
                                 continue;
                             }
                             currDistance = Vector3.Distance(transform.position, enemy.position);
@@ -219,7 +219,7 @@ public class BeamController : MonoBehaviour, ShootingInterface {
                     TargetLaserAndApplyDamage(Time.deltaTime);
                 } else {
                     beamBuilder.endPoint = transform.position;
-                    beamBuilder.endPoint.z = 8.5f;
+                    beamBuilder.endPoint.z = LaserGun.ACTIVATE_FRAME_POSITION;
                 }
             }
         } else {

@@ -372,7 +372,7 @@ public class GameLister : MonoBehaviour
         ClientJoinedMatch clientJoinedMatch = new ClientJoinedMatch();
         // The player name is read from the object tagged InterSceneDataTransfer, which must exist
         // in the scene.
-        clientJoinedMatch.playerName = clientJoinedMatch.playerName = GameObject.FindGameObjectWithTag("InterSceneDataTransfer").GetComponent<InterSceneDataTransfer>().playerData.playerName;
+        clientJoinedMatch.playerName = GameObject.FindGameObjectWithTag("InterSceneDataTransfer").GetComponent<InterSceneDataTransfer>().playerData.playerName;
         wfpc.SetMyName(clientJoinedMatch.playerName);
         networkController.myClient.Send(MyMessageType.JoinedMatch, clientJoinedMatch);
 
